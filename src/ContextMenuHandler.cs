@@ -1,0 +1,140 @@
+using System;
+using System.Windows.Forms;
+
+namespace App.Ui
+{
+    public class ContextMenuHandler : IEventListener
+    {
+        private MainForm mainForm;
+        private ItemListControl listControl;
+
+        public ContextMenuHandler(MainForm form, ItemListControl list)
+        {
+            mainForm = form;
+            listControl = list;
+        }
+
+        public void OnEvent(object sender, EventArgs e)
+        {
+            // Opening the menu only refreshes item states, so the menu reflects the main window at
+            // the moment it is shown.
+            if (sender is ContextMenu)
+            {
+                BindMenuStates();
+                return;
+            }
+            // Each list menu item is matched by reference and runs exactly one client command,
+            // then returns; a sender matching no item does nothing.
+            if (sender is MenuItem)
+            {
+                if (sender == listControl.MenuCut)
+                {
+                    mainForm.NetworkClient.RemoveSelected();
+                    return;
+                }
+                if (sender == listControl.MenuCopy)
+                {
+                    mainForm.NetworkClient.CopySelected();
+                    return;
+                }
+                if (sender == listControl.MenuPaste)
+                {
+                    mainForm.NetworkClient.ShowInfo();
+                    return;
+                }
+                if (sender == listControl.MenuDelete)
+                {
+                    mainForm.NetworkClient.ShowOwnerInfo();
+                    return;
+                }
+                if (sender == listControl.MenuExport)
+                {
+                    mainForm.NetworkClient.SelectAll();
+                    return;
+                }
+                if (sender == listControl.MenuSave)
+                {
+                    mainForm.NetworkClient.DeselectAll();
+                    return;
+                }
+                if (sender == listControl.MenuRename)
+                {
+                    mainForm.NetworkClient.MoveSelected();
+                    return;
+                }
+                if (sender == listControl.MenuSelectAll)
+                {
+                    mainForm.NetworkClient.DeleteSelected();
+                    return;
+                }
+                if (sender == listControl.MenuProperties)
+                {
+                    mainForm.NetworkClient.RefreshList();
+                    return;
+                }
+                if (sender == listControl.MenuRefresh)
+                {
+                    mainForm.NetworkClient.ToggleHidden();
+                    return;
+                }
+                if (sender == listControl.MenuOpen)
+                {
+                    mainForm.NetworkClient.OpenNewWindow();
+                    return;
+                }
+            }
+            else if (sender is ListView)
+            {
+                // A list view sender is treated as a double-click on a download.
+                OnListViewSelection(sender, e);
+            }
+        }
+
+        /// <summary>
+        /// Copies enabled state one-to-one from the main window's items, so the same commands are
+        /// enabled in both places. Only MenuRefresh also mirrors the checked state.
+        /// </summary>
+        public void BindMenuStates()
+        {
+            listControl.MenuCut.Enabled = mainForm.ResumeMenuItem.Enabled;
+            listControl.MenuCopy.Enabled = mainForm.StopMenuItem.Enabled;
+            listControl.MenuPaste.Enabled = mainForm.StartQueueMenuItem.Enabled;
+            listControl.MenuDelete.Enabled = mainForm.RetryMenuItem.Enabled;
+            listControl.MenuExport.Enabled = mainForm.TrayResumeMenuItem.Enabled;
+            listControl.MenuSave.Enabled = mainForm.TrayPauseMenuItem.Enabled;
+            listControl.MenuRename.Enabled = mainForm.CopyUrlMenuItem.Enabled;
+            listControl.MenuSelectAll.Enabled = mainForm.OpenFolderMenuItem.Enabled;
+            listControl.MenuProperties.Enabled = mainForm.DeleteMenuItem.Enabled;
+            listControl.MenuRefresh.Enabled = mainForm.PropertiesMenuItem.Enabled;
+            listControl.MenuRefresh.Checked = mainForm.PropertiesMenuItem.Checked;
+            listControl.MenuOpen.Enabled = mainForm.SelectAllMenuItem.Enabled;
+        }
+
+        /// <summary>
+        /// Acts on the first selected item only. An empty selection does nothing.
+        /// </summary>
+        public void OnListViewSelection(object sender, EventArgs e)
+        {
+            if (sender is ListView)
+            {
+                ListView.SelectedListViewItemCollection selectedItems = ((ListView)sender).SelectedItems;
+                if (selectedItems.Count > 0)
+                {
+                    // Every list item's Tag must hold a DownloadItem, or this cast throws.
+                    DownloadItem item = (DownloadItem)selectedItems[0].Tag;
+                    // A completed download opens its file; every other state shows the details
+                    // view.
+                    if (item.State == DownloadItem.ItemState.Completed)
+                    {
+                        FileCommands.OpenFile(item.FilePath);
+                    }
+                    else
+                    {
+                        ControlSizeHelper.ShowDetails(item, mainForm);
+                    }
+                }
+            }
+            return;
+        }
+    }
+}

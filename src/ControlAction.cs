@@ -1,0 +1,7 @@
+namespace App.Ui
+{
+	/// <summary>
+	/// Callback that acts on the main form.
+	/// </summary>
+	internal delegate void ControlAction(MainForm form);
+}

@@ -1,0 +1,31 @@
+namespace App.Ui
+{
+	using System.Windows.Forms;
+	
+	/// <summary>
+	/// Every member is empty, so refreshing or resetting through this class changes nothing.
+	/// </summary>
+	public class ControlHelpers2 : 
+		IRefreshable
+	{
+		public ControlHelpers2(MainForm mainForm)
+		{
+		}
+		
+		public void Refresh2()
+		{
+		}
+		
+		public void ResetHandles()
+		{
+		}
+		
+		public void ClearHandles()
+		{
+		}
+		
+		public void RefreshHandles()
+		{
+		}
+	}
+}

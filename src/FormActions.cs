@@ -1,0 +1,121 @@
+using System;
+using System.Windows.Forms;
+
+namespace App.Ui
+{
+    /// <summary>
+    /// Routes clicks from the owner's menu items to the matching action by comparing the sender
+    /// with each item.
+    /// </summary>
+    public class FormActions : IEventListener
+    {
+        protected MainForm owner;
+
+        public FormActions(MainForm owner)
+        {
+            this.owner = owner;
+        }
+
+        public void OnEvent(object sender, EventArgs e)
+        {
+            // Senders that match no item are ignored.
+            if (sender == this.owner.HelpMenuItem)
+                this.ReportFailure();
+            else if (sender == this.owner.HomePageMenuItem)
+                ReportWarning();
+            else if (sender == this.owner.UpdateMenuItem)
+                this.SendMessageDefault();
+            else if (sender == this.owner.AboutMenuItem)
+                this.ShowDialog();
+            else if (sender == this.owner.VersionPageMenuItem)
+                this.ReportRestart();
+            else if (sender == this.owner.PurchaseMenuItem)
+                ShowErrorMessage();
+            else if (sender == this.owner.DebugMenuItem)
+                this.ShowSettings();
+        }
+
+        /// <summary>
+        /// Launch failures are swallowed here and in the other Launch wrappers, so a missing
+        /// browser or file shows no error.
+        /// </summary>
+        public static void ShowErrorMessage()
+        {
+            try
+            {
+                ListInserter.Launch(StringTable.DecodeString(1456256514, 0), 498, 509);
+            }
+            catch (Exception) { }
+        }
+
+        public void ShowSettings()
+        {
+            SettingsForm form = new SettingsForm();
+            DialogHelper.ShowForm(form, this.owner, 182, 234);
+        }
+
+        public void ReportFailure()
+        {
+            try
+            {
+                // The help path is built from the install path read at click time, so it follows
+                // the current installation.
+                ListInserter.Launch(EntryList.Entry.JoinStrings(MainForm.ReadInstallPath(), ResourceLookup.DecodeString(1731758482, 1), 682, 718), 697, 694);
+            }
+            catch (Exception) { }
+        }
+
+        public static void ReportWarning()
+        {
+            try
+            {
+                ListInserter.Launch(EntryList.Entry.JoinStrings(TextFormatter.DecodeString(612961976, 5), MainForm.DescribeKind(MainForm.PlatformKind.Website), 259, 359), 1017, 1014);
+            }
+            catch (Exception) { }
+        }
+
+        public void SendMessage(bool flag)
+        {
+            // The flag is passed to UpdateChecker unchanged; the menu path always sends false.
+            UpdateChecker checker = new UpdateChecker(UpdateChecker.DialogIcon.Information, ResourceLookup.DecodeString(1731758732, 0), ListViewSizing.GetValue(this.owner, 786, 818), MainForm.DescribeKind(this.owner.CurrentState), flag);
+            checker.Start();
+        }
+
+        public void SendMessageDefault()
+        {
+            this.SendMessage(false);
+        }
+
+        public void ShowDialog()
+        {
+            // Shown modally with the owner as parent, so it blocks the main window until closed.
+            new AboutForm(this.owner).ShowDialog(this.owner);
+        }
+
+        public void ReportRestart()
+        {
+            try
+            {
+                // The version page address includes the owner's current version; if launching it
+                // throws, a fixed fallback is tried once.
+                ListInserter.Launch(TextFormatter.Combine(ResourceLookup.DecodeString(1731758467, 4), this.owner.AppVersion, LabelText.DecodeString(966353931, 3), 619, 629), 984, 983);
+            }
+            catch
+            {
+                try
+                {
+                    ListInserter.Launch(CollectionTools.DecodeString(2003249518, 2), 20, 27);
+                }
+                catch { }
+            }
+        }
+
+        /// <summary>
+        /// The trailing integers are not used.
+        /// </summary>
+        internal static void SetMenuText(MenuItem item, string text, int check1, int check2)
+        {
+            item.Text = text;
+        }
+    }
+}

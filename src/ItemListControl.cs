@@ -1,0 +1,472 @@
+using System;
+using System.Collections;
+using System.ComponentModel;
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace App.Ui
+{
+	/// <summary>
+	/// Hosts a download list view with sortable columns, saved column widths and selection
+	/// accessors; rows carry their DownloadItem in Tag.
+	/// </summary>
+	public class ItemListControl : UserControl
+	{
+		private ListView listView;
+
+		public MenuItem MenuCut;
+
+		public MenuItem MenuCopy;
+
+		public MenuItem MenuPaste;
+
+		public MenuItem MenuDelete;
+
+		public MenuItem MenuRename;
+
+		public MenuItem MenuSelectAll;
+
+		public MenuItem MenuProperties;
+
+		public MenuItem MenuRefresh;
+
+		public MenuItem MenuOpen;
+
+		internal MainForm context;
+
+		private RefreshScheduler refreshScheduler;
+		
+		private ListItemSorter sorter;
+
+		public MenuItem MenuSave;
+
+		public MenuItem MenuExport;
+
+		private System.ComponentModel.Container components = null;
+		
+		private ArrayList entries = new ArrayList();
+		
+		public ItemListControl(MainForm owner)
+		{
+			context = owner;
+			// The scheduler is created with the owner's network state before its timer starts, so
+			// the first tick already has that state.
+			refreshScheduler = new RefreshScheduler(this, owner.GetNetworkState());
+			refreshScheduler.StartTimer();
+			ControlSetup.Initialize(255, 227);
+		}
+		
+		public void SetSorterEnabled(bool enabled)
+		{
+			// Passing null as the sorter turns sorting off; enabling it again reuses the same
+			// sorter, so its column and order are kept.
+			MainForm2.SetListViewSorter(listView, enabled ? sorter : null, 979, 967);
+		}
+		
+		public RefreshScheduler GetPresenter()
+		{
+			return refreshScheduler;
+		}
+		
+		public void LoadItems(ArrayList items)
+		{
+			// Existing rows and images are cleared first, so loading the same list twice does not
+			// duplicate rows.
+			ClearItems();
+			// BeginUpdate and EndUpdate bracket the loop so the view repaints once, not once per
+			// item.
+			listView.BeginUpdate();
+			foreach (DownloadItem item in items)
+			{
+				AddItem(item);
+			}
+			listView.EndUpdate();
+		}
+		
+		public void AddItem(DownloadItem item)
+		{
+		}
+
+		public void ClearItems()
+		{
+			EntryList.Entry.GetListViewItems(listView, 233, 141).Clear();
+			DownloadItem.GetSmallImageList(listView, 698, 659).Images.Clear();
+		}
+		
+		/// <summary>
+		/// Widths are applied by position, so the array must not be longer than the column count;
+		/// null leaves widths unchanged.
+		/// </summary>
+		public void ApplyImageIndices(short[] widths)
+		{
+			if (widths == null)
+			{
+				return;
+			}
+			for (int i = 0; i < widths.Length; i++)
+			{
+				ListViewSizing.SetColumnWidth(PageRecord.GetColumns(listView, 302, 316)[i], widths[i], 114, 114);
+			}
+		}
+		
+		public short[] GetImageIndices()
+		{
+			// One entry per column, in display order, which is the order ApplyImageIndices expects
+			// back.
+			short[] array = new short[PageRecord.GetColumns(listView, 627, 609).Count];
+			for (int i = 0; i < array.Length; i++)
+			{
+				// Widths are narrowed to short, so a width above 32767 would wrap.
+				array[i] = (short)CookieEditForm.ColumnWidth(PageRecord.GetColumns(listView, 726, 708)[i], 700, 717);
+			}
+			return array;
+		}
+
+		public short GetFirstSelectedIndex()
+		{
+			if (PageCache.GetSelectedIndices(listView, 480, 484) == null)
+			{
+				return -1;
+			}
+			if (PageCache.GetSelectedIndices(listView, 51, 55).Count > 0)
+			{
+				// The index is narrowed to short, so rows beyond 32767 would not come back
+				// correctly; -1 means nothing is selected.
+				return (short)PageCache.GetSelectedIndices(listView, 69, 65)[0];
+			}
+			return -1;
+		}
+
+		public void SetViewMode(MainForm.MenuSlot mode)
+		{
+			// Choosing the current column again flips the direction; a new column keeps the
+			// current direction.
+			sorter.ToggleSortColumn((byte)mode);
+			ListViewColumns.Sort(listView, 188, 237);
+		}
+		
+		public MainForm.MenuSlot ToViewMode(int value)
+		{
+			return (MainForm.MenuSlot)(byte)value;
+		}
+		
+		public DownloadItem GetSelectedItem()
+		{
+			if (ListCountHelper.GetSelectedItems(listView, 454, 387).Count == 0)
+			{
+				return null;
+			}
+			return (DownloadItem)ListCountHelper.GetSelectedItems(listView, 741, 672)[0].Tag;
+		}
+
+		public DownloadItem[] GetSelectedItems()
+		{
+			if (ListCountHelper.GetSelectedItems(listView, 547, 614).Count == 0)
+			{
+				// With no selection this returns null, not an empty array, so callers must check
+				// for null.
+				return null;
+			}
+			DownloadItem[] array = new DownloadItem[ListCountHelper.GetSelectedItems(listView, 762, 703).Count];
+			for (int i = 0; i < listView.SelectedItems.Count; i++)
+			{
+				array[i] = (DownloadItem)ToolbarStateUpdater.GetItemTag(ListCountHelper.GetSelectedItems(listView, 720, 661)[i], 858, 871);
+			}
+			return array;
+		}
+		
+		public ListView.SelectedIndexCollection GetSelectedIndices()
+		{
+			return PageCache.GetSelectedIndices(listView, 851, 855);
+		}
+		
+		public ListView GetListView()
+		{
+			return listView;
+		}
+		
+		public void RefreshList()
+		{
+			OnRefreshing(true);
+		}
+		
+		protected void OnRefreshing(bool force)
+		{
+		}
+		
+		public void ResetList()
+		{
+		}
+		
+		protected void OnItemCreated(ListViewItem row)
+		{
+		}
+		
+		public void RemoveItem(DownloadItem item)
+		{
+		}
+		
+		public void SelectItem(DownloadItem item)
+		{
+		}
+		
+		public void UpdateItem(DownloadItem item)
+		{
+		}
+		
+		protected void FillItemRow(ListViewItem row, DownloadItem item)
+		{
+			if (row == null)
+			{
+				return;
+			}
+			// A missing item or one in the default state gets a reset row instead of stale text.
+			if (item == null || item.State == default(DownloadItem.ItemState))
+			{
+				ToolBarBehavior.ResetListViewItem(row, 99, 69);
+				return;
+			}
+			UiHelpers.GetSubItems(row, 940, 923)[0].Text = item.Name;
+			UiHelpers.GetSubItems(row, 620, 603)[1].Text = item.GetSizeText();
+			UiHelpers.GetSubItems(row, 248, 207)[6].Text = item.GetDateText();
+			UiHelpers.GetSubItems(row, 387, 436)[7].Text = item.Url;
+			UiHelpers.GetSubItems(row, 2, 53)[2].Text = item.GetStateText();
+			// Progress text is shown only once some bytes have arrived.
+			UiHelpers.GetSubItems(row, 458, 509)[3].Text = ((item.DownloadedSize > 0L) ? item.GetProgressText() : DownloadItem.GetString(1853195563, 6));
+			// Remaining time and speed come from the live task, and only while it is downloading;
+			// otherwise fixed text fills those columns.
+			if (item.Task != null && item.State == DownloadItem.ItemState.Downloading)
+			{
+				UiHelpers.GetSubItems(row, 139, 188)[4].Text = item.Task.GetRemainingTime();
+				UiHelpers.GetSubItems(row, 259, 308)[5].Text = item.Task.GetSpeedText();
+			}
+			else
+			{
+				row.SubItems[4].Text = DownloadItem.GetString(1853195564, 1);
+				row.SubItems[5].Text = DownloadItem.GetString(1853195562, 7);
+			}
+			// Tag is set last, and the sorter and selection accessors read the item back from it.
+			row.Tag = item;
+		}
+		
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing)
+			{
+				if (components != null)
+				{
+					ToolbarCommandRouter.DisposeContainer(components, 137, 201);
+				}
+			}
+			base.Dispose(disposing);
+		}
+		
+		internal static Point GetControlLocation(Control control, int key1, int key2)
+		{
+			return control.Location;
+		}
+		
+		internal static int GetMessageCode(ref Message message, int key1, int key2)
+		{
+			return message.Msg;
+		}
+		
+		internal static Rectangle GetButtonRectangle(ToolBarButton button, int key1, int key2)
+		{
+			return button.Rectangle;
+		}
+		
+		internal static ToolBarButton GetClickedButton(ToolBarButtonClickEventArgs args, int key1, int key2)
+		{
+			return args.Button;
+		}
+		
+		protected class ListItemSorter : IComparer
+		{
+			protected enum SortColumn2 : byte
+			{
+				Default,
+				Text,
+				Number,
+				Date,
+				Size,
+				Kind,
+				Path,
+				Modified
+			}
+
+			protected System.Windows.Forms.SortOrder SortOrder = System.Windows.Forms.SortOrder.Ascending;
+
+			protected int SortColumn = 0;
+
+			/// <summary>
+			/// Maps a state to a rank used only to order the state column; stopped items rank apart
+			/// by whether they failed.
+			/// </summary>
+			private SortColumn2 GetRank(DownloadItem item)
+			{
+				switch (item.State)
+				{
+				default:
+					return SortColumn2.Modified;
+				case DownloadItem.ItemState.Paused:
+					return SortColumn2.Number;
+				case DownloadItem.ItemState.Completed:
+					return SortColumn2.Modified;
+				case DownloadItem.ItemState.Downloading:
+					return SortColumn2.Text;
+				case DownloadItem.ItemState.Queued:
+					return SortColumn2.Default;
+				case DownloadItem.ItemState.Stopped:
+					if (!item.IsFailed)
+					{
+						return SortColumn2.Date;
+					}
+					return SortColumn2.Size;
+				case DownloadItem.ItemState.Waiting:
+					return SortColumn2.Kind;
+				case DownloadItem.ItemState.Connecting:
+					return SortColumn2.Path;
+				}
+			}
+			
+			public void ToggleSortColumn(int column)
+			{
+				// Choosing the same column twice toggles ascending and descending.
+				if (SortColumn == column)
+				{
+					SortOrder = ((SortOrder == System.Windows.Forms.SortOrder.Ascending) ? System.Windows.Forms.SortOrder.Descending : System.Windows.Forms.SortOrder.Ascending);
+				}
+				SortColumn = column;
+			}
+			
+			public int Compare(object x, object y)
+			{
+				ListViewItem listViewItem = (ListViewItem)x;
+				ListViewItem listViewItem2 = (ListViewItem)y;
+				// A row without an item compares as equal to anything, so such rows keep no fixed
+				// place.
+				if (ToolbarStateUpdater.GetItemTag(listViewItem, 569, 516) == null)
+				{
+					return 0;
+				}
+				if (ToolbarStateUpdater.GetItemTag(listViewItem2, 748, 721) == null)
+				{
+					return 0;
+				}
+				int num = 0;
+				switch (SortColumn)
+				{
+				case 1:
+					// Equal values give -1 rather than 0, so ties are never reported as equal.
+					if (((DownloadItem)ToolbarStateUpdater.GetItemTag(listViewItem, 724, 745)).TotalSize > ((DownloadItem)ToolbarStateUpdater.GetItemTag(listViewItem2, 4, 57)).TotalSize)
+					{
+						num = 1;
+					}
+					else
+					{
+						num = -1;
+					}
+					break;
+				case 2:
+					if (GetRank((DownloadItem)ToolbarStateUpdater.GetItemTag(listViewItem, 492, 465)) > GetRank((DownloadItem)ToolbarStateUpdater.GetItemTag(listViewItem2, 965, 1016)))
+					{
+						num = 1;
+					}
+					else
+					{
+						num = -1;
+					}
+					break;
+				case 3:
+					{
+						long num2 = ((DownloadItem)ToolbarStateUpdater.GetItemTag(listViewItem, 736, 733)).DownloadedSize;
+						long num3 = ((DownloadItem)ToolbarStateUpdater.GetItemTag(listViewItem, 504, 453)).TotalSize;
+						long num4 = ((DownloadItem)ToolbarStateUpdater.GetItemTag(listViewItem2, 682, 663)).DownloadedSize;
+						long num5 = ((DownloadItem)ToolbarStateUpdater.GetItemTag(listViewItem2, 869, 856)).TotalSize;
+						// A total of zero is replaced by one to avoid division by zero; for
+						// example, 50 of 200 bytes is 50 * 100 / 200 = 25 percent.
+						if (num3 == 0L)
+						{
+							num3 = 1L;
+						}
+						if (num5 == 0L)
+						{
+							num5 = 1L;
+						}
+						// Percentages use integer division, so 1 of 3 and 2 of 6 both become 33.
+						if (num2 * 100 / num3 > num4 * 100 / num5)
+						{
+							num = 1;
+						}
+						else
+						{
+							num = -1;
+						}
+						break;
+					}
+				case 5:
+					{
+						DownloadTask task = ((DownloadItem)ToolbarStateUpdater.GetItemTag(listViewItem, 273, 300)).Task;
+						DownloadTask task2 = ((DownloadItem)ToolbarStateUpdater.GetItemTag(listViewItem2, 79, 114)).Task;
+						double a;
+						// An item with no task sorts as speed zero.
+						if (task == null)
+						{
+							a = 0.0;
+						}
+						else
+						{
+							a = task.Speed;
+						}
+						double b;
+						if (task2 == null)
+						{
+							b = 0.0;
+						}
+						else
+						{
+							b = task2.Speed;
+						}
+						if (a > b)
+						{
+							num = 1;
+						}
+						else
+						{
+							num = -1;
+						}
+						break;
+					}
+				case 6:
+					// The date column compares real dates, not the shown text.
+					num = ((DownloadItem)listViewItem.Tag).AddedDate.CompareTo(((DownloadItem)listViewItem2.Tag).AddedDate);
+					break;
+				default:
+					// Other columns, including name, remaining time and address, compare their
+					// shown text as strings.
+					num = string.Compare(listViewItem.SubItems[SortColumn].Text, listViewItem2.SubItems[SortColumn].Text);
+					break;
+				}
+				// Descending order just negates the ascending result.
+				if (SortOrder != System.Windows.Forms.SortOrder.Ascending)
+				{
+					num *= -1;
+				}
+				return num;
+			}
+		}
+		
+		public enum DisplayMode : byte
+		{
+			Small,
+			Large,
+			Details,
+			List,
+			Tile,
+			Icon,
+			Thumbnail,
+			Custom
+		}
+	}
+}

@@ -1,0 +1,340 @@
+using System;
+using System.Collections;
+using System.ComponentModel;
+using System.Drawing;
+using System.IO;
+using System.Text;
+using System.Windows.Forms;
+namespace App.Ui
+{
+public class MainForm3 : IEventListener
+{
+    public const string InvalidUrlMessage = "This URL is incorrect.  Would you like to keep reading the remaining data?";
+    public const string ExitBlockedMessage = "At least one download is still running; program exit aborted.";
+    protected MainForm application;
+    internal readonly string caption = AppStrings.hd(1202916795, 1);
+    internal readonly string noticeText = DownloadItem.ႳႨ(1853198150, 6);
+    public MainForm3( MainForm mainForm )
+    {
+        this.application = mainForm;
+    }
+    /// <summary>
+    /// Routes each menu item to its action by reference identity. Senders that match no item are
+    /// ignored.
+    /// </summary>
+    public void OnEvent( object sender, EventArgs e )
+    {
+        if ( sender == ( object )application.OptionsMenuItem )
+        {
+            this.EditSettings(); return;
+        }
+        else if ( sender == ( object )application.HelpMenuItem )
+        {
+            this.ShowFileListWindow(); return;
+        }
+        else if ( sender == ( object )application.ExitMenuItem )
+        {
+            // The exit menu item toggles the drop window. It does not quit the program.
+            this.SetStatusPanelVisible( true ); return;
+        }
+        else if ( sender == ( object )application.ClearHistoryMenuItem )
+        {
+            this.SaveFile(); return;
+        }
+        else if ( sender == ( object )application.ShowWindowMenuItem )
+        {
+            this.OpenFile(); return;
+        }
+        else if ( sender == ( object )application.HideWindowMenuItem )
+        {
+            // The hide-window item is the one that runs the exit sequence.
+            this.ExitIfConfirmed(); return;
+        }
+    }
+    
+    public void EditSettings()
+    {
+        SettingsDialog dialog = new SettingsDialog( application );
+        if ( DialogResult.OK == dialog.ShowDialog( application ) )
+        {
+            application.StartItem( dialog.eu() );
+        }
+        dialog.Dispose();
+    }
+    public void ShowFileListWindow()
+    {
+        FileListDialog dialog = new FileListDialog( this.application );
+        if ( dialog.ShowDialog( this.application ) == DialogResult.OK )
+        {
+            string[] names = dialog.Ⴅ();
+            ArrayList items = new ArrayList();
+            for ( int i = 0; i < names.Length; ++i )
+            {
+                items.Add( new MouseArgsHelper.c( names[i], null ) );
+            }
+            MouseArgsHelper window = new MouseArgsHelper( MouseArgsHelper.a.Ⴀ, null, null, items, this.application );
+            DialogHelper.ႥႷ( window, 604, 551 );
+            window.Focus();
+            window.Activate();
+            window.BringToFront();
+        }
+        dialog.Close();
+        dialog.Dispose();
+    }
+    /// <summary>
+    /// With toggle true, the item's check mark flips first. Either way, the drop window is then
+    /// shown or hidden to match the check mark.
+    /// </summary>
+    public void SetStatusPanelVisible( bool toggle )
+    {
+        MenuItem mi = application.ExitMenuItem;
+        if ( toggle )
+        {
+            AppStrings.ႳႼ( mi, !mi.Checked, 545, 576 );
+        }
+        if ( mi.Checked )
+        {
+            // The drop window is created only once and reused afterwards. Its first position is
+            // computed when the queue is empty; otherwise it uses the position saved in the queue
+            // settings.
+            if ( application.DownloadHost == null )
+            {
+                application.DownloadHost = new DropIconForm( application );
+                DropIconForm p = application.DownloadHost;
+                p.Location = application.IsQueueEmpty() ? ႭႥ.Ⴃ( p ) : application.GetQueueManager().fw;
+            }
+            ((Control)application.DownloadHost).Show();
+        }
+        else
+        {
+            ((Control)application.DownloadHost).Hide();
+        }
+    }
+    public void SaveFile()
+    {
+        SaveFileDialog saveFileDialog1 = new SaveFileDialog();
+        DialogHelper.ႤႳ( saveFileDialog1, true, 955, 903 );
+        saveFileDialog1.CreatePrompt = false;
+        saveFileDialog1.DefaultExt = CollectionTools.Ⴜ( 2003248944, 0 );
+        ConnectionSettings2.ConfigureDialog( saveFileDialog1, AppStrings.hd( 1202916904, 6 ), 578, 588 );
+        ListAppender.ႣႰ( saveFileDialog1, 0, 401, 400 );
+        DownloadPresenter.SetDialogPath( saveFileDialog1, EntryList.Entry.JoinStrings( AppStrings.hd( 1202916954, 7 ), saveFileDialog1.DefaultExt, 155, 255 ), 718, 732 );
+        ConnectionSettings2.ConfigureDialog( saveFileDialog1, TextFormatter.Ⴅ( 612958459, 3 ), 175, 162 );
+        if ( DialogResult.OK != saveFileDialog1.ShowDialog() )
+        {
+            return;
+        }
+        // The second argument is false, so an existing file is overwritten, not appended to.
+        StreamWriter streamWriter = new StreamWriter( GetFileName( saveFileDialog1, 771, 827 ), false );
+        DownloadItem[] selected = this.application.GetAllItems();
+        // A null result means there is no selection, so every combined item is exported, one URL
+        // per line.
+        if ( selected == null )
+        {
+            foreach ( DownloadItem item in this.application.GetNetworkState().GetCombinedItems() )
+            {
+                streamWriter.WriteLine( item.lq );
+            }
+        }
+        else
+        {
+            foreach ( DownloadItem item in selected )
+            {
+                streamWriter.WriteLine( item.lq );
+            }
+        }
+        streamWriter.Close();
+    }
+    public void OpenFile()
+    {
+        OpenFileDialog ofd = new OpenFileDialog();
+        DialogHelper.ႤႳ( ofd, true, 318, 258 );
+        ofd.CheckFileExists = true;
+        ofd.CheckPathExists = true;
+        ofd.DefaultExt = CollectionTools.Ⴜ( 2003248948, 4 );
+        ConnectionSettings2.ConfigureDialog( ofd, AppStrings.hd( 1202916910, 0 ), 212, 218 );
+        ListAppender.ႣႰ( ofd, 0, 319, 318 );
+        ConnectionSettings2.ConfigureDialog( ofd, ResourceLookup.Ⴅ( 1731757963, 3 ), 851, 862 );
+        if ( DialogResult.OK != ofd.ShowDialog() )
+        {
+            return;
+        }
+        WindowManager url_manager = application.GetNetworkState();
+        StreamReader streamReader = new StreamReader( GetFileName( ofd, 806, 798 ) );
+        string line = null;
+        // Each line is read and checked on its own.
+        while ( ( line = streamReader.ReadLine() ) != null )
+        {
+            try
+            {
+                // The Uri constructor is used only as a validity check: it throws on a malformed
+                // URL.
+                new Uri( line );
+            }
+            catch ( Exception )
+            {
+                // Answering No stops reading the rest of the file. Answering Yes skips only the
+                // bad line.
+                if ( DialogResult.No == ErrorReporter.Ⴓ( application,
+                        EntryList.Entry.JoinStrings( line, AppStrings.hd( 1202916946, 8 ), 589, 553 ),
+                        ResourceLookup.Ⴅ( 1731759274, 1 ),
+                        MessageBoxButtons.YesNo, MessageBoxIcon.Warning, 331, 310 ) )
+                {
+                    break;
+                }
+                continue;
+            }
+            DownloadItem fi = new DownloadItem();
+            fi.lq = line;
+            // Valid lines start in one of two states, chosen by whether the item can be resumed.
+            if ( HttpSegmentDownloader.CanResume( fi, application ) )
+            {
+                url_manager.ChangeState( DownloadItem.ItemState.ႤႼ, fi );
+            }
+            else
+            {
+                url_manager.ChangeState( DownloadItem.ItemState.ႷႷ, fi );
+            }
+        }
+        streamReader.Close();
+        // After the import, the list filter is reset and the counters are refreshed, so the new
+        // items become visible.
+        application.GetSettingsStore().Ⴍ( default( ToolBarBehavior.FilterMode ), -1 );
+        application.RefreshCounters();
+    }
+    public bool ConfirmExit()
+    {
+        // When the tracker reports false, the user is told and exit is aborted; nothing has been
+        // saved at that point.
+        if ( !application.ProgressTracker.Ⴐ() )
+        {
+            ErrorReporter.Ⴓ( application, DownloadItem.ႳႨ( 1853198292, 0 ),
+                ResourceLookup.Ⴅ( 1731759278, 5 ),
+                MessageBoxButtons.OK, MessageBoxIcon.Information, 389, 504 );
+            return false;
+        }
+        // All state is saved before the registry is closed, because SaveTextSettings writes
+        // through MainForm.AppSettingsKey.
+        CaptureWindowSettings();
+        SaveTextSettings();
+        SaveLayoutState();
+        ႳႰႰ.Ⴓ( application.TrayIcon, false, 270, 373 );
+        MainForm.CloseRegistry();
+        return true;
+    }
+    public void ExitIfConfirmed()
+    {
+        if ( ConfirmExit() )
+        {
+            ExitApplication( 179, 139 );
+        }
+    }
+    internal void SaveLayoutState()
+    {
+        bool enabled = application.GetSessionState().abg.ge;
+        ႨႼ.Ⴃ( application.AppVersion, enabled ? MainForm.GetInstallPath() : DownloadItem.ႳႨ( 1853195565, 0 ), enabled );
+    }
+    internal void CaptureWindowSettings()
+    {
+        ImageListSetup settings = application.GetQueueManager();
+        // Bounds are not captured while minimized, so the previously saved normal size and
+        // position are kept.
+        if ( application.WindowState != FormWindowState.Minimized )
+        {
+            settings.Ⴈ = CharValidator.Ⴗ( application, 767, 656 );
+            settings.Ⴓ = ListCountHelper.ႣႷ( application, 159, 207 );
+        }
+        settings.Ⴄ = application.WindowState;
+        settings.fx = application.IsOptionEnabled();
+        settings.Ⴍ = application.IsOptionOn();
+        settings.gb = application.GetItemManager().Ⴄ();
+        settings.fy = application.GetSelectedSlot();
+        // The drop window's position and visibility are stored only if the window was ever
+        // created.
+        if ( application.DownloadHost != null )
+        {
+            settings.fw = CharValidator.Ⴗ( application.DownloadHost, 716, 675 );
+            settings.Ⴐ = application.DownloadHost.Visible;
+        }
+        settings.fz = application.GetSettingsStore().ႷႷ();
+        settings.ga = application.GetSettingsStore().ႷႭ();
+    }
+    public void SaveTextSettings()
+    {
+        application.GetQueueManager().Ⴗ();
+        application.GetStorageInfo().Ⴄ();
+        application.GetSessionState().Ⴄ();
+        // The combined list may be null. In that case the flagged-item value is not written at
+        // all.
+        System.Collections.ArrayList urls = application.GetNetworkState().GetCombinedItems();
+        StringBuilder landau = new StringBuilder();
+        if ( urls != null )
+        {
+            foreach ( DownloadItem lin in urls )
+            {
+                // Ⴄ() is called on every item before its md flag is read.
+                lin.Ⴄ();
+                // Only items with md set are joined, each followed by a space.
+                if ( lin.md )
+                {
+                    EntryList.Entry.AppendText( landau, lin.ႭႳ, 226, 183 );
+                    TextFormatter.ႥႷ( landau, ' ', 627, 518 );
+                }
+            }
+            ToolBarStyler.Ⴐ( MainForm.AppSettingsKey, ConnectionSettings2.DecodeString( 1663501601, 6 ), ႭႠ.Ⴓ( landau.ToString(), new char[0], 727, 656 ), 118, 118 );
+        }
+        StringBuilder aggregator = new StringBuilder();
+        // Shown items are joined with spaces. The trailing space is trimmed before the value is
+        // stored.
+        foreach ( DownloadItem lin in application.GetNetworkState().ShownItems )
+        {
+            EntryList.Entry.AppendText( aggregator, lin.ႭႳ, 555, 638 );
+            TextFormatter.ႥႷ( aggregator, ' ', 425, 476 );
+        }
+        MainForm.AppSettingsKey.SetValue( CollectionTools.Ⴜ( 2003248907, 2 ), aggregator.ToString().TrimEnd() );
+    }
+    /// <summary>
+    /// Each of these static helpers acts only when key1 XOR key2 equals its fixed constant. For any
+    /// other pair it does nothing, or returns null.
+    /// </summary>
+    internal static void SetLabelAlignment( System.Windows.Forms.Label label, System.Drawing.ContentAlignment alignment, int key1, int key2 )
+    {
+        if ( ( key2 ^ key1 ) == 0x38 )
+        {
+            label.TextAlign = alignment;
+        }
+    }
+    internal static void SetCancel( CancelEventArgs args, bool cancel, int key1, int key2 )
+    {
+        if ( ( key2 ^ key1 ) == 0x1a )
+        {
+            args.Cancel = cancel;
+        }
+    }
+    /// <summary>
+    /// Returns FileName only when the keys XOR to 0x38. For example, 771 ^ 827 = 0x303 ^ 0x33B =
+    /// 0x38, so the export call receives the chosen path.
+    /// </summary>
+    internal static string GetFileName( FileDialog dialog, int key1, int key2 )
+    {
+        return ( key2 ^ key1 ) == 0x38 ? dialog.FileName : default( string );
+    }
+    /// <summary>
+    /// 179 ^ 139 = 0xB3 ^ 0x8B = 0x38, so the call from ExitIfConfirmed does exit.
+    /// </summary>
+    internal static void ExitApplication( int key1, int key2 )
+    {
+        if ( ( key2 ^ key1 ) == 0x38 )
+        {
+            System.Windows.Forms.Application.Exit();
+        }
+    }
+    internal static void SetShowUpDown( System.Windows.Forms.DateTimePicker picker, bool showUpDown, int key1, int key2 )
+    {
+        if ( ( key2 ^ key1 ) == 0x1a )
+        {
+            picker.ShowUpDown = showUpDown;
+        }
+    }
+}
+}

@@ -1,0 +1,97 @@
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+
+
+namespace App.Ui
+{
+	/// <summary>
+	/// Routes menu clicks: the two option items toggle their panels, and any other sender is
+	/// treated as a slot item.
+	/// </summary>
+	public class MenuController : IEventListener
+	{
+		protected MainForm MainForm;
+
+		public MenuController(MainForm mainForm)
+		{
+			this.MainForm = mainForm;
+		}
+
+		public void OnEvent(object sender, EventArgs e)
+		{
+			if (sender == this.MainForm.AutoStartOptionItem)
+			{
+				this.SetFirstItemVisible(true);
+			}
+			else if (sender == this.MainForm.MinimizeToTrayOptionItem)
+			{
+				this.SetSecondItemVisible(true);
+			}
+			else
+			{
+				// Any other sender reaches RefreshMenuItems, which casts it to MenuItem, so a
+				// non-menu sender throws there.
+				this.RefreshMenuItems(sender);
+			}
+
+		}
+
+		/// <summary>
+		/// Clears every slot check before checking the selected one, so exactly one slot stays
+		/// checked.
+		/// </summary>
+		public void RefreshMenuItems(object selected)
+		{
+			foreach (MenuItem slotItem in TextFormatter.GetMenuItems(this.MainForm.SlotMenuItems, 593, 591))
+			{
+				AppStrings.SetMenuItemChecked(slotItem, false, 698, 731);
+			}
+
+			AppStrings.SetMenuItemChecked((MenuItem)selected, true, 834, 803);
+
+			// Runs after the checks are updated, so the slot read back reflects the new selection.
+			this.MainForm.GetItemManager().SelectSlot(this.MainForm.GetSelectedSlot());
+		}
+
+		/// <summary>
+		/// When toggle is false the check state is left alone and only the panel visibility is
+		/// synced to it.
+		/// </summary>
+		public void SetFirstItemVisible(bool toggle)
+		{
+			MenuItem item = this.MainForm.AutoStartOptionItem;
+			if (toggle)
+			{
+				AppStrings.SetMenuItemChecked(item, !ViewHelpers.IsMenuItemChecked(item, 1012, 999), 43, 74);
+			}
+
+			((Control)this.MainForm.SettingsView).Visible = item.Checked;
+		}
+
+		public void SetSecondItemVisible(bool toggle)
+		{
+			MenuItem item = this.MainForm.MinimizeToTrayOptionItem;
+			if (toggle)
+			{
+				AppStrings.SetMenuItemChecked(item, !ViewHelpers.IsMenuItemChecked(item, 729, 714), 315, 346);
+			}
+
+			((Control)this.MainForm.GetContentPanel()).Visible = ViewHelpers.IsMenuItemChecked(item, 642, 657);
+			// The settings are saved on every call, even one that only resyncs visibility without
+			// toggling.
+			this.MainForm.GetSettingsStore().Save();
+
+		}
+
+		internal static void AddTextChangedHandler(Control control, EventHandler handler, int key1, int key2)
+		{
+			control.TextChanged += handler;
+		}
+
+		internal static void DisposeImage(Image image, int key1, int key2)
+		{
+			image.Dispose();
+		}
+	}
+}

@@ -1,0 +1,147 @@
+using System;
+using App.Ui;
+using System.Text;
+using System.Windows.Forms;
+namespace App.Ui
+{
+    public class MenuStateController : IRefreshable
+    {
+        private MainForm mainForm;
+        public MenuStateController(MainForm form)
+        {
+            this.mainForm = form;
+        }
+
+        /// <summary>
+        /// Menu items are updated before toolbar buttons, and each pass starts from a full reset.
+        /// </summary>
+        public void Refresh2()
+        {
+            this.UpdateMenuItems();
+            this.UpdateToolbarButtons();
+        }
+
+        protected void UpdateMenuItems()
+        {
+            DownloadItem current = null;
+
+            // Every item in the second top-level menu's submenu is switched off first, so only
+            // what the steps below enable stays usable. With nothing selected, the method returns
+            // with the whole submenu off.
+            foreach (MenuItem item in TextFormatter.GetMenuItems(TextFormatter.GetMenuItems(this.mainForm.GetMainMenu(), 797, 771)[1], 802, 828))
+                CollectionTools.SetEnabled(item, false, 672, 738);
+            current = this.mainForm.GetCurrentItem();
+            if (current == null)
+                return;
+
+            CollectionTools.SetEnabled(this.mainForm.RetryMenuItem, true, 452, 390);
+            CollectionTools.SetEnabled(this.mainForm.CopyUrlMenuItem, true, 987, 921);
+            CollectionTools.SetEnabled(this.mainForm.SelectAllMenuItem, true, 652, 718);
+            // The Properties text is set from the selected item's title before its enabled state
+            // is decided by the switch below.
+            AppStrings.ApplyMenuText(this.mainForm.PropertiesMenuItem, current.Title, 178, 211);
+            CollectionTools.SetEnabled(this.mainForm.PropertiesMenuItem, false, 335, 269);
+            // The tray Resume and Pause items are only turned on when the settings store has the
+            // tray enabled, whatever the item's state.
+            if (this.mainForm.GetSettingsStore().IsTrayEnabled())
+            {
+                CollectionTools.SetEnabled(this.mainForm.TrayResumeMenuItem, true, 755, 689);
+                CollectionTools.SetEnabled(this.mainForm.TrayPauseMenuItem, true, 211, 145);
+            }
+            // The state decides which item commands are turned on. A state with no case of its own
+            // falls to the default and gets only Stop.
+            switch (current.State)
+            {
+                case DownloadItem.ItemState.Completed:
+                    CollectionTools.SetEnabled(this.mainForm.StartQueueMenuItem, true, 155, 217);
+                    CollectionTools.SetEnabled(this.mainForm.OpenFolderMenuItem, true, 583, 517);
+                    // Delete for a completed item follows the session option rather than being
+                    // turned on unconditionally.
+                    CollectionTools.SetEnabled(this.mainForm.DeleteMenuItem, this.mainForm.GetSessionState().Options.DeleteEnabled, 242, 176);
+                    break;
+
+                // Stopped and Failed share one branch: Resume is turned on and Copy URL, enabled
+                // above, is turned off again.
+                case DownloadItem.ItemState.Stopped:
+                case DownloadItem.ItemState.Failed:
+                    CollectionTools.SetEnabled(this.mainForm.ResumeMenuItem, true, 24, 90);
+                    CollectionTools.SetEnabled(this.mainForm.CopyUrlMenuItem, false, 437, 503);
+                    break;
+
+                case DownloadItem.ItemState.Cancelled:
+                    this.mainForm.CopyUrlMenuItem.Enabled = false;
+                    break;
+
+                case DownloadItem.ItemState.Downloading:
+                    this.mainForm.OpenFolderMenuItem.Enabled = true;
+                    this.mainForm.StopMenuItem.Enabled = true;
+                    this.mainForm.PropertiesMenuItem.Enabled = true;
+                    break;
+
+                case DownloadItem.ItemState.Converting:
+                    this.mainForm.OpenFolderMenuItem.Enabled = true;
+                    this.mainForm.PropertiesMenuItem.Enabled = true;
+                    this.mainForm.StopMenuItem.Enabled = true;
+                    break;
+
+                default:
+                    this.mainForm.StopMenuItem.Enabled = true;
+                    break;
+            }
+        }
+
+        protected void UpdateToolbarButtons()
+        {
+            System.Boolean hasActive;
+            System.Boolean hasSaved;
+            System.Boolean hasMarked;
+            // The third top-level menu's submenu is reset the same way. Log, About, Update Check
+            // and Preferences are then always turned back on.
+            foreach (MenuItem item in TextFormatter.GetMenuItems(TextFormatter.GetMenuItems(this.mainForm.GetMainMenu(), 216, 198)[2], 222, 192))
+                CollectionTools.SetEnabled(item, false, 47, 109);
+            CollectionTools.SetEnabled(this.mainForm.LogMenuItem, true, 704, 642);
+            CollectionTools.SetEnabled(this.mainForm.AboutMenuItem, true, 81, 19);
+            CollectionTools.SetEnabled(this.mainForm.UpdateCheckMenuItem, true, 8, 74);
+            CollectionTools.SetEnabled(this.mainForm.PreferencesMenuItem, true, 601, 539);
+            WindowManager manager = this.mainForm.GetNetworkState();
+            // Queued and Waiting items both count as active work. Refresh is turned on when either
+            // count is nonzero.
+            hasActive = (0 != manager.CountByState(DownloadItem.ItemState.Queued)) || (0 != manager.CountByState(DownloadItem.ItemState.Waiting));
+            hasSaved = (0 != manager.CountByState(DownloadItem.ItemState.Saved));
+            hasMarked = manager.HasMarkedItems();
+            // Each of these is only ever turned on here. It stays off from the reset above when
+            // its condition is false.
+            if (hasActive)
+                this.mainForm.RefreshMenuItem.Enabled = true;
+            if (hasMarked)
+                this.mainForm.ImportMenuItem.Enabled = true;
+            if (hasSaved)
+                this.mainForm.ExportMenuItem.Enabled = true;
+        }
+
+        internal static System.IAsyncResult StartResponseAsync(System.Net.WebRequest request, System.AsyncCallback callback, System.Object state, System.Int32 key1, System.Int32 key2)
+        {
+            return request.BeginGetResponse(callback, state);
+        }
+
+        internal static void SetMaximizeBox(System.Windows.Forms.Form form, System.Boolean value, System.Int32 key1, System.Int32 key2)
+        {
+            form.MaximizeBox = value;
+        }
+
+        internal static System.Boolean IsButtonPushed(System.Windows.Forms.ToolBarButton button, System.Int32 key1, System.Int32 key2)
+        {
+            return button.Pushed;
+        }
+
+        internal static System.IntPtr ToHandle(System.Int32 value, System.Int32 key1, System.Int32 key2)
+        {
+            return new IntPtr(value);
+        }
+
+        internal static System.Byte[] EncodeToBytes(System.Text.Encoding encoding, System.String text, System.Int32 key1, System.Int32 key2)
+        {
+            return encoding.GetBytes(text);
+        }
+    }
+}

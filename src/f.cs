@@ -1,0 +1,358 @@
+using System;
+using System.Collections;
+using System.ComponentModel;
+using System.Drawing;
+using System.IO;
+using System.Management;
+using System.Net.Sockets;
+using System.Runtime.InteropServices;
+using System.Security.Cryptography;
+using System.Text;
+using System.Threading;
+using System.Web;
+using System.Windows.Forms;
+
+namespace App.Ui
+{
+	public class DownloadProgress
+	{
+		public HttpSegmentDownloader Info;
+
+		public long BytesDone = 0L;
+
+		public long Size = 0L;
+
+		public long Reserved = 0L;
+
+		public byte Priority = 1;
+
+		public short Flags = 0;
+
+		public DownloadProgress()
+		{
+		}
+
+		public bool IsFinished()
+		{
+			// Finished once done plus reserved bytes reach the size. Example: Size 1000, BytesDone
+			// 700, Reserved 300 gives 0, so finished; a zero Size always counts as finished.
+			return Size - BytesDone - Reserved <= 0L;
+		}
+
+		internal static void SetReadOnly(TextBoxBase textBox, bool value, int key1, int key2)
+		{
+			textBox.ReadOnly = value;
+		}
+
+		internal static string DecodeText(Encoding encoding, byte[] bytes, int index, int count, int key1, int key2)
+		{
+			return encoding.GetString(bytes, index, count);
+		}
+
+		internal static ICollection GetKeys(Hashtable table, int key1, int key2)
+		{
+			return table.Keys;
+		}
+
+		internal static void AddTickHandler(System.Windows.Forms.Timer timer, EventHandler handler, int key1, int key2)
+		{
+			timer.Tick += handler;
+		}
+
+		internal static void SetMultiline(TextBoxBase textBox, bool value, int key1, int key2)
+		{
+			textBox.Multiline = value;
+		}
+	}
+
+	public class DownloadMenuController : IEventListener
+	{
+		public const string RemoveFinishedPrompt = "Are you sure you want to remove all finished downloads?";
+
+		private MainForm mainForm;
+
+		private MainForm2 detailsForm = null;
+
+		public DownloadMenuController(MainForm owner)
+		{
+			mainForm = owner;
+		}
+
+		/// <summary>
+		/// Dispatches on the menu item that raised the event; a sender matching none of them is
+		/// ignored.
+		/// </summary>
+		public void OnEvent(object sender, EventArgs e)
+		{
+			if (sender == mainForm.RefreshMenuItem)
+			{
+				RemoveCompleted();
+				return;
+			}
+			if (sender == mainForm.ImportMenuItem)
+			{
+				ClearFinished();
+				return;
+			}
+			if (sender == mainForm.ExportMenuItem)
+			{
+				RemoveAll(false);
+				return;
+			}
+			if (sender == mainForm.AboutMenuItem)
+			{
+				OpenDetailsView();
+				return;
+			}
+			if (sender == mainForm.UpdateCheckMenuItem)
+			{
+				RefreshSelection();
+				return;
+			}
+			if (sender == mainForm.PreferencesMenuItem)
+			{
+				RefreshList();
+				return;
+			}
+			if (sender == mainForm.LogMenuItem)
+			{
+				ResetDetails();
+			}
+		}
+
+		/// <summary>
+		/// Processes every item even after one fails and returns false if any failed. A null
+		/// collection counts as success, and the counters are refreshed after a full pass.
+		/// </summary>
+		protected bool TryRemoveItems(ICollection items)
+		{
+			if (items == null)
+			{
+				// Returns before the counters are refreshed.
+				return true;
+			}
+			bool result = true;
+			IEnumerator enumerator = items.GetEnumerator();
+			try
+			{
+				while (enumerator.MoveNext())
+				{
+					DownloadItem item = (DownloadItem)enumerator.Current;
+					if (!FileCommands.ProcessItem(item, mainForm))
+					{
+						result = false;
+					}
+				}
+			}
+			finally
+			{
+				IDisposable disposable = enumerator as IDisposable;
+				if (disposable != null)
+				{
+					disposable.Dispose();
+				}
+			}
+			mainForm.RefreshCounters();
+			return result;
+		}
+
+		public bool RemoveCompleted()
+		{
+			ArrayList items = mainForm.GetNetworkState().GetItems(DownloadItem.ItemState.Downloading);
+			bool result = TryRemoveItems(items);
+			items = mainForm.GetNetworkState().GetItems(DownloadItem.ItemState.Connecting);
+			// This second call overwrites the first result, so the return value reflects only the
+			// Connecting items; a failure among Downloading items is not reported.
+			result = TryRemoveItems(items);
+			return result;
+		}
+
+		/// <summary>
+		/// Resumes each item, then refreshes the counters once. A null collection returns without
+		/// refreshing.
+		/// </summary>
+		protected void ApplyToItems(ICollection items)
+		{
+			if (items == null)
+			{
+				return;
+			}
+			IEnumerator enumerator = items.GetEnumerator();
+			try
+			{
+				while (enumerator.MoveNext())
+				{
+					DownloadItem item = (DownloadItem)enumerator.Current;
+					FileCommands.ResumeItem(item, mainForm);
+				}
+			}
+			finally
+			{
+				IDisposable disposable = enumerator as IDisposable;
+				if (disposable != null)
+				{
+					disposable.Dispose();
+				}
+			}
+			mainForm.RefreshCounters();
+		}
+
+		public void ClearFinished()
+		{
+			ArrayList items = mainForm.GetNetworkState().GetItems(DownloadItem.ItemState.Stopped);
+			ArrayList pending = new ArrayList();
+			IEnumerator enumerator = FolderPathControl.EnumerateItems(items, 337, 296);
+			try
+			{
+				while (enumerator.MoveNext())
+				{
+					DownloadItem item = (DownloadItem)enumerator.Current;
+					// Locked items are skipped; only unlocked stopped items are resumed.
+					if (!item.IsLocked)
+					{
+						EntryList.AddToList(pending, item, 974, 1022);
+					}
+				}
+			}
+			finally
+			{
+				IDisposable disposable = enumerator as IDisposable;
+				if (disposable != null)
+				{
+					disposable.Dispose();
+				}
+			}
+			ApplyToItems(pending);
+		}
+
+		public void RemoveAll(bool force)
+		{
+			// Passing true skips the confirmation even when the session asks for it.
+			if (!force && mainForm.GetSessionState().Prompts.ConfirmRemoveAll)
+			{
+				// Cancel aborts before anything is released or removed; OK, or a disabled prompt,
+				// proceeds.
+				if (ErrorReporter.ShowMessage(mainForm, DownloadItem.GetResourceString(1853194750, 1), mainForm.AppVersion, MessageBoxButtons.OKCancel, MessageBoxIcon.Question, 229, 152) == DialogResult.Cancel)
+				{
+					return;
+				}
+			}
+			ArrayList items = mainForm.GetNetworkState().GetItems(DownloadItem.ItemState.Completed);
+			IEnumerator enumerator = FolderPathControl.EnumerateItems(items, 168, 209);
+			try
+			{
+				while (enumerator.MoveNext())
+				{
+					DownloadItem item = (DownloadItem)enumerator.Current;
+					item.Release();
+				}
+			}
+			finally
+			{
+				IDisposable disposable = enumerator as IDisposable;
+				if (disposable != null)
+				{
+					disposable.Dispose();
+				}
+			}
+			mainForm.GetNetworkState().RemoveItems(DownloadItem.ItemState.Completed);
+			mainForm.RefreshCounters();
+		}
+
+		public void OpenDetailsView()
+		{
+			ShowDetailsForm(MainForm2.PageKind.About);
+		}
+
+		public void OnSelectionChanged(object sender, EventArgs e)
+		{
+			RefreshSelection();
+		}
+
+		public void RefreshSelection()
+		{
+			// The start sound plays only when one is configured and enabled; the items are started
+			// either way.
+			if (mainForm.GetSessionState().Sounds.StartSound != null && mainForm.GetSessionState().Sounds.StartSound.Enabled)
+			{
+				UiHelpers.PlayFile(mainForm.GetSessionState().Sounds.StartSound.Path);
+			}
+			ApplyToItems(mainForm.GetNetworkState().GetStartableItems());
+		}
+
+		public void OnDownloadsChanged(object sender, EventArgs e)
+		{
+			// The stop sound plays only when one is configured and enabled; the list is processed
+			// either way.
+			if (mainForm.GetSessionState().Sounds.StopSound != null && mainForm.GetSessionState().Sounds.StopSound.Enabled)
+			{
+				UiHelpers.PlayFile(mainForm.GetSessionState().Sounds.StopSound.Path);
+			}
+			RefreshList();
+		}
+
+		public void RefreshList()
+		{
+			TryRemoveItems(mainForm.GetNetworkState().GetStoppableItems());
+		}
+
+		public void ResetDetails()
+		{
+			ShowDetailsForm(MainForm2.PageKind.Log);
+		}
+
+		public void ShowDetailsForm(MainForm2.PageKind page)
+		{
+			bool created = false;
+			// One details window is reused across calls, so later calls only switch its page.
+			if (detailsForm == null)
+			{
+				detailsForm = new MainForm2(mainForm.GetSessionState(), mainForm);
+				created = true;
+			}
+			// Pages are shut down before the requested one is shown, so each call starts from that
+			// page.
+			detailsForm.ShutdownPages();
+			detailsForm.ShowPage(page);
+			// Only a newly created window opens modally over a visible, non-minimized main form;
+			// an existing window, or a hidden or minimized owner, gets a modeless centered window
+			// instead.
+			if (created && ControlHelpers2.IsVisible(mainForm, 762, 731) && ContactListControl.GetWindowState(mainForm, 978, 988) != FormWindowState.Minimized)
+			{
+				DialogHelper.ShowModal(detailsForm, mainForm, 566, 618);
+				UpdateChecker.ActivateForm(mainForm, 579, 549);
+				ProfileStore.FocusForm(mainForm, 635, 517);
+				return;
+			}
+			detailsForm.StartPosition = FormStartPosition.CenterScreen;
+			detailsForm.Show();
+			detailsForm.Activate();
+			detailsForm.BringToFront();
+		}
+
+		internal static ushort ParseUShort(string text, int key1, int key2)
+		{
+			return ushort.Parse(text);
+		}
+
+		internal static int GetPointX(ref Point point, int key1, int key2)
+		{
+			return point.X;
+		}
+
+		internal static int QueryComInterface(IntPtr unknown, ref Guid iid, ref IntPtr result, int key1, int key2)
+		{
+			return Marshal.QueryInterface(unknown, ref iid, out result);
+		}
+
+		internal static RegisteredWaitHandle RegisterWait(WaitHandle waitObject, WaitOrTimerCallback callback, object state, int timeout, bool executeOnlyOnce, int key1, int key2)
+		{
+			return ThreadPool.RegisterWaitForSingleObject(waitObject, callback, state, timeout, executeOnlyOnce);
+		}
+
+		internal static void CloseSocket(Socket socket, int key1, int key2)
+		{
+			socket.Close();
+		}
+	}
+}
