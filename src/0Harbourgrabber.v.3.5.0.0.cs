@@ -141,7 +141,7 @@ namespace App.Ui
         }
         private void OnOpenClick(System.Object sender, System.EventArgs e)
         {
-            FileCommands.OpenPath(this.item.FilePath);
+            FileCommands.OpenFile(this.item.FilePath);
             // Opening the file closes the dialog with Cancel rather than OK, so it does not count
             // as accepting the location.
             WindowControls.SetDialogResult(this, System.Windows.Forms.DialogResult.Cancel, 2, 106);

@@ -28,6 +28,7 @@ namespace App.Ui
 		private System.Windows.Forms.TextBox textBoxFolder;
 
 		private MainForm parent;
+		private Category shown;
 		private System.ComponentModel.Container components = null;
 
 		public CategoryForm(MainForm parent)
@@ -36,8 +37,9 @@ namespace App.Ui
 			InitializeComponent();
 		}
 
-		public CategoryForm(Category category)
+		public CategoryForm(Category category, MainForm parent)
 		{
+			this.parent = parent;
 			InitializeComponent();
 			ShowCategory(category);
 			// Styling runs after ShowCategory, once every control exists.
@@ -48,7 +50,7 @@ namespace App.Ui
 		#region UI Helper Methods
 
 		/// <summary>
-		/// Builds a new Category from the trimmed text boxes; Kind and Index keep their defaults.
+		/// Builds a new Category from the trimmed text boxes; Kind and Index are the shown category's.
 		/// </summary>
 		public Category ReadCategory()
 		{
@@ -58,12 +60,14 @@ namespace App.Ui
 			// Extensions.
 			category.Extensions = this.textBoxFileExtensions.Text.Trim().Split(new char[] { ' ' });
 			category.Folder = this.textBoxFolder.Text.Trim();
+			if (shown != null) { category.Kind = shown.Kind; category.Index = shown.Index; }
 			return category;
 		}
 		
 		public void ShowCategory(Category category)
 		{
 			// A null category leaves the text boxes with their designer values.
+			shown = category;
 			if (category != null)
 			{
 				this.textBoxName.Text = category.Name;
@@ -230,6 +234,14 @@ namespace App.Ui
 			return true;
 		}
 		
+		private void buttonBrowse_Click(object sender, System.EventArgs e)
+		{
+			FolderBrowserDialog dialog = new FolderBrowserDialog();
+			dialog.SelectedPath = this.textBoxFolder.Text.Trim();
+			if (dialog.ShowDialog(this) == DialogResult.OK)
+				this.textBoxFolder.Text = dialog.SelectedPath;
+		}
+
 		private void cancelButton_Click(object sender, System.EventArgs e)
 		{
 			DialogResult = DialogResult.Cancel;
@@ -240,8 +252,7 @@ namespace App.Ui
 			// Text is trimmed first, so a name made only of spaces fails this check.
 			if (this.textBoxName.Text.Trim() == DownloadItem.DecodeString(1853195564, 1))
 			{
-				// Uses parent for owner and caption; parent is only set by the MainForm
-				// constructor, so this path expects that constructor.
+				// Uses parent for owner and caption; both constructors set it.
 				System.Windows.Forms.MessageBox.Show(this.parent, DialogHelper.DecodeString(1789269590, 0), this.parent.AppVersion, MessageBoxButtons.OK, MessageBoxIcon.Information);
 				return;
 			}

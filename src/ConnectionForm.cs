@@ -41,6 +41,12 @@ namespace App.Ui
 			this.proxySettings = proxySettings;
 			this.categories = mainForm.GetStorageInfo();
 			InitializeComponent();
+			// Index 0 is the "no category" entry, then one entry per category in list order.
+			categoryComboBox.Items.Add(ResourceLookup.DecodeString(1731759956, 8));
+			foreach (Category category in categories.Items)
+			{
+				categoryComboBox.Items.Add(category.Name);
+			}
 			this.Icon = MainForm.AppIcon;
 			ActiveControl = startButton;
 			ShowProgressWindow();
@@ -137,7 +143,7 @@ namespace App.Ui
 			{
 				return;
 			}
-			FileCommands.RegisterItem(item, mainForm);
+			FileCommands.StartItemDownload(item, mainForm);
 			// Marks registration as done so OnStart does not register the item a second time.
 			stateApplied = true;
 		}
@@ -164,14 +170,14 @@ namespace App.Ui
 			// second lookup (final argument true) is checked against the disk. Last, the file name
 			// is checked against other items and the disk.
 			isNew = true;
-			DownloadItem existing = mainForm.GetNetworkState().FindItem(item.Url, null, false);
+			DownloadItem existing = mainForm.GetNetworkState().FindItem(null, item.Url, false);
 			if (existing != null)
 			{
 				item = existing;
 				isNew = false;
 				return true;
 			}
-			existing = mainForm.GetNetworkState().FindItem(item.Url, null, true);
+			existing = mainForm.GetNetworkState().FindItem(null, item.Url, true);
 			if (existing != null)
 			{
 				if (ToolBarStyler.FileExists(existing.SavePath, 461, 510))
@@ -179,7 +185,7 @@ namespace App.Ui
 					string savePath = existing.SavePath;
 					string fileName = existing.FileName;
 					bool aborted = false;
-					if (new SavePathForm(mainForm, existing, true).ShowDialog() == DialogResult.Abort)
+					if (new SavePathForm(mainForm, existing, true).ShowDialog() == DialogResult.Cancel)
 					{
 						aborted = true;
 					}
@@ -203,10 +209,10 @@ namespace App.Ui
 			}
 			// If another item already has this file name, a unique name is built without asking.
 			// The prompt appears only when no item has the name but the file exists on disk.
-			bool nameTaken = mainForm.GetNetworkState().FindItem(null, item.FileName, false) != null;
+			bool nameTaken = mainForm.GetNetworkState().FindItem(item.FileName, null, false) != null;
 			if (!nameTaken && ToolBarStyler.FileExists(item.SavePath, 199, 244))
 			{
-				return new SavePathForm(mainForm, item, false).ShowDialog() != DialogResult.Abort;
+				return new SavePathForm(mainForm, item, false).ShowDialog() != DialogResult.Cancel;
 			}
 			if (nameTaken)
 			{
@@ -624,7 +630,7 @@ namespace App.Ui
 			if (isNewItem)
 			{
 				mainForm.GetNetworkState().ChangeState(state, item);
-				mainForm.GetItemManager().Add(item);
+				mainForm.GetItemManager().AddItem(item);
 			}
 			else
 			{
@@ -657,11 +663,12 @@ namespace App.Ui
 		{
 			// Read before ApplyMode, which changes item.State.
 			bool wasPending = IsPendingState();
+			bool wasPaused = item.State == ItemState.Paused;
 			CaptureFields();
 			item.StartTimestamp = ShellIcons.GetCurrentTimestamp(225, 238);
 			// A completed item stays Completed. Otherwise the item goes to Downloading if
 			// DownloadTask.CanStart allows it, or Waiting if not.
-			ApplyMode(item.State != ItemState.Completed ? (DownloadTask.CanStart(item, mainForm) ? ItemState.Downloading : ItemState.Waiting) : ItemState.Completed);
+			ApplyMode(item.State != ItemState.Completed ? (DownloadTask.CanStart(item, mainForm) ? ItemState.Waiting : ItemState.Downloading) : ItemState.Completed);
 			item.Commit();
 			// When the probe found no download is needed, the item is completed at once and none
 			// of the start logic below runs.
@@ -672,20 +679,20 @@ namespace App.Ui
 				HttpSegmentDownloader.Complete(item, mainForm);
 				return;
 			}
-			// A paused item, or a task with segments left, is resumed through its task rather than
-			// registered again.
-			if (item.State == ItemState.Paused || (item.Task != null && item.Task.HasRemainingSegments()))
+			// A task with all its parts on disk is finished through its task; a paused item is
+			// started again below, which resumes it.
+			if (!wasPaused && item.Task != null && item.Task.HasRemainingSegments())
 			{
 				bool handled = false;
 				item.Task.ProcessAction(null, ref handled);
 			}
-			else if (item.State != ItemState.Downloading)
+			else
 			{
 				// Registers only if UpdateState did not already register the item and it was not
 				// waiting or downloading before this click.
 				if (!stateApplied && !wasPending)
 				{
-					FileCommands.RegisterItem(item, mainForm);
+					FileCommands.StartItemDownload(item, mainForm);
 				}
 				if (mainForm.GetSessionState().Options.ShowProgress)
 				{

@@ -12,6 +12,15 @@ namespace App.Ui {
         
         private ConnectionSettings settings;
         private MainForm2 ownerForm;
+
+        public ConnectionSettingsPanel(ConnectionSettings settings, MainForm2 ownerForm) {
+            this.settings = settings;
+            this.ownerForm = ownerForm;
+            // Line speeds in kbit/s of the presets between the first and the last (typed in) item.
+            ChoiceValues = new uint[] { 14, 28, 33, 56, 64, 128, 256, 512, 768, 1544, 10000 };
+            InitializeComponent();
+            SetAppearance();
+        }
         
         /// <summary>
         /// Shows the current settings in the controls.
@@ -159,6 +168,11 @@ namespace App.Ui {
                 new ListAppender(ListAppender.ႷႰ.Ⴓ).ShowDialog(ownerForm.GetServices());
                 countComboBox.SelectedIndex = 2;
             }
+        }
+
+        internal static int GetMajorVersion(Version version, int key1, int key2)
+        {
+            return version.Major;
         }
     }
 }

@@ -29,12 +29,12 @@ namespace App.Ui
             {
                 if (sender == listControl.MenuCut)
                 {
-                    mainForm.NetworkClient.RemoveSelected();
+                    mainForm.NetworkClient.CopySelected();
                     return;
                 }
                 if (sender == listControl.MenuCopy)
                 {
-                    mainForm.NetworkClient.CopySelected();
+                    mainForm.NetworkClient.RemoveSelected();
                     return;
                 }
                 if (sender == listControl.MenuPaste)
@@ -135,6 +135,11 @@ namespace App.Ui
                 }
             }
             return;
+        }
+
+        internal static object GetItemAt(System.Collections.IList list, int index, int key1, int key2)
+        {
+            return list[index];
         }
     }
 }

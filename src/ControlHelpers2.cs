@@ -27,5 +27,10 @@ namespace App.Ui
 		public void RefreshHandles()
 		{
 		}
+
+		internal static bool IsVisible(Control control, int key1, int key2)
+		{
+			return control.Visible;
+		}
 	}
 }

@@ -48,5 +48,20 @@ namespace App.Ui
 		{
 			return true;
 		}
+
+		internal static System.OperatingSystem GetOSVersion(int key1, int key2)
+		{
+			return System.Environment.OSVersion;
+		}
+
+		internal static void SetVisible(System.Windows.Forms.Control control, bool value, int key1, int key2)
+		{
+			control.Visible = value;
+		}
+
+		internal static System.Windows.Forms.DialogResult ShowDialogFor(System.Windows.Forms.CommonDialog dialog, System.Windows.Forms.IWin32Window owner, int key1, int key2)
+		{
+			return dialog.ShowDialog(owner);
+		}
     }
 }

@@ -154,7 +154,7 @@ namespace App.Ui
             this.cookieGroupBox.Size = new System.Drawing.Size(360, 123);
             this.cookieGroupBox.TabIndex = 0;
             this.cookieGroupBox.TabStop = false;
-            this.iconPictureBox.Image = (System.Drawing.Bitmap)resources.GetObject("iconPictureBox.Image");
+            this.iconPictureBox.Image = new System.Drawing.Bitmap(32, 32);
             this.iconPictureBox.Location = new System.Drawing.Point(8, 20);
             this.iconPictureBox.Name = " = ";
             this.iconPictureBox.Size = new System.Drawing.Size(32, 32);
@@ -184,12 +184,12 @@ namespace App.Ui
             this.pathLabel.Name = "email";
             this.pathLabel.Size = new System.Drawing.Size(32, 23);
             this.pathLabel.TabIndex = 3;
-            this.pathLabel.Text = "email";
+            this.pathLabel.Text = "path";
             this.domainLabel.Location = new System.Drawing.Point(48, 66);
             this.domainLabel.Name = "path";
             this.domainLabel.Size = new System.Drawing.Size(56, 23);
             this.domainLabel.TabIndex = 2;
-            this.domainLabel.Text = "path";
+            this.domainLabel.Text = "domain";
             this.valueLabel.Location = new System.Drawing.Point(48, 44);
             this.valueLabel.Name = "value";
             this.valueLabel.Size = new System.Drawing.Size(48, 23);
@@ -257,9 +257,40 @@ namespace App.Ui
             base.DialogResult = DialogResult.OK;
 		}
 		
+        /// <summary>
+        /// Returns the message of the first rule the entry breaks, or null when it meets them all.
+        /// </summary>
+        public static string GetCookieError(string name, string value, string domain)
+        {
+            if (name.Trim().Length == 0)
+                return EmptyNameMessage;
+            if (name.Trim()[0] == '$')
+                return InvalidNameStartMessage;
+            if (name.IndexOfAny(new char[] { '=', ';', ',', '\n', '\r', '\t' }) >= 0)
+                return InvalidNameCharsMessage;
+            if (value.IndexOfAny(new char[] { ';', ',' }) >= 0)
+                return InvalidValueCharsMessage;
+            if (domain.Trim().Length == 0)
+                return EmptyDomainMessage;
+            return null;
+        }
+
+        private bool ValidateCookie()
+        {
+            string error = GetCookieError(this.nameTextBox.Text, this.valueTextBox.Text, this.domainTextBox.Text);
+            if (error != null)
+                MessageBox.Show(this, error, this.Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+            return error == null;
+        }
+
         private void OnCancelClick(object sender, EventArgs e)
         {
             base.DialogResult = DialogResult.Cancel;
+        }
+
+        internal static int ColumnWidth(ColumnHeader column, int key1, int key2)
+        {
+            return column.Width;
         }
     }
 }

@@ -85,6 +85,11 @@ namespace App.Ui
             return _pluginParams;
         }
 
+        public new void Refresh()
+        {
+            DisplaySettings();
+        }
+
         public void DisplaySettings()
         {
             enableCacheCheckBox.Checked = _pluginParams.EnableCache;

@@ -104,8 +104,8 @@ namespace App.Ui
                     ControlSizeHelper.SetEnabled(this.view.actionButton, false, 187, 131);
                     ControlSizeHelper.SetEnabled(this.view.openButton, true, 651, 691);
 
-                    // The follow-up clicks run whenever UpdateControls sees the Completed state.
-                    // Each further call in that state repeats them.
+                    // The follow-up clicks run once: the timer stops here, so later ticks skip them.
+                    this.view.statusUpdater.Stop();
                     if (ControlUpdater.IsChecked(this.view.openFileCheckBox, 688, 666))
                     {
                         CollectionTools.PerformClick(this.view.openButton, 76, 26);

@@ -71,9 +71,10 @@ namespace App.Ui
       {
         return;
       }
-      // After the merge the first part covers both ranges. A finished second part adds its whole
-      // span; an unfinished one adds its progress and its reservation.
-      first.Reserved = second.IsFinished() ? second.Size - first.BytesDone : second.BytesDone - first.BytesDone + second.Reserved;
+      // After the merge the first part covers both ranges. A finished second part makes the
+      // whole span received; an unfinished one adds its progress to the span before it.
+      first.Reserved = second.IsFinished() ? second.Size - first.BytesDone + 1L : second.BytesDone - first.BytesDone + second.Reserved;
+      first.Size = second.Size;
       if (first.Info != null && second.Info != null)
       {
         first.Info.totalBytesWritten += second.Info.totalBytesWritten;
@@ -357,6 +358,20 @@ namespace App.Ui
     
     protected void RunThread()
     {
+      try
+      {
+        this.RunWorkers();
+      }
+      catch (Exception ex)
+      {
+        this.item.Message = ex.Message;
+        this.finished = true;
+        this.HandleFailure();
+      }
+    }
+    
+    private void RunWorkers()
+    {
       // When the size is unknown it is looked up first. If it is found, the old progress is reset,
       // since it was counted without a known size.
       if (this.item.TotalSize == -1L)
@@ -422,12 +437,12 @@ namespace App.Ui
     
     
     /// <summary>
-    /// Returns false while fewer items are downloading than the configured maximum. Otherwise it
-    /// marks the item Waiting (unless Scheduled) and returns true.
+    /// Returns false while fewer other items are downloading than the configured maximum.
+    /// Otherwise it marks the item Waiting (unless Scheduled) and returns true.
     /// </summary>
     public static bool CanStart(DownloadItem item, MainForm form)
     {
-      if (form.GetNetworkState().CountByState(ItemState.Downloading) < form.GetSessionState().Connections.MaxDownloads)
+      if (form.GetNetworkState().CountByState(ItemState.Downloading) - (item.State == ItemState.Downloading ? 1 : 0) < form.GetSessionState().Connections.MaxDownloads)
       {
         return false;
       }
@@ -852,7 +867,7 @@ namespace App.Ui
       }
       if (session.Completion.RunProgram)
       {
-        FileCommands.RunProgram(session.Completion.ProgramPath, session.Completion.ProgramArguments, this.item.LocalPath);
+        FileCommands.RunCommand(session.Completion.ProgramPath, session.Completion.ProgramArguments, this.item.LocalPath);
       }
       if (session.Completion.HighlightTray)
       {

@@ -120,6 +120,17 @@ namespace App.Ui
             }
 		}
 		
+		// Moving of the form: follows the cursor while the left button is held
+		private void HandleMouseMove (object sender, MouseEventArgs e)
+		{
+			if (leftButtonDown)
+			{
+				Point now = Control.MousePosition;
+				Location = new Point(Location.X + now.X - moveStart.X, Location.Y + now.Y - moveStart.Y);
+				moveStart = now;
+			}
+		}
+
 		// Moving of the form 
 		private void HandleMouseUp (object sender, MouseEventArgs e)
 		{
@@ -150,7 +161,6 @@ namespace App.Ui
 		private void InitializeComponent()
         {
             components = new System.ComponentModel.Container();
-			System.Resources.ResourceManager resources = new System.Resources.ResourceManager(typeof(DropIconForm));
 			imageList = new System.Windows.Forms.ImageList (this.components);
 			
 			// 
@@ -159,7 +169,9 @@ namespace App.Ui
 			imageList.ColorDepth = ColorDepth.Depth32Bit;
 
             imageList.ImageSize = new System.Drawing.Size(48, 48);
-            imageList.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("imageList1.ImageStream")));
+            Bitmap placeholder = new Bitmap(48, 48);
+            using (Graphics g = Graphics.FromImage(placeholder)) g.Clear(Color.SteelBlue);
+            imageList.Images.Add(placeholder);
             imageList.TransparentColor = System.Drawing.Color.Transparent;
 			// 
 			// DropForm
@@ -199,7 +211,7 @@ namespace App.Ui
                     url = lines[0];
                     title = lines[1];
 				}
-                else
+                else if (e.Data.GetDataPresent("FileGroupDescriptorW"))
 				{
                     // IE: the title comes from the dragged link file
 					Stream stream = (Stream) e.Data.GetData ("FileGroupDescriptorW");
@@ -271,5 +283,10 @@ namespace App.Ui
 			dragOver = false;
 			this.Refresh ();
         }
+
+		internal static void SetFlatStyle(ButtonBase button, FlatStyle style, int key1, int key2)
+		{
+			button.FlatStyle = style;
+		}
     }
 }

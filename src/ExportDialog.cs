@@ -631,7 +631,7 @@ namespace App.Ui
 
 		private void OnOpenFolderClick(object sender,System.EventArgs e)
 		{
-			FileCommands.OpenFolder(this,item.FilePath);
+			FileCommands.OpenContainingFolder(this,item.FilePath);
 		}
 
 		private void OnCancelClick(object sender,System.EventArgs e)

@@ -17,8 +17,8 @@ namespace App.Ui {
             // Routing is by sender identity, so each menu item invokes whatever method sits on its
             // own branch, whatever that method's name; to change which action a menu item
             // performs, change the pairing here rather than renaming methods.
-            if (sender == mainForm.ResumeMenuItem) RemoveSelected();
-            else if (sender == mainForm.StopMenuItem) CopySelected();
+            if (sender == mainForm.ResumeMenuItem) CopySelected();
+            else if (sender == mainForm.StopMenuItem) RemoveSelected();
             else if (sender == mainForm.StartQueueMenuItem) ShowInfo();
             else if (sender == mainForm.RetryMenuItem) ShowOwnerInfo();
             else if (sender == mainForm.TrayResumeMenuItem) SelectAll();
@@ -340,8 +340,8 @@ namespace App.Ui {
             ListViewColumns.EndUpdate(list, 164, 246);
 
             if (toEnd) {
-                mainForm.GetItemManager().Populate(mainForm.GetNetworkState().ShownItems);
-                mainForm.GetItemManager().GetSummary().Refresh();
+                mainForm.GetItemManager().LoadItems(mainForm.GetNetworkState().ShownItems);
+                mainForm.GetItemManager().GetPresenter().Refresh2();
 
                 // After a move to an end the moved items occupy the first or last count rows; e.g.
                 // with 10 shown and 3 selected moving down, rows 7, 8 and 9 are reselected.

@@ -71,6 +71,28 @@ namespace App.Ui {
 			InitializeValues();
 		}
 
+		public new void Refresh() {
+			ReloadSettings();
+		}
+
+		private void btnBrowseLogFolder_Click(object sender, System.EventArgs e) {
+			FolderBrowserDialog dialog = new FolderBrowserDialog();
+			dialog.SelectedPath = txtLogOutputFolder.Text;
+			if (dialog.ShowDialog(this) == DialogResult.OK)
+				txtLogOutputFolder.Text = dialog.SelectedPath;
+		}
+
+		private void btnBrowseInputURL_Click(object sender, System.EventArgs e) {
+			FolderBrowserDialog dialog = new FolderBrowserDialog();
+			dialog.SelectedPath = textBoxInputURL.Text;
+			if (dialog.ShowDialog(this) == DialogResult.OK)
+				textBoxInputURL.Text = dialog.SelectedPath;
+		}
+
+		internal static System.Collections.IEnumerator EnumerateItems(System.Collections.IEnumerable items, int key1, int key2) {
+			return items.GetEnumerator();
+		}
+
 		public object GetValue() {
             // Both paths are checked before anything is written to cfgInfo, so a failure leaves
             // the config untouched.

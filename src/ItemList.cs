@@ -3,11 +3,13 @@ using System.Runtime.InteropServices;
 using System.Threading;
 using System.Windows.Forms;
 using System.Drawing;
+using Microsoft.Win32;
 
 namespace App.Ui
 {
     public class ItemList
     {
+        private const string CategoriesKey = "Categories";
         protected System.Collections.ArrayList items;
         public System.Collections.ArrayList Items { get { return items; } }
 
@@ -46,9 +48,64 @@ namespace App.Ui
             }
         }
 
+        /// <summary>
+        /// The saved categories, or the five of BuildCatalog when none were ever saved.
+        /// </summary>
         public static ItemList CreateEmpty()
         {
-	        return null;
+            return CreateEmpty(MainForm.AppSettingsKey);
+        }
+
+        public static ItemList CreateEmpty(RegistryKey root)
+        {
+            using (RegistryKey key = root.OpenSubKey(CategoriesKey))
+            {
+                if (key == null)
+                    return BuildCatalog();
+                ItemList list = new ItemList();
+                string[] names = key.GetSubKeyNames();
+                Array.Sort(names);
+                foreach (string name in names)
+                    using (RegistryKey sub = key.OpenSubKey(name))
+                    {
+                        Category category = new Category();
+                        category.Name = (string)sub.GetValue("Name");
+                        category.Extensions = ((string)sub.GetValue("Extensions", "")).Split('\n');
+                        category.Folder = (string)sub.GetValue("Folder");
+                        category.Kind = (ToolBarBehavior.EntryKind)Enum.Parse(typeof(ToolBarBehavior.EntryKind), (string)sub.GetValue("Kind", "Default"));
+                        category.Index = byte.Parse((string)sub.GetValue("Index", "255"));
+                        list.AddEntry(category);
+                    }
+                return list;
+            }
+        }
+
+        /// <summary>
+        /// Saves the categories, replacing the ones saved before.
+        /// </summary>
+        public void Ⴄ()
+        {
+            Save(MainForm.AppSettingsKey);
+        }
+
+        public void Save(RegistryKey root)
+        {
+            lock(items)
+            {
+                root.DeleteSubKeyTree(CategoriesKey, false);
+                using (RegistryKey key = root.CreateSubKey(CategoriesKey))
+                    for (int i = 0; i < items.Count; i++)
+                        using (RegistryKey sub = key.CreateSubKey(i.ToString("D3")))
+                        {
+                            Category category = (Category)items[i];
+                            sub.SetValue("Index", category.Index.ToString());
+                            sub.SetValue("Name", category.Name ?? "");
+                            sub.SetValue("Extensions", string.Join("\n", category.Extensions ?? new string[0]));
+                            sub.SetValue("Folder", category.Folder ?? "");
+                            sub.SetValue("Kind", category.Kind.ToString());
+                        }
+            }
+            root.Flush();
         }
 
         public bool IsValid()
@@ -88,8 +145,17 @@ namespace App.Ui
             return matches;
         }
 
+        /// <summary>
+        /// The first category one of whose patterns matches the name; patterns are lower-cased,
+        /// so the name is too.
+        /// </summary>
         public static Category FindDefinition(string name, ItemList list)
         {
+            if (name == null || list == null)
+                return null;
+            foreach (Category category in list.Items)
+                if (category.Extensions != null && MatchesAnyPattern(name.ToLower(), category))
+                    return category;
             return null;
         }
         

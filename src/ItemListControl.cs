@@ -53,6 +53,7 @@ namespace App.Ui
 			// the first tick already has that state.
 			refreshScheduler = new RefreshScheduler(this, owner.GetNetworkState());
 			refreshScheduler.StartTimer();
+			InitializeComponent();
 			ControlSetup.Initialize(255, 227);
 		}
 		
@@ -85,6 +86,11 @@ namespace App.Ui
 		
 		public void AddItem(DownloadItem item)
 		{
+			ListViewItem row = new ListViewItem(new string[8]);
+			row.Tag = item;
+			FillItemRow(row, item);
+			OnItemCreated(row);
+			listView.Items.Add(row);
 		}
 
 		public void ClearItems()
@@ -141,6 +147,7 @@ namespace App.Ui
 		{
 			// Choosing the current column again flips the direction; a new column keeps the
 			// current direction.
+			SetSorterEnabled(true);
 			sorter.ToggleSortColumn((byte)mode);
 			ListViewColumns.Sort(listView, 188, 237);
 		}
@@ -190,28 +197,152 @@ namespace App.Ui
 			OnRefreshing(true);
 		}
 		
+		/// <summary>
+		/// Rewrites the rows; without force only the rows of running downloads.
+		/// </summary>
 		protected void OnRefreshing(bool force)
 		{
+			foreach (ListViewItem row in listView.Items)
+			{
+				DownloadItem item = (DownloadItem)row.Tag;
+				if (force || (item != null && item.State == DownloadItem.ItemState.Downloading))
+				{
+					FillItemRow(row, item);
+				}
+			}
 		}
 		
+		/// <summary>
+		/// Shows what the owner's list filter selects: the rows are rebuilt when the set (or, while
+		/// unsorted, the order) changed, otherwise only rewritten. The selection is kept.
+		/// </summary>
 		public void ResetList()
 		{
+			ArrayList items = context.GetSettingsStore().GetItems();
+			bool same = items.Count == listView.Items.Count;
+			for (int i = 0; same && i < items.Count; i++)
+			{
+				same = listView.ListViewItemSorter != null ? FindRow((DownloadItem)items[i]) != null : listView.Items[i].Tag == items[i];
+			}
+			if (same)
+			{
+				OnRefreshing(true);
+				return;
+			}
+			DownloadItem[] selected = GetSelectedItems();
+			LoadItems(items);
+			if (selected != null)
+			{
+				foreach (DownloadItem item in selected)
+				{
+					ListViewItem row = FindRow(item);
+					if (row != null)
+					{
+						row.Selected = true;
+					}
+				}
+			}
 		}
 		
+		/// <summary>
+		/// Gives the new row the file type's small icon, or a blank one.
+		/// </summary>
 		protected void OnItemCreated(ListViewItem row)
 		{
+			Image icon;
+			try
+			{
+				icon = ShellIcons.GetFileIconBitmap(((DownloadItem)row.Tag).FileName, true);
+			}
+			catch (Exception)
+			{
+				icon = new Bitmap(16, 16);
+			}
+			listView.SmallImageList.Images.Add(icon);
+			row.ImageIndex = listView.SmallImageList.Images.Count - 1;
+		}
+		
+		private ListViewItem FindRow(DownloadItem item)
+		{
+			foreach (ListViewItem row in listView.Items)
+			{
+				if (row.Tag == item)
+				{
+					return row;
+				}
+			}
+			return null;
 		}
 		
 		public void RemoveItem(DownloadItem item)
 		{
+			ListViewItem row = FindRow(item);
+			if (row != null)
+			{
+				row.Remove();
+			}
 		}
 		
 		public void SelectItem(DownloadItem item)
 		{
+			ListViewItem row = FindRow(item);
+			if (row != null)
+			{
+				listView.SelectedItems.Clear();
+				row.Selected = true;
+				row.EnsureVisible();
+			}
 		}
 		
 		public void UpdateItem(DownloadItem item)
 		{
+			if (InvokeRequired)
+			{
+				BeginInvoke(new MethodInvoker(delegate { UpdateItem(item); }));
+				return;
+			}
+			FillItemRow(FindRow(item), item);
+		}
+
+		/// <summary>
+		/// The list view with its eight columns, row icons, sorter and the context menu of the item
+		/// commands, routed by ContextMenuHandler.
+		/// </summary>
+		private void InitializeComponent()
+		{
+			components = new System.ComponentModel.Container();
+			listView = new ListView();
+			sorter = new ListItemSorter();
+			listView.Dock = DockStyle.Fill;
+			listView.View = View.Details;
+			listView.FullRowSelect = true;
+			listView.HideSelection = false;
+			foreach (string name in new string[] { "Name", "Size", "State", "Progress", "Time left", "Speed", "Added", "Address" })
+			{
+				listView.Columns.Add(name, 100, HorizontalAlignment.Left);
+			}
+			listView.SmallImageList = new ImageList(components);
+			listView.SmallImageList.ColorDepth = ColorDepth.Depth32Bit;
+			listView.SmallImageList.ImageSize = new Size(16, 16);
+			ContextMenuHandler handler = new ContextMenuHandler(context, this);
+			MenuCut = new MenuItem("&Resume", handler.OnEvent);
+			MenuCopy = new MenuItem("&Pause", handler.OnEvent);
+			MenuPaste = new MenuItem("&Open file", handler.OnEvent);
+			MenuDelete = new MenuItem("Open &folder", handler.OnEvent);
+			MenuExport = new MenuItem("Move to &top", handler.OnEvent);
+			MenuSave = new MenuItem("Move to &bottom", handler.OnEvent);
+			MenuRename = new MenuItem("Re&move...", handler.OnEvent);
+			MenuSelectAll = new MenuItem("Re&start from zero", handler.OnEvent);
+			MenuProperties = new MenuItem("Run e&xternal tool", handler.OnEvent);
+			MenuRefresh = new MenuItem("&Hide", handler.OnEvent);
+			MenuOpen = new MenuItem("Propert&ies...", handler.OnEvent);
+			listView.ContextMenu = new ContextMenu(new MenuItem[] { MenuCut, MenuCopy, MenuPaste, MenuDelete, MenuExport, MenuSave, MenuRename, MenuSelectAll, MenuProperties, MenuRefresh, MenuOpen });
+			listView.ContextMenu.Popup += handler.OnEvent;
+			listView.DoubleClick += handler.OnEvent;
+			listView.SelectedIndexChanged += delegate { context.RefreshMenus(); };
+			// A column click sorts by that column through the sort menu, so the menu's check follows.
+			listView.ColumnClick += delegate(object sender, ColumnClickEventArgs e) { context.SlotMenuItems.MenuItems[e.Column].PerformClick(); };
+			Controls.Add(listView);
 		}
 		
 		protected void FillItemRow(ListViewItem row, DownloadItem item)
@@ -315,8 +446,6 @@ namespace App.Ui
 					return SortColumn2.Modified;
 				case DownloadItem.ItemState.Downloading:
 					return SortColumn2.Text;
-				case DownloadItem.ItemState.Queued:
-					return SortColumn2.Default;
 				case DownloadItem.ItemState.Stopped:
 					if (!item.IsFailed)
 					{
@@ -325,8 +454,6 @@ namespace App.Ui
 					return SortColumn2.Size;
 				case DownloadItem.ItemState.Waiting:
 					return SortColumn2.Kind;
-				case DownloadItem.ItemState.Connecting:
-					return SortColumn2.Path;
 				}
 			}
 			

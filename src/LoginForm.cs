@@ -287,6 +287,14 @@ namespace App.Ui
 		}
 		#endregion
 
+		private void OnProxyButtonClick(object sender, System.EventArgs e)
+		{
+			FolderBrowserDialog dialog = new FolderBrowserDialog();
+			dialog.SelectedPath = txtProxyAddress.Text;
+			if (dialog.ShowDialog(this) == DialogResult.OK)
+				txtProxyAddress.Text = dialog.SelectedPath;
+		}
+
 		private void OnProxyModeChanged(object sender, System.EventArgs e)
 		{
 			this.txtProxyAddress.Enabled=!this.rbNoProxy.Checked;
@@ -328,6 +336,11 @@ namespace App.Ui
 		{
 			Close();
 			this.DialogResult=DialogResult.Cancel;
+		}
+
+		internal static void SetToolBarDropDownArrows(ToolBar toolBar, bool value, int key1, int key2)
+		{
+			toolBar.DropDownArrows = value;
 		}
 	}
 }

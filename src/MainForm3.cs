@@ -28,7 +28,7 @@ public class MainForm3 : IEventListener
         {
             this.EditSettings(); return;
         }
-        else if ( sender == ( object )application.HelpMenuItem )
+        else if ( sender == ( object )application.AddListMenuItem )
         {
             this.ShowFileListWindow(); return;
         }
@@ -247,7 +247,7 @@ public class MainForm3 : IEventListener
         settings.Ⴄ = application.WindowState;
         settings.fx = application.IsOptionEnabled();
         settings.Ⴍ = application.IsOptionOn();
-        settings.gb = application.GetItemManager().Ⴄ();
+        settings.gb = application.GetItemManager().GetImageIndices();
         settings.fy = application.GetSelectedSlot();
         // The drop window's position and visibility are stored only if the window was ever
         // created.

@@ -51,7 +51,7 @@ namespace App.Ui
 			AppStrings.SetMenuItemChecked((MenuItem)selected, true, 834, 803);
 
 			// Runs after the checks are updated, so the slot read back reflects the new selection.
-			this.MainForm.GetItemManager().SelectSlot(this.MainForm.GetSelectedSlot());
+			this.MainForm.GetItemManager().SetViewMode(this.MainForm.GetSelectedSlot());
 		}
 
 		/// <summary>

@@ -37,10 +37,10 @@ namespace App.Ui
             CollectionTools.SetEnabled(this.mainForm.RetryMenuItem, true, 452, 390);
             CollectionTools.SetEnabled(this.mainForm.CopyUrlMenuItem, true, 987, 921);
             CollectionTools.SetEnabled(this.mainForm.SelectAllMenuItem, true, 652, 718);
-            // The Properties text is set from the selected item's title before its enabled state
-            // is decided by the switch below.
+            // The Properties text is set from the selected item's title; it is on only for the
+            // states whose Hidden flag FileCommands.ToggleHidden flips (Completed, Stopped).
             AppStrings.ApplyMenuText(this.mainForm.PropertiesMenuItem, current.Title, 178, 211);
-            CollectionTools.SetEnabled(this.mainForm.PropertiesMenuItem, false, 335, 269);
+            CollectionTools.SetEnabled(this.mainForm.PropertiesMenuItem, current.State == DownloadItem.ItemState.Completed || current.State == DownloadItem.ItemState.Stopped, 335, 269);
             // The tray Resume and Pause items are only turned on when the settings store has the
             // tray enabled, whatever the item's state.
             if (this.mainForm.GetSettingsStore().IsTrayEnabled())
@@ -68,6 +68,11 @@ namespace App.Ui
                     CollectionTools.SetEnabled(this.mainForm.CopyUrlMenuItem, false, 437, 503);
                     break;
 
+                // A paused download can be resumed.
+                case DownloadItem.ItemState.Paused:
+                    CollectionTools.SetEnabled(this.mainForm.ResumeMenuItem, true, 24, 90);
+                    break;
+
                 case DownloadItem.ItemState.Cancelled:
                     this.mainForm.CopyUrlMenuItem.Enabled = false;
                     break;
@@ -75,12 +80,10 @@ namespace App.Ui
                 case DownloadItem.ItemState.Downloading:
                     this.mainForm.OpenFolderMenuItem.Enabled = true;
                     this.mainForm.StopMenuItem.Enabled = true;
-                    this.mainForm.PropertiesMenuItem.Enabled = true;
                     break;
 
                 case DownloadItem.ItemState.Converting:
                     this.mainForm.OpenFolderMenuItem.Enabled = true;
-                    this.mainForm.PropertiesMenuItem.Enabled = true;
                     this.mainForm.StopMenuItem.Enabled = true;
                     break;
 
@@ -95,12 +98,12 @@ namespace App.Ui
             System.Boolean hasActive;
             System.Boolean hasSaved;
             System.Boolean hasMarked;
-            // The third top-level menu's submenu is reset the same way. Log, About, Update Check
-            // and Preferences are then always turned back on.
+            // The third top-level menu's submenu is reset the same way. Log, the options page,
+            // Update Check and Preferences are then always turned back on.
             foreach (MenuItem item in TextFormatter.GetMenuItems(TextFormatter.GetMenuItems(this.mainForm.GetMainMenu(), 216, 198)[2], 222, 192))
                 CollectionTools.SetEnabled(item, false, 47, 109);
             CollectionTools.SetEnabled(this.mainForm.LogMenuItem, true, 704, 642);
-            CollectionTools.SetEnabled(this.mainForm.AboutMenuItem, true, 81, 19);
+            CollectionTools.SetEnabled(this.mainForm.OptionsPageMenuItem, true, 81, 19);
             CollectionTools.SetEnabled(this.mainForm.UpdateCheckMenuItem, true, 8, 74);
             CollectionTools.SetEnabled(this.mainForm.PreferencesMenuItem, true, 601, 539);
             WindowManager manager = this.mainForm.GetNetworkState();

@@ -47,19 +47,19 @@ namespace App.Ui {
         }
 
         public void ShowFolderBrowser() {
-            FileCommands.OpenFolder(view.Handle, item.FilePath);
+            FileCommands.OpenContainingFolder(view, item.FilePath);
         }
 
         public void ApplyModel() {
             // Paused or stopped items are resumed, completed ones go to the exit prompt, and
             // anything else is paused.
             if (item.State == DownloadItem.ItemState.Paused || item.State == DownloadItem.ItemState.Stopped) {
-                FileCommands.ProcessItem(item, form);
+                FileCommands.StartItemDownload(item, form);
                 view.statusUpdater.Start();
             } else if (item.State == DownloadItem.ItemState.Completed) {
                 ConfirmExit();
             } else {
-                FileCommands.PauseItem(item, form);
+                FileCommands.ProcessItem(item, form);
             }
             // Runs after every branch, including after an exit was confirmed.
             form.OnItemRemoved(item);
@@ -88,8 +88,12 @@ namespace App.Ui {
                 item.Cancelled = true;
                 current.Downloader.Stop();
             }
-            Application.Exit();
+            view.CloseView();
             return true;
+        }
+
+        internal static void CloseStream(System.IO.Stream stream, int key1, int key2) {
+            stream.Close();
         }
     }
 }

@@ -11,5 +11,15 @@ namespace App.Ui
 			Application.EnableVisualStyles();
 			Application.Run(new MainForm());
 		}
+
+		internal static System.Drawing.Bitmap ConvertIconToBitmap(System.Drawing.Icon icon, int key1, int key2)
+		{
+			return icon.ToBitmap();
+		}
+
+		internal static void SetShowToolTips(ToolBar toolBar, bool value, int key1, int key2)
+		{
+			toolBar.ShowToolTips = value;
+		}
 	}
 }

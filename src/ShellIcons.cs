@@ -117,6 +117,17 @@ namespace App.Ui
             }
         }
         /// <summary>
+        /// The SHGFI_ values of the calls above.
+        /// </summary>
+        [System.Flags]
+        private enum ShellIconFlags : uint
+        {
+            SmallIcon = 0x1,
+            UseFileAttributes = 0x10,
+            Icon = 0x100,
+            TypeName = 0x400
+        }
+        /// <summary>
         /// The field order and fixed string lengths must match the shell's file-info layout, or the
         /// size passed in and the returned fields will be misread.
         /// </summary>

@@ -46,7 +46,7 @@ namespace App.Ui
 			}
 		}
 		protected void DownloadUpdate() {
-			string url = UpdateUrl + "soft=" + baseUrl + "&un=" + productName + "&ver=" + version;
+			string url = UpdateUrl + "soft=" + Uri.EscapeDataString(baseUrl) + "&un=" + Uri.EscapeDataString(productName) + "&ver=" + Uri.EscapeDataString(version);
 			try {
 				WebClient client = new WebClient();
 				byte[] data = client.DownloadData(url);
@@ -106,14 +106,19 @@ namespace App.Ui
 			Process.Start(xml.Slug);
 		}
 		public void ShowUpdatePrompt(PageRecord xml) {
-			MessageBox.Show(owner, "Your Application has the latest Version", xml.Path + " - " + version + " " + productName, MessageBoxButtons.OK, MessageBoxIcon.Information);
+			MessageBox.Show(owner, "Your Application has the latest Version", (xml == null ? "" : xml.Path + " - ") + version + " " + productName, MessageBoxButtons.OK, MessageBoxIcon.Information);
 		}
 		public void ShowError(string xxx) {
 			MessageBox.Show(owner, "Error: Sorry, Cannot connect to Update Server :( Please try later. \n Error:\n" + xxx, "Update Error", MessageBoxButtons.OK, MessageBoxIcon.Information);
 		}
 
+		internal static void ActivateForm(Form form, int key1, int key2) {
+			form.Activate();
+		}
+
 		public enum DialogIcon : byte {
 			Default = 0,
+			Information = Default,
 		}
 	}
 }

@@ -157,6 +157,21 @@ public class WindowManager
 		return items;
 	}
 //-----------------------------------------------------------
+	public System.Collections.ArrayList GetStartableItems()
+	{
+		System.Collections.ArrayList items = this.GetItemsByState(DownloadItem.ItemState.Stopped);
+		items.AddRange(this.GetItemsByState(DownloadItem.ItemState.Paused));
+		items.AddRange(this.GetItemsByState(DownloadItem.ItemState.Failed));
+		return items;
+	}
+//-----------------------------------------------------------
+	public System.Collections.ArrayList GetStoppableItems()
+	{
+		System.Collections.ArrayList items = this.GetItemsByState(DownloadItem.ItemState.Downloading);
+		items.AddRange(this.GetItemsByState(DownloadItem.ItemState.Waiting));
+		return items;
+	}
+//-----------------------------------------------------------
 	public System.Collections.ArrayList GetCombinedItems()
 	{
 		System.Collections.ArrayList result;

@@ -34,9 +34,9 @@ namespace App.Ui
 
 		public bool IsFinished()
 		{
-			// Finished once done plus reserved bytes reach the size. Example: Size 1000, BytesDone
-			// 700, Reserved 300 gives 0, so finished; a zero Size always counts as finished.
-			return Size - BytesDone - Reserved <= 0L;
+			// Finished once the received bytes (Reserved) pass the last byte (Size, inclusive) of
+			// the part starting at BytesDone. An unknown size (-1) always counts as finished.
+			return Size - BytesDone - Reserved < 0L;
 		}
 
 		internal static void SetReadOnly(TextBoxBase textBox, bool value, int key1, int key2)
@@ -99,7 +99,7 @@ namespace App.Ui
 				RemoveAll(false);
 				return;
 			}
-			if (sender == mainForm.AboutMenuItem)
+			if (sender == mainForm.OptionsPageMenuItem)
 			{
 				OpenDetailsView();
 				return;
@@ -158,9 +158,9 @@ namespace App.Ui
 
 		public bool RemoveCompleted()
 		{
-			ArrayList items = mainForm.GetNetworkState().GetItems(DownloadItem.ItemState.Downloading);
+			ArrayList items = mainForm.GetNetworkState().GetItemsByState(DownloadItem.ItemState.Downloading);
 			bool result = TryRemoveItems(items);
-			items = mainForm.GetNetworkState().GetItems(DownloadItem.ItemState.Connecting);
+			items = mainForm.GetNetworkState().GetItemsByState(DownloadItem.ItemState.Connecting);
 			// This second call overwrites the first result, so the return value reflects only the
 			// Connecting items; a failure among Downloading items is not reported.
 			result = TryRemoveItems(items);
@@ -183,7 +183,7 @@ namespace App.Ui
 				while (enumerator.MoveNext())
 				{
 					DownloadItem item = (DownloadItem)enumerator.Current;
-					FileCommands.ResumeItem(item, mainForm);
+					FileCommands.StartItemDownload(item, mainForm);
 				}
 			}
 			finally
@@ -199,7 +199,7 @@ namespace App.Ui
 
 		public void ClearFinished()
 		{
-			ArrayList items = mainForm.GetNetworkState().GetItems(DownloadItem.ItemState.Stopped);
+			ArrayList items = mainForm.GetNetworkState().GetItemsByState(DownloadItem.ItemState.Stopped);
 			ArrayList pending = new ArrayList();
 			IEnumerator enumerator = FolderPathControl.EnumerateItems(items, 337, 296);
 			try
@@ -237,7 +237,7 @@ namespace App.Ui
 					return;
 				}
 			}
-			ArrayList items = mainForm.GetNetworkState().GetItems(DownloadItem.ItemState.Completed);
+			ArrayList items = mainForm.GetNetworkState().GetItemsByState(DownloadItem.ItemState.Completed);
 			IEnumerator enumerator = FolderPathControl.EnumerateItems(items, 168, 209);
 			try
 			{
@@ -255,7 +255,7 @@ namespace App.Ui
 					disposable.Dispose();
 				}
 			}
-			mainForm.GetNetworkState().RemoveItems(DownloadItem.ItemState.Completed);
+			mainForm.GetNetworkState().RemoveAllOfState(DownloadItem.ItemState.Completed);
 			mainForm.RefreshCounters();
 		}
 

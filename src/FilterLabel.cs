@@ -1,0 +1,11 @@
+using System;
+
+namespace App.Ui
+{
+	/// <summary>
+	/// Event data of ProgressEventHandler.
+	/// </summary>
+	public class FilterLabel : EventArgs
+	{
+	}
+}

@@ -1,0 +1,843 @@
+using System;
+using System.Collections;
+using System.Diagnostics;
+using System.Drawing;
+using System.IO;
+using System.Windows.Forms;
+using Microsoft.Win32;
+
+namespace App.Ui
+{
+	/// <summary>
+	/// The main window: builds the menus and hooks them to the listeners that route them, the
+	/// toolbar, the category tree, the download list, the status bar, the tray icon and the drop
+	/// window, and holds the session, downloads, categories and window settings.
+	/// </summary>
+	public class MainForm : Form
+	{
+		/// <summary>
+		/// Sort slots, one per list column in FillItemRow's order.
+		/// </summary>
+		public enum MenuSlot : byte
+		{
+			Name,
+			Size,
+			State,
+			Progress,
+			TimeLeft,
+			Speed,
+			Added,
+			Address
+		}
+
+		public enum PlatformKind
+		{
+			Unspecified = 0,
+			Registered,
+			Restricted,
+			Website,
+			Product
+		}
+
+		public delegate void ItemVisitor(object kind, DownloadItem item, MainForm form);
+
+		private const string SettingsPath = "Software\\AppUi";
+
+		private const string EditionValue = "Edition";
+
+		public static readonly Icon AppIcon = CreateBlankIcon(Color.SteelBlue);
+
+		private static readonly Icon HighlightIcon = CreateBlankIcon(Color.Orange);
+
+		public static CookieBundle CookieJar = new CookieBundle();
+
+		private static RegistryKey settingsKey;
+
+		private static PlatformKind platformKind;
+
+		private static MainForm instance;
+
+		// File menu (MainForm3)
+		public MenuItem OptionsMenuItem;
+		public MenuItem AddListMenuItem;
+		public MenuItem ShowWindowMenuItem;
+		public MenuItem ClearHistoryMenuItem;
+		public MenuItem ExitMenuItem;
+		public MenuItem HideWindowMenuItem;
+		// Download menu: the eleven item commands (FileCommands)
+		public MenuItem ResumeMenuItem;
+		public MenuItem StopMenuItem;
+		public MenuItem StartQueueMenuItem;
+		public MenuItem RetryMenuItem;
+		public MenuItem TrayResumeMenuItem;
+		public MenuItem TrayPauseMenuItem;
+		public MenuItem CopyUrlMenuItem;
+		public MenuItem OpenFolderMenuItem;
+		public MenuItem DeleteMenuItem;
+		public MenuItem PropertiesMenuItem;
+		public MenuItem SelectAllMenuItem;
+		// Queue menu: the seven all-downloads commands (DownloadMenuController)
+		public MenuItem RefreshMenuItem;
+		public MenuItem ImportMenuItem;
+		public MenuItem ExportMenuItem;
+		public MenuItem UpdateCheckMenuItem;
+		public MenuItem PreferencesMenuItem;
+		public MenuItem OptionsPageMenuItem;
+		public MenuItem LogMenuItem;
+		// View menu (MenuController)
+		public MenuItem AutoStartOptionItem;
+		public MenuItem MinimizeToTrayOptionItem;
+		public MenuItem SlotMenuItems;
+		// Help menu (FormActions)
+		public MenuItem HelpMenuItem;
+		public MenuItem HomePageMenuItem;
+		public MenuItem VersionPageMenuItem;
+		public MenuItem UpdateMenuItem;
+		public MenuItem PurchaseMenuItem;
+		public MenuItem DebugMenuItem;
+		public MenuItem AboutMenuItem;
+
+		public ContextMenu TrayMenu;
+		public NotifyIcon TrayIcon;
+		public ImageList StatusImages;
+		public TreeView SettingsView;
+		public DropIconForm DownloadHost;
+		public FileCommands NetworkClient;
+		public ProgressMonitor ProgressTracker;
+		public SessionShutdown ShutdownService;
+
+		private MainMenu mainMenu;
+		private MainForm3 mainActions;
+		private DownloadMenuController downloadMenu;
+		private MenuController viewMenu;
+		private FormActions helpMenu;
+		private MenuStateController menuState;
+		private ModeToolBar toolBar;
+		private MenuItem[] toolBarItems;
+		private StatusBar statusBar;
+		private ItemListControl itemList;
+		private MenuItem trayDropItem;
+		private Timer refreshTimer;
+		private ConnectionContext session;
+		private WindowManager downloads;
+		private ItemList categories;
+		private ImageListSetup windowSettings;
+		private ListFilter filter;
+
+		public MainForm()
+		{
+			instance = this;
+			platformKind = (PlatformKind)(int)AppSettingsKey.GetValue(EditionValue, 0);
+			session = ConnectionContext.Load();
+			categories = ItemList.CreateEmpty();
+			downloads = new WindowManager();
+			DownloadItem.LoadAll(downloads);
+			windowSettings = ImageListSetup.Load();
+			filter = new ListFilter(this);
+			Text = AppVersion;
+			Icon = AppIcon;
+			BuildMenus();
+			BuildWindow();
+			ProgressTracker = new ProgressMonitor(this);
+			ShutdownService = new SessionShutdown(this, mainActions);
+			ApplyWindowSettings();
+			refreshTimer = new Timer();
+			refreshTimer.Interval = 1000;
+			refreshTimer.Tick += new EventHandler(OnRefreshTick);
+			refreshTimer.Start();
+		}
+
+		public string AppVersion
+		{
+			get { return "App.Ui " + Application.ProductVersion; }
+		}
+
+		public PlatformKind CurrentState
+		{
+			get { return platformKind; }
+		}
+
+		public static RegistryKey AppSettingsKey
+		{
+			get
+			{
+				lock (typeof(MainForm))
+				{
+					if (settingsKey == null)
+					{
+						settingsKey = Registry.CurrentUser.CreateSubKey(SettingsPath);
+					}
+					return settingsKey;
+				}
+			}
+		}
+
+		public static void CloseRegistry()
+		{
+			lock (typeof(MainForm))
+			{
+				if (settingsKey != null)
+				{
+					settingsKey.Close();
+					settingsKey = null;
+				}
+			}
+		}
+
+		/// <summary>
+		/// Registration answer: keeps the edition it reports and stores it for the next start.
+		/// </summary>
+		public static void ApplyConfig(ႷႳ result)
+		{
+			platformKind = result.State;
+			AppSettingsKey.SetValue(EditionValue, (int)platformKind);
+		}
+
+		public static string DescribeKind(PlatformKind kind)
+		{
+			return kind.ToString();
+		}
+
+		/// <summary>
+		/// The program to start with the system.
+		/// </summary>
+		public static string GetInstallPath()
+		{
+			return Application.ExecutablePath;
+		}
+
+		/// <summary>
+		/// The folder the program runs from, with a trailing separator.
+		/// </summary>
+		public static string ReadInstallPath()
+		{
+			return AppDomain.CurrentDomain.BaseDirectory;
+		}
+
+		public static void RunProcess(string directory, string fileName, string arguments, bool waitForExit, out int exitCode)
+		{
+			exitCode = 0;
+			ProcessStartInfo info = new ProcessStartInfo(directory.Length > 0 ? Path.Combine(directory, fileName) : fileName, arguments);
+			info.WorkingDirectory = directory;
+			Process process = Process.Start(info);
+			if (waitForExit && process != null)
+			{
+				process.WaitForExit();
+				exitCode = process.ExitCode;
+			}
+		}
+
+		public static void OnItemUpdated(DownloadItem item)
+		{
+			if (instance != null)
+			{
+				instance.itemList.UpdateItem(item);
+			}
+		}
+
+		public ConnectionContext GetSessionState() { return session; }
+
+		public WindowManager GetNetworkState() { return downloads; }
+
+		public ItemListControl GetItemManager() { return itemList; }
+
+		public ItemList GetStorageInfo() { return categories; }
+
+		public ImageListSetup GetQueueManager() { return windowSettings; }
+
+		public ListFilter GetSettingsStore() { return filter; }
+
+		public Menu GetMainMenu() { return mainMenu; }
+
+		public Control GetContentPanel() { return statusBar; }
+
+		public DownloadItem GetCurrentItem() { return itemList.GetSelectedItem(); }
+
+		public DownloadItem[] GetAllItems() { return itemList.GetSelectedItems(); }
+
+		public bool IsOptionEnabled() { return AutoStartOptionItem.Checked; }
+
+		public bool IsOptionOn() { return MinimizeToTrayOptionItem.Checked; }
+
+		/// <summary>
+		/// True on a first start, when no window settings were saved yet.
+		/// </summary>
+		public bool IsQueueEmpty() { return !windowSettings.Loaded; }
+
+		public MenuSlot GetSelectedSlot()
+		{
+			foreach (MenuItem item in SlotMenuItems.MenuItems)
+			{
+				if (item.Checked)
+				{
+					return (MenuSlot)item.Index;
+				}
+			}
+			return MenuSlot.Name;
+		}
+
+		/// <summary>
+		/// Opens the add-download window for the item; it shows itself once the address is probed.
+		/// </summary>
+		public void StartItem(DownloadItem item)
+		{
+			new ConnectionForm(this, item, new ConnectionForm.ProxySettings());
+		}
+
+		/// <summary>
+		/// One item changed state: the list and counters follow.
+		/// </summary>
+		public void OnItemRemoved(DownloadItem item)
+		{
+			RefreshCounters();
+		}
+
+		public void OnItemCompleted(DownloadItem item)
+		{
+			RefreshCounters();
+		}
+
+		/// <summary>
+		/// Pauses and starts again the running downloads (the options window asks for it when the
+		/// download folder moves to another drive).
+		/// </summary>
+		public void Restart()
+		{
+			foreach (DownloadItem item in downloads.GetItemsByState(ItemState.Downloading))
+			{
+				FileCommands.ProcessItem(item, this);
+				FileCommands.StartItemDownload(item, this);
+			}
+			RefreshCounters();
+		}
+
+		/// <summary>
+		/// Shows the filtered downloads, updates the tree counts and the status bar and the enabled
+		/// menu items. Safe to call from any thread.
+		/// </summary>
+		public void RefreshCounters()
+		{
+			if (InvokeRequired)
+			{
+				if (IsHandleCreated)
+				{
+					BeginInvoke(new MethodInvoker(RefreshCounters));
+				}
+				return;
+			}
+			itemList.ResetList();
+			statusBar.Text = string.Format("{0} downloads, {1} running, {2} waiting, {3} completed, {4} hidden",
+				downloads.ShownItems.Count, downloads.CountByState(ItemState.Downloading), downloads.CountByState(ItemState.Waiting),
+				downloads.CountByState(ItemState.Completed), downloads.HiddenItems.Count);
+			RefreshMenus();
+		}
+
+		internal void RefreshMenus()
+		{
+			menuState.Refresh2();
+			DownloadItem current = GetCurrentItem();
+			PropertiesMenuItem.Checked = current != null && current.Hidden;
+			for (int i = 0; i < toolBarItems.Length; i++)
+			{
+				if (toolBarItems[i] != null && toolBar.Buttons[i].Enabled != toolBarItems[i].Enabled)
+				{
+					toolBar.Buttons[i].Enabled = toolBarItems[i].Enabled;
+					toolBar.Invalidate();
+				}
+			}
+		}
+
+		private void OnRefreshTick(object sender, EventArgs e)
+		{
+			itemList.GetPresenter().Refresh2();
+			RefreshMenus();
+		}
+
+		private MenuItem AddItem(Menu menu, string text, IEventListener listener)
+		{
+			MenuItem item = new MenuItem(text, new EventHandler(listener.OnEvent));
+			menu.MenuItems.Add(item);
+			return item;
+		}
+
+		private static MenuItem Relay(string text, MenuItem target)
+		{
+			return new MenuItem(text, delegate { target.PerformClick(); });
+		}
+
+		private void BuildMenus()
+		{
+			mainActions = new MainForm3(this);
+			downloadMenu = new DownloadMenuController(this);
+			NetworkClient = new FileCommands(this);
+			viewMenu = new MenuController(this);
+			helpMenu = new FormActions(this);
+			menuState = new MenuStateController(this);
+			mainMenu = new MainMenu();
+
+			MenuItem file = mainMenu.MenuItems.Add("&File");
+			OptionsMenuItem = AddItem(file, "&Add URL...", mainActions);
+			AddListMenuItem = AddItem(file, "Add &several URLs...", mainActions);
+			ShowWindowMenuItem = AddItem(file, "&Import URL list...", mainActions);
+			ClearHistoryMenuItem = AddItem(file, "&Export URL list...", mainActions);
+			file.MenuItems.Add("-");
+			ExitMenuItem = AddItem(file, "&Drop window", mainActions);
+			file.MenuItems.Add("-");
+			HideWindowMenuItem = AddItem(file, "E&xit", mainActions);
+
+			MenuItem download = mainMenu.MenuItems.Add("&Download");
+			ResumeMenuItem = AddItem(download, "&Resume", NetworkClient);
+			StopMenuItem = AddItem(download, "&Pause", NetworkClient);
+			StartQueueMenuItem = AddItem(download, "&Open file", NetworkClient);
+			RetryMenuItem = AddItem(download, "Open &folder", NetworkClient);
+			TrayResumeMenuItem = AddItem(download, "Move to &top", NetworkClient);
+			TrayPauseMenuItem = AddItem(download, "Move to &bottom", NetworkClient);
+			CopyUrlMenuItem = AddItem(download, "Re&move...", NetworkClient);
+			OpenFolderMenuItem = AddItem(download, "Re&start from zero", NetworkClient);
+			DeleteMenuItem = AddItem(download, "Run e&xternal tool", NetworkClient);
+			PropertiesMenuItem = AddItem(download, "&Hide", NetworkClient);
+			SelectAllMenuItem = AddItem(download, "Propert&ies...", NetworkClient);
+
+			MenuItem queue = mainMenu.MenuItems.Add("&Queue");
+			RefreshMenuItem = AddItem(queue, "Stop &running", downloadMenu);
+			ImportMenuItem = AddItem(queue, "&Resume stopped", downloadMenu);
+			ExportMenuItem = AddItem(queue, "Remove &completed...", downloadMenu);
+			UpdateCheckMenuItem = AddItem(queue, "&Start all", downloadMenu);
+			PreferencesMenuItem = AddItem(queue, "S&top all", downloadMenu);
+			OptionsPageMenuItem = AddItem(queue, "&Options...", downloadMenu);
+			LogMenuItem = AddItem(queue, "&Log options...", downloadMenu);
+
+			MenuItem view = mainMenu.MenuItems.Add("&View");
+			AutoStartOptionItem = AddItem(view, "&Categories", viewMenu);
+			MinimizeToTrayOptionItem = AddItem(view, "&Status bar", viewMenu);
+			SlotMenuItems = view.MenuItems.Add("Sort &by");
+			foreach (string name in new string[] { "&Name", "&Size", "S&tate", "&Progress", "Time &left", "S&peed", "&Added", "Add&ress" })
+			{
+				AddItem(SlotMenuItems, name, viewMenu).RadioCheck = true;
+			}
+
+			MenuItem help = mainMenu.MenuItems.Add("&Help");
+			HelpMenuItem = AddItem(help, "&Help", helpMenu);
+			HomePageMenuItem = AddItem(help, "Home &page", helpMenu);
+			VersionPageMenuItem = AddItem(help, "&Version page", helpMenu);
+			UpdateMenuItem = AddItem(help, "Check for &updates...", helpMenu);
+			help.MenuItems.Add("-");
+			PurchaseMenuItem = AddItem(help, "P&urchase", helpMenu);
+			DebugMenuItem = AddItem(help, "&Register...", helpMenu);
+			help.MenuItems.Add("-");
+			AboutMenuItem = AddItem(help, "&About...", helpMenu);
+			Menu = mainMenu;
+
+			TrayMenu = new ContextMenu();
+			TrayMenu.MenuItems.Add("&Show window", new EventHandler(OnShowFromTray));
+			TrayMenu.MenuItems.Add(Relay("&Add URL...", OptionsMenuItem));
+			TrayMenu.MenuItems.Add(trayDropItem = Relay("&Drop window", ExitMenuItem));
+			TrayMenu.MenuItems.Add(Relay("&Start all", UpdateCheckMenuItem));
+			TrayMenu.MenuItems.Add(Relay("S&top all", PreferencesMenuItem));
+			TrayMenu.MenuItems.Add("-");
+			TrayMenu.MenuItems.Add(Relay("E&xit", HideWindowMenuItem));
+			TrayMenu.Popup += delegate { trayDropItem.Checked = ExitMenuItem.Checked; };
+		}
+
+		private void BuildWindow()
+		{
+			StatusImages = new ImageList();
+			StatusImages.ColorDepth = ColorDepth.Depth32Bit;
+			StatusImages.ImageSize = new Size(32, 32);
+			for (int i = 0; i < 26; i++)
+			{
+				StatusImages.Images.Add(CreateBlankBitmap(32, i < 13 ? Color.LightSteelBlue : Color.SteelBlue));
+			}
+			toolBar = new ModeToolBar(this);
+			toolBar.Dock = DockStyle.Top;
+			toolBar.ButtonClick += new ToolBarButtonClickEventHandler(OnToolBarClick);
+			// The menu item each button index runs (and takes its enabled state from); null for the
+			// buttons handled in OnToolBarClick.
+			toolBarItems = new MenuItem[] { OptionsMenuItem, AddListMenuItem, null, null, OptionsPageMenuItem, ResumeMenuItem, StopMenuItem, ExitMenuItem, ShowWindowMenuItem, ClearHistoryMenuItem, UpdateMenuItem, null, AboutMenuItem };
+
+			statusBar = new StatusBar();
+			statusBar.Dock = DockStyle.Bottom;
+
+			SettingsView = new TreeView();
+			SettingsView.Dock = DockStyle.Left;
+			SettingsView.Width = 170;
+			SettingsView.HideSelection = false;
+			SettingsView.AfterSelect += new TreeViewEventHandler(OnTreeSelect);
+			SettingsView.DoubleClick += delegate { EditCategory(); };
+			SettingsView.ContextMenu = new ContextMenu(new MenuItem[]
+			{
+				new MenuItem("&Add category...", delegate { AddCategory(); }),
+				new MenuItem("&Edit category...", delegate { EditCategory(); })
+			});
+			Splitter splitter = new Splitter();
+			splitter.Dock = DockStyle.Left;
+
+			itemList = new ItemListControl(this);
+			itemList.Dock = DockStyle.Fill;
+
+			Controls.Add(itemList);
+			Controls.Add(splitter);
+			Controls.Add(SettingsView);
+			Controls.Add(toolBar);
+			Controls.Add(statusBar);
+
+			TrayIcon = new NotifyIcon();
+			TrayIcon.Icon = AppIcon;
+			TrayIcon.Text = "App.Ui";
+			TrayIcon.ContextMenu = TrayMenu;
+			TrayIcon.DoubleClick += new EventHandler(OnShowFromTray);
+			TrayIcon.Visible = true;
+		}
+
+		/// <summary>
+		/// Puts back what MainForm3 saved at the last exit and fills the tree and the list.
+		/// </summary>
+		private void ApplyWindowSettings()
+		{
+			ImageListSetup s = windowSettings;
+			if (s.Loaded)
+			{
+				StartPosition = FormStartPosition.Manual;
+				Location = s.Ⴈ;
+			}
+			Size = s.Ⴓ;
+			WindowState = s.Ⴄ == FormWindowState.Minimized ? FormWindowState.Normal : s.Ⴄ;
+			AutoStartOptionItem.Checked = s.fx;
+			MinimizeToTrayOptionItem.Checked = s.Ⴍ;
+			SettingsView.Visible = s.fx;
+			statusBar.Visible = s.Ⴍ;
+			itemList.ApplyImageIndices(s.gb);
+			SlotMenuItems.MenuItems[(int)s.fy].Checked = true;
+			toolBar.SetLabelsVisible(session.Options.ShowLabels);
+			BuildTree();
+			filter.Ⴍ(s.fz, s.ga < categories.Items.Count ? s.ga : -1);
+			if (s.Ⴐ)
+			{
+				ExitMenuItem.Checked = true;
+				mainActions.SetStatusPanelVisible(false);
+			}
+		}
+
+		private void BuildTree()
+		{
+			ItemList.BeginTreeUpdate(SettingsView, 0, 99);
+			SettingsView.Nodes.Clear();
+			TreeNode queue = SettingsView.Nodes.Add("Downloads");
+			queue.Tag = ToolBarBehavior.FilterMode.Visible;
+			foreach (Category category in categories.Items)
+			{
+				queue.Nodes.Add(category.Name).Tag = ToolBarBehavior.FilterMode.Visible;
+			}
+			SettingsView.Nodes.Add("Hidden").Tag = ToolBarBehavior.FilterMode.Hidden;
+			SettingsView.Nodes.Add("All").Tag = ToolBarBehavior.FilterMode.All;
+			queue.Expand();
+			SettingsView.EndUpdate();
+		}
+
+		/// <summary>
+		/// Marks the tree node that shows the current filter.
+		/// </summary>
+		internal void SelectFilterNode()
+		{
+			foreach (TreeNode node in SettingsView.Nodes)
+			{
+				if ((ToolBarBehavior.FilterMode)node.Tag != filter.ႷႷ())
+				{
+					continue;
+				}
+				TreeNode target = filter.ႷႭ() >= 0 && filter.ႷႭ() < node.Nodes.Count ? node.Nodes[filter.ႷႭ()] : node;
+				if (SettingsView.SelectedNode != target)
+				{
+					SettingsView.SelectedNode = target;
+				}
+				return;
+			}
+		}
+
+		private void OnTreeSelect(object sender, TreeViewEventArgs e)
+		{
+			int index = -1;
+			if (e.Node.Parent != null)
+			{
+				string name = Category.GetNodeText(e.Node, 0, 0);
+				for (int i = 0; i < categories.Items.Count && index < 0; i++)
+				{
+					if (((Category)categories.Items[i]).Name == name)
+					{
+						index = i;
+					}
+				}
+			}
+			ToolBarBehavior.FilterMode mode = (ToolBarBehavior.FilterMode)e.Node.Tag;
+			// The queue node shows the downloads in queue order again, unsorted.
+			if (e.Node.Parent == null && mode == ToolBarBehavior.FilterMode.Visible && e.Action != TreeViewAction.Unknown)
+			{
+				itemList.SetSorterEnabled(false);
+				filter.Ⴍ(mode, index);
+			}
+			else if (mode != filter.ႷႷ() || index != filter.ႷႭ())
+			{
+				filter.Ⴍ(mode, index);
+			}
+		}
+
+		private void AddCategory()
+		{
+			CategoryForm form = new CategoryForm(this);
+			if (form.ShowDialog(this) == DialogResult.OK)
+			{
+				categories.AddEntry(form.ReadCategory());
+				BuildTree();
+				SelectFilterNode();
+			}
+			form.Dispose();
+		}
+
+		private void EditCategory()
+		{
+			TreeNode node = SettingsView.SelectedNode;
+			if (node == null || node.Parent == null || filter.ႷႭ() < 0)
+			{
+				return;
+			}
+			Category category = (Category)categories.Items[filter.ႷႭ()];
+			CategoryForm form = new CategoryForm(category, this);
+			if (form.ShowDialog(this) == DialogResult.OK)
+			{
+				Category edited = form.ReadCategory();
+				category.Name = edited.Name;
+				category.Extensions = edited.Extensions;
+				category.Folder = edited.Folder;
+				node.Text = category.Name;
+				RefreshCounters();
+			}
+			form.Dispose();
+		}
+
+		private void OnToolBarClick(object sender, ToolBarButtonClickEventArgs e)
+		{
+			int index = toolBar.Buttons.IndexOf(e.Button);
+			if (index == 2)
+			{
+				downloadMenu.OnSelectionChanged(sender, e);
+			}
+			else if (index == 3)
+			{
+				downloadMenu.OnDownloadsChanged(sender, e);
+			}
+			else if (e.Button == toolBar.TwelfthButton)
+			{
+				toolBar.SetLabelsVisible(e.Button.Pushed);
+			}
+			else if (toolBarItems[index].Enabled)
+			{
+				toolBarItems[index].PerformClick();
+			}
+		}
+
+		private void OnShowFromTray(object sender, EventArgs e)
+		{
+			Show();
+			if (WindowState == FormWindowState.Minimized)
+			{
+				WindowState = FormWindowState.Normal;
+			}
+			Activate();
+		}
+
+		protected override void OnResize(EventArgs e)
+		{
+			base.OnResize(e);
+			// Minimized, the window leaves the taskbar and lives on in the tray icon.
+			if (WindowState == FormWindowState.Minimized && TrayIcon != null)
+			{
+				Hide();
+			}
+		}
+
+		protected override void OnActivated(EventArgs e)
+		{
+			base.OnActivated(e);
+			if (ProgressTracker != null)
+			{
+				ProgressTracker.Highlight(false);
+			}
+		}
+
+		/// <summary>
+		/// Closing the window runs the same exit sequence as the Exit item; it is refused while a
+		/// download runs.
+		/// </summary>
+		protected override void OnFormClosing(FormClosingEventArgs e)
+		{
+			base.OnFormClosing(e);
+			if (e.CloseReason == CloseReason.UserClosing && !e.Cancel)
+			{
+				e.Cancel = !mainActions.ConfirmExit();
+			}
+		}
+
+		protected override void OnClosed(EventArgs e)
+		{
+			refreshTimer.Stop();
+			TrayIcon.Visible = false;
+			base.OnClosed(e);
+		}
+
+		private static Bitmap CreateBlankBitmap(int size, Color color)
+		{
+			Bitmap bitmap = new Bitmap(size, size);
+			using (Graphics g = Graphics.FromImage(bitmap))
+			{
+				g.Clear(color);
+			}
+			return bitmap;
+		}
+
+		private static Icon CreateBlankIcon(Color color)
+		{
+			return Icon.FromHandle(CreateBlankBitmap(16, color).GetHicon());
+		}
+
+		/// <summary>
+		/// The list filter (GetSettingsStore): which downloads the list shows, chosen in the tree.
+		/// </summary>
+		public class ListFilter
+		{
+			private MainForm form;
+
+			private ToolBarBehavior.FilterMode mode = ToolBarBehavior.FilterMode.Visible;
+
+			private int category = -1;
+
+			public ListFilter(MainForm form)
+			{
+				this.form = form;
+			}
+
+			public void Ⴍ(ToolBarBehavior.FilterMode mode, int category)
+			{
+				this.mode = mode;
+				this.category = category;
+				form.SelectFilterNode();
+				form.RefreshCounters();
+			}
+
+			public ToolBarBehavior.FilterMode ႷႷ() { return mode; }
+
+			public int ႷႭ() { return category; }
+
+			/// <summary>
+			/// Moving items to the top or bottom needs the list to show the plain queue, row for row.
+			/// </summary>
+			public bool IsTrayEnabled()
+			{
+				ListView list = form.itemList.GetListView();
+				return mode == ToolBarBehavior.FilterMode.Visible && category < 0 && list.ListViewItemSorter == null && list.Items.Count == form.downloads.ShownItems.Count;
+			}
+
+			/// <summary>
+			/// The downloads to list. Items with the Hidden flag (FileCommands.ToggleHidden) leave
+			/// the queue view and show under the hidden one.
+			/// </summary>
+			public ArrayList GetItems()
+			{
+				Category selected = category >= 0 ? (Category)form.categories.Items[category] : null;
+				ArrayList items = form.downloads.FilterItems(mode == ToolBarBehavior.FilterMode.Hidden ? ToolBarBehavior.FilterMode.All : mode, selected);
+				if (mode == ToolBarBehavior.FilterMode.All)
+				{
+					return items;
+				}
+				ArrayList result = new ArrayList();
+				foreach (DownloadItem item in items)
+				{
+					if ((mode == ToolBarBehavior.FilterMode.Hidden) == (item.Hidden || item.State == ItemState.Hidden))
+					{
+						result.Add(item);
+					}
+				}
+				return result;
+			}
+
+			/// <summary>
+			/// Stores the view toggles and the filter with the window settings.
+			/// </summary>
+			public void Save()
+			{
+				ImageListSetup s = form.windowSettings;
+				s.fx = form.IsOptionEnabled();
+				s.Ⴍ = form.IsOptionOn();
+				s.fz = mode;
+				s.ga = category;
+				s.Ⴗ();
+			}
+		}
+
+		/// <summary>
+		/// Tells whether a download still runs and highlights the tray icon when one ends.
+		/// </summary>
+		public class ProgressMonitor
+		{
+			private MainForm form;
+
+			public ProgressMonitor(MainForm form)
+			{
+				this.form = form;
+			}
+
+			/// <summary>
+			/// True when no download runs, so the program may exit.
+			/// </summary>
+			public bool Ⴐ()
+			{
+				return form.downloads.CountByState(ItemState.Downloading) == 0;
+			}
+
+			public void Highlight(bool on)
+			{
+				if (form.InvokeRequired)
+				{
+					form.BeginInvoke(new MethodInvoker(delegate { Highlight(on); }));
+					return;
+				}
+				form.TrayIcon.Icon = on && !form.ContainsFocus ? HighlightIcon : AppIcon;
+			}
+		}
+
+		/// <summary>
+		/// Used by the completion power actions: Stop saves everything before the machine goes
+		/// down, Close runs the normal exit.
+		/// </summary>
+		public class SessionShutdown
+		{
+			private MainForm form;
+
+			private MainForm3 actions;
+
+			public SessionShutdown(MainForm form, MainForm3 actions)
+			{
+				this.form = form;
+				this.actions = actions;
+			}
+
+			public void Stop()
+			{
+				if (form.InvokeRequired)
+				{
+					form.Invoke(new MethodInvoker(Stop));
+					return;
+				}
+				actions.CaptureWindowSettings();
+				actions.SaveTextSettings();
+				actions.SaveLayoutState();
+				form.TrayIcon.Visible = false;
+				CloseRegistry();
+			}
+
+			public void Close()
+			{
+				form.BeginInvoke(new MethodInvoker(actions.ExitIfConfirmed));
+			}
+		}
+	}
+}

@@ -1,0 +1,35 @@
+namespace App.Ui
+{
+	public class StringTable
+	{
+		internal static string Decode(int id, int key)
+		{
+			return AppStrings.Placeholder(id, key);
+		}
+
+		internal static string DecodeString(int id, int key)
+		{
+			return AppStrings.Placeholder(id, key);
+		}
+
+		internal static string DecodeText(int id, int key)
+		{
+			return AppStrings.Placeholder(id, key);
+		}
+
+		internal static string GetString(int id, int key)
+		{
+			return AppStrings.Placeholder(id, key);
+		}
+
+		internal static string GetText(int id, int key)
+		{
+			return AppStrings.Placeholder(id, key);
+		}
+
+		internal static string Ⴜ(int id, int key)
+		{
+			return AppStrings.Placeholder(id, key);
+		}
+	}
+}

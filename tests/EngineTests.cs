@@ -1,0 +1,352 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using System.Windows.Forms;
+using App.Ui;
+using Xunit;
+
+namespace App.Ui.Tests
+{
+	/// <summary>
+	/// A file served over HTTP on 127.0.0.1, with or without Range support or a known length, sent
+	/// slowly enough that a download is split into parts while it runs.
+	/// </summary>
+	public sealed class RangeServer : IDisposable
+	{
+		public readonly byte[] Data;
+		public readonly string Url;
+		public bool Ranges = true;
+		public bool Chunked = false;
+		public int SplitRequests;
+		private readonly HttpListener listener = new HttpListener();
+
+		public RangeServer(int size)
+		{
+			Data = new byte[size];
+			new Random(size).NextBytes(Data);
+			Url = "http://127.0.0.1:" + FreePort() + "/";
+			listener.Prefixes.Add(Url);
+			listener.Start();
+			new Thread(Accept) { IsBackground = true }.Start();
+			Url += "file.bin";
+		}
+
+		public static int FreePort()
+		{
+			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+			probe.Stop();
+			return port;
+		}
+
+		private void Accept()
+		{
+			try
+			{
+				while (true)
+				{
+					HttpListenerContext context = listener.GetContext();
+					new Thread(() => Serve(context)) { IsBackground = true }.Start();
+				}
+			}
+			catch (Exception)
+			{
+			}
+		}
+
+		private void Serve(HttpListenerContext context)
+		{
+			try
+			{
+				long start = 0, end = Data.Length - 1;
+				string range = context.Request.Headers["Range"];
+				if (Ranges && range != null)
+				{
+					string[] bounds = range.Substring(6).Split('-');
+					start = long.Parse(bounds[0]);
+					if (bounds[1].Length != 0)
+					{
+						end = Math.Min(end, long.Parse(bounds[1]));
+					}
+					if (start > 0)
+					{
+						Interlocked.Increment(ref SplitRequests);
+					}
+					context.Response.StatusCode = 206;
+					context.Response.AddHeader("Content-Range", "bytes " + start + "-" + end + "/" + Data.Length);
+				}
+				if (Chunked)
+				{
+					context.Response.SendChunked = true;
+				}
+				else
+				{
+					context.Response.ContentLength64 = end - start + 1;
+				}
+				Stream output = context.Response.OutputStream;
+				for (long at = start; at <= end; at += 16384)
+				{
+					output.Write(Data, (int)at, (int)Math.Min(16384, end - at + 1));
+					Thread.Sleep(10);
+				}
+				context.Response.Close();
+			}
+			catch (Exception)
+			{
+			}
+		}
+
+		public void Dispose()
+		{
+			listener.Close();
+		}
+	}
+
+	public class EngineTests
+	{
+		private static MainForm form;
+
+		/// <summary>The main window, running its own message loop on an STA thread.</summary>
+		private static MainForm App()
+		{
+			lock (typeof(EngineTests))
+			{
+				if (form == null)
+				{
+					ManualResetEvent ready = new ManualResetEvent(false);
+					Thread ui = new Thread(() =>
+					{
+						form = new MainForm();
+						form.Load += (s, e) => ready.Set();
+						Application.Run(form);
+					});
+					ui.SetApartmentState(ApartmentState.STA);
+					ui.IsBackground = true;
+					ui.Start();
+					Assert.True(ready.WaitOne(60000));
+					ConnectionContext session = form.GetSessionState();
+					session.Connections.MaxPerDownload = 4;
+					session.Connections.MaxDownloads = 3;
+					session.Notifications.OnSuccess = false;
+					session.Notifications.OnFailure = true;
+				}
+				return form;
+			}
+		}
+
+		private static DownloadItem NewItem(string url)
+		{
+			DownloadItem item = new DownloadItem();
+			item.Url = url;
+			item.FileName = "file.bin";
+			string folder = Path.Combine(Path.GetTempPath(), "engine-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(folder);
+			item.LocalPath = Path.Combine(folder, "file.bin");
+			bool cancelled = false;
+			HttpSegmentDownloader.QueryFileInfo(item, App(), false, ref cancelled);
+			App().Invoke(new MethodInvoker(() => App().GetNetworkState().ChangeState(DownloadItem.ItemState.Stopped, item)));
+			return item;
+		}
+
+		private static void Start(DownloadItem item)
+		{
+			App().Invoke(new MethodInvoker(() => FileCommands.StartItemDownload(item, App())));
+		}
+
+		private static void WaitFor(Func<bool> condition)
+		{
+			for (int i = 0; i < 600 && !condition(); i++)
+			{
+				Thread.Sleep(100);
+			}
+			Assert.True(condition());
+		}
+
+		private static void Remove(DownloadItem item)
+		{
+			App().Invoke(new MethodInvoker(() => FileCommands.RenameItem(item, App())));
+		}
+
+		[Fact]
+		public void Download_InSeveralParts_IsByteIdentical()
+		{
+			using (RangeServer server = new RangeServer(3 * 1024 * 1024))
+			{
+				DownloadItem item = NewItem(server.Url);
+				Assert.True(item.ResumeSupported);
+				Assert.Equal(server.Data.Length, item.TotalSize);
+				Start(item);
+				WaitFor(() => item.State == DownloadItem.ItemState.Completed);
+				Assert.True(server.SplitRequests > 0);
+				Assert.Equal(server.Data, File.ReadAllBytes(item.LocalPath));
+				Assert.False(File.Exists(item.TempPath));
+				Remove(item);
+			}
+		}
+
+		[Fact]
+		public void PausedAndResumed_IsStillByteIdentical()
+		{
+			using (RangeServer server = new RangeServer(3 * 1024 * 1024))
+			{
+				DownloadItem item = NewItem(server.Url);
+				Start(item);
+				WaitFor(() => item.Downloaded > 300000);
+				App().Invoke(new MethodInvoker(() => FileCommands.ProcessItem(item, App())));
+				Assert.Equal(DownloadItem.ItemState.Paused, item.State);
+				long downloaded = item.Downloaded;
+				Assert.True(downloaded < server.Data.Length);
+				Assert.Equal(downloaded, FileCommands.GetReservedTotal(item));
+				Start(item);
+				WaitFor(() => item.State == DownloadItem.ItemState.Completed);
+				Assert.Equal(server.Data, File.ReadAllBytes(item.LocalPath));
+				Remove(item);
+			}
+		}
+
+		[Fact]
+		public void ServerWithoutRange_GivesOnePart()
+		{
+			using (RangeServer server = new RangeServer(1024 * 1024))
+			{
+				server.Ranges = false;
+				DownloadItem item = NewItem(server.Url);
+				Assert.False(item.ResumeSupported);
+				Start(item);
+				WaitFor(() => item.State == DownloadItem.ItemState.Downloading && item.Downloaded > 0);
+				Assert.Single(item.Segments);
+				WaitFor(() => item.State == DownloadItem.ItemState.Completed);
+				Assert.Equal(server.Data, File.ReadAllBytes(item.LocalPath));
+				Remove(item);
+			}
+		}
+
+		[Fact]
+		public void UnknownSize_DownloadsToTheEnd()
+		{
+			using (RangeServer server = new RangeServer(500000))
+			{
+				server.Ranges = false;
+				server.Chunked = true;
+				DownloadItem item = NewItem(server.Url);
+				Assert.Equal(-1L, item.TotalSize);
+				Start(item);
+				WaitFor(() => item.State == DownloadItem.ItemState.Completed);
+				Assert.Equal(server.Data, File.ReadAllBytes(item.LocalPath));
+				Remove(item);
+			}
+		}
+
+		[Fact]
+		public void WithMaxDownloadsOne_TheSecondWaitsForTheFirst()
+		{
+			using (RangeServer server = new RangeServer(1024 * 1024))
+			{
+				DownloadItem first = NewItem(server.Url);
+				DownloadItem second = NewItem(server.Url);
+				App().GetSessionState().Connections.MaxDownloads = 1;
+				try
+				{
+					Start(first);
+					Start(second);
+					Assert.Equal(DownloadItem.ItemState.Waiting, second.State);
+					WaitFor(() => first.State == DownloadItem.ItemState.Completed);
+					WaitFor(() => second.State == DownloadItem.ItemState.Completed);
+				}
+				finally
+				{
+					App().GetSessionState().Connections.MaxDownloads = 3;
+				}
+				Assert.Equal(server.Data, File.ReadAllBytes(second.LocalPath));
+				Remove(first);
+				Remove(second);
+			}
+		}
+
+		[Fact]
+		public void DeadUrl_EndsFailedWithNotification()
+		{
+			DownloadItem item = NewItem("http://127.0.0.1:" + RangeServer.FreePort() + "/gone.bin");
+			Assert.NotNull(item.Message);
+			Start(item);
+			WaitFor(() => item.State == DownloadItem.ItemState.Failed);
+			WaitFor(() => (bool)App().Invoke(new Func<bool>(() =>
+			{
+				foreach (Form open in Application.OpenForms)
+				{
+					if (open is NotificationForm)
+					{
+						open.Close();
+						return true;
+					}
+				}
+				return false;
+			})));
+			Remove(item);
+		}
+
+		private class RulesTask : DownloadTask
+		{
+			public RulesTask(DownloadItem item) : base(item, null)
+			{
+			}
+
+			public DownloadProgress Split(DownloadProgress segment)
+			{
+				return SplitSegment(segment);
+			}
+		}
+
+		[Fact]
+		public void Split_CutsHalfOfWhatIsLeftPastTheMinimum()
+		{
+			DownloadItem item = new DownloadItem();
+			item.TotalSize = 1000000;
+			RulesTask task = new RulesTask(item);
+			DownloadProgress part = new DownloadProgress();
+			part.Size = 999999;
+			part.Reserved = 100000;
+			item.SaveSegment(part);
+			DownloadProgress tail = task.Split(part);
+			// 100000 received, 899999 left after the next byte: 28000 + (999999 + 100000) / 2.
+			Assert.Equal(577999, tail.BytesDone);
+			Assert.Equal(577998, part.Size);
+			Assert.Equal(999999, tail.Size);
+			// The first part still has the most free bytes: 477999 against 422001.
+			Assert.Equal(part, task.FindFirstSegment());
+			// A part whose tail would not exceed the minimum is not split.
+			part.Reserved = part.Size - 30000;
+			Assert.Null(task.Split(part));
+			item.Close();
+		}
+
+		[Fact]
+		public void Merge_JoinsFinishedNeighboursIntoOnePart()
+		{
+			DownloadItem item = new DownloadItem();
+			item.TotalSize = 300;
+			RulesTask task = new RulesTask(item);
+			DownloadProgress first = new DownloadProgress { BytesDone = 0, Size = 99, Reserved = 100 };
+			DownloadProgress second = new DownloadProgress { BytesDone = 100, Size = 199, Reserved = 100 };
+			DownloadProgress third = new DownloadProgress { BytesDone = 200, Size = 299, Reserved = 99 };
+			item.SaveSegment(first);
+			item.SaveSegment(second);
+			item.SaveSegment(third);
+			// One byte is still missing from the third part, so only the first two join.
+			Assert.False(third.IsFinished());
+			task.ProcessSegment(second);
+			Assert.Equal(new object[] { first, third }, item.Segments.ToArray());
+			Assert.Equal(199, first.Size);
+			Assert.Equal(200, first.Reserved);
+			third.Reserved = 100;
+			task.ProcessSegment(third);
+			Assert.Single(item.Segments);
+			Assert.Equal(299, first.Size);
+			Assert.Equal(300, FileCommands.GetReservedTotal(item));
+			item.Close();
+		}
+	}
+}

@@ -1,0 +1,127 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text.RegularExpressions;
+using System.Threading;
+using System.Windows.Forms;
+using App.Ui;
+using Xunit;
+
+namespace App.Ui.Tests
+{
+	public class RegistrationTests
+	{
+		[Fact]
+		public void Parse_ReadsUpdateRecord()
+		{
+			PageRecord record = PageRecord.Parse("<page kind=\"Template\"><path>App</path><title>3.6.0.0</title><author>A</author><summary>New</summary><slug>http://127.0.0.1/x.zip</slug></page>");
+			Assert.Equal(PageRecord.PageKind.Template, record.Kind);
+			Assert.Equal("App", record.Path);
+			Assert.Equal("3.6.0.0", record.Title);
+			Assert.Equal("A", record.Author);
+			Assert.Equal("New", record.Summary);
+			Assert.Equal("http://127.0.0.1/x.zip", record.Slug);
+		}
+
+		[Theory]
+		[InlineData("Error: not found")]
+		[InlineData("<html><body/></html>")]
+		[InlineData("<page kind=\"Unknown\"/>")]
+		public void Parse_NotARecord_ReturnsNull(string text)
+		{
+			Assert.Null(PageRecord.Parse(text));
+		}
+
+		[Fact]
+		public void Answer_NamingAState_GrantsIt()
+		{
+			ႷႳ result = ႷႳ.FromAnswer("Registered\nThank you.\n");
+			Assert.Equal(MainForm.PlatformKind.Registered, result.State);
+			Assert.Equal("Thank you.", result.Message);
+		}
+
+		[Fact]
+		public void Register_AgainstRefusingServer_StaysUnregistered()
+		{
+			Uri address = new Uri(RegistrationClient.ServerAddress());
+			Process server = StartLicenceServer(address.Port);
+			try
+			{
+				ႷႳ accepted = null, refused = null;
+				RegistrationClient client = new RegistrationClient(ToggleState.Off, Info(), r => accepted = r, null, r => refused = r);
+				client.Send(false);
+				Assert.Null(accepted);
+				Assert.Equal(MainForm.PlatformKind.Unspecified, refused.State);
+				Assert.Contains("refused", refused.Message);
+			}
+			finally
+			{
+				server.Kill();
+				server.WaitForExit();
+			}
+		}
+
+		[Fact]
+		public void Register_NoServer_ThrowsAndCallsNoHandler()
+		{
+			int calls = 0;
+			RegistrationClient client = new RegistrationClient(ToggleState.Off, Info(), r => calls++, new WebProxy("http://127.0.0.1:" + FreePort()), r => calls++);
+			Assert.Throws<WebException>(() => client.Send(false));
+			Assert.Equal(0, calls);
+		}
+
+		[Fact]
+		public void MachineId_IsStableAndFormatted()
+		{
+			string id = ShellHelpers.ComposeText();
+			Assert.Matches(new Regex("^[0-9A-F]{4}(-[0-9A-F]{4}){3}$"), id);
+			Assert.Equal(id, ShellHelpers.ComposeText());
+		}
+
+		[Fact]
+		public void LineCount_CountsWrappedLines()
+		{
+			using (Form form = new Form())
+			{
+				TextBox box = new TextBox();
+				box.Multiline = true;
+				box.WordWrap = true;
+				box.Width = 120;
+				box.Text = "one\r\ntwo " + new string('x', 10) + " " + new string('y', 10) + " " + new string('z', 10) + " " + new string('w', 10);
+				form.Controls.Add(box);
+				form.Show();
+				Assert.True(ShellHelpers.SendCommand(box.Handle) > box.Lines.Length);
+			}
+		}
+
+		static RegistrationInfo Info()
+		{
+			return new RegistrationInfo("product", "Product", "1.0", null, "user@example.org", "AAAA-BBBB", ShellHelpers.ComposeText());
+		}
+
+		static int FreePort()
+		{
+			TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+			listener.Start();
+			int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+			listener.Stop();
+			return port;
+		}
+
+		static Process StartLicenceServer(int port)
+		{
+			string dir = AppDomain.CurrentDomain.BaseDirectory;
+			while (!File.Exists(Path.Combine(dir, "stubs", "licence_server.py")))
+				dir = Path.GetDirectoryName(dir.TrimEnd('/'));
+			ProcessStartInfo start = new ProcessStartInfo("python3", "\"" + Path.Combine(dir, "stubs", "licence_server.py") + "\" --port " + port);
+			start.UseShellExecute = false;
+			start.RedirectStandardError = true;
+			Process server = Process.Start(start);
+			// Ready once it prints its address.
+			server.StandardError.ReadLine();
+			return server;
+		}
+	}
+}
