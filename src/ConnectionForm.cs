@@ -302,7 +302,9 @@ namespace App.Ui
 				{
 					return true;
 				}
-				item.State = ItemState.Pending;
+				// Not Pending: that is the Downloading value, which would make OnStart and UpdateState
+				// take the new item for one already started.
+				item.State = ItemState.None;
 				string url = item.Url;
 				string fileName = item.FileName;
 				string savePath = item.SavePath;

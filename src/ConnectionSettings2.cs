@@ -10,13 +10,14 @@ namespace App.Ui
 			return AppStrings.Placeholder(id, key);
 		}
 
-		// An XOR of 14 sets the dialog's filter, 13 its title.
+		// An XOR of 14 sets the dialog's filter, 13 its title. A filter without a '|' (the hidden-string
+		// placeholder) becomes the description of a filter that lists every file.
 		internal static void ConfigureDialog(FileDialog dialog, string text, int key1, int key2)
 		{
 			switch (key1 ^ key2)
 			{
 				case 14:
-					dialog.Filter = text;
+					dialog.Filter = text.IndexOf('|') < 0 ? text + "|*.*" : text;
 					break;
 				case 13:
 					dialog.Title = text;

@@ -135,12 +135,12 @@ namespace App.Ui
 			return value;
 		}
 
-		private CheckBox AddCheckBox(string text, int x)
+		private CheckBox AddCheckBox(string text, int x, int width)
 		{
 			CheckBox box = new CheckBox();
 			box.Text = text;
 			box.Location = new Point(x, 352);
-			box.Size = new Size(150, 20);
+			box.Size = new Size(width, 20);
 			Controls.Add(box);
 			return box;
 		}
@@ -190,9 +190,9 @@ namespace App.Ui
 			logTextBox.Location = new Point(8, 274);
 			logTextBox.Size = new Size(444, 70);
 			Controls.AddRange(new Control[] { progressBar, previewPanel, segmentsListView, logTextBox });
-			openFileCheckBox = AddCheckBox("Open file when done", 8);
-			openFolderCheckBox = AddCheckBox("Open folder when done", 160);
-			closeCheckBox = AddCheckBox("Close when done", 312);
+			openFileCheckBox = AddCheckBox("Open file when done", 8, 145);
+			openFolderCheckBox = AddCheckBox("Open folder when done", 155, 165);
+			closeCheckBox = AddCheckBox("Close when done", 325, 130);
 			actionButton = AddButton("Pause", 8);
 			openButton = AddButton("Open", 96);
 			openFolderButton = AddButton("Open folder", 184);

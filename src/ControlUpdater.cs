@@ -19,9 +19,9 @@ namespace App.Ui
 			control.Refresh();
 		}
 
-		internal static void ShowWindow(Control control, int key1, int key2)
+		internal static DialogResult ShowWindow(Form form, int key1, int key2)
 		{
-			((Form)control).ShowDialog();
+			return form.ShowDialog();
 		}
 
 		/// <summary>

@@ -103,9 +103,8 @@ namespace App.Ui
 
 		public bool Queued;
 
+		/// <summary>Hidden by the user (FileCommands.ToggleHidden); "resume stopped" passes it over.</summary>
 		public bool Hidden;
-
-		public bool Flagged;
 
 		public bool IsRestored;
 
@@ -148,9 +147,10 @@ namespace App.Ui
 			set { url = value; }
 		}
 
+		/// <summary>The description, or the file name while there is none (menus and prompts name the item by it).</summary>
 		public string Title
 		{
-			get { return title; }
+			get { return string.IsNullOrEmpty(title) ? fileName : title; }
 			set { title = value; }
 		}
 
@@ -343,8 +343,14 @@ namespace App.Ui
 
 		public bool IsLocked
 		{
-			get { return Flagged; }
-			set { Flagged = value; }
+			get { return Hidden; }
+			set { Hidden = value; }
+		}
+
+		public bool Flagged
+		{
+			get { return Hidden; }
+			set { Hidden = value; }
 		}
 
 		/// <summary>True for the items of WindowManager.HiddenItems; their ids are saved in their own list.</summary>
@@ -358,18 +364,15 @@ namespace App.Ui
 		{
 			get
 			{
-				if (id == null)
+				lock (typeof(DownloadItem))
 				{
-					long ticks = DateTime.Now.Ticks;
-					long last;
-					do
+					if (id == null)
 					{
-						last = Interlocked.Read(ref lastId);
+						lastId = Math.Max(lastId + 1L, DateTime.Now.Ticks);
+						id = lastId.ToString(CultureInfo.InvariantCulture);
 					}
-					while (Interlocked.CompareExchange(ref lastId, Math.Max(last + 1L, ticks), last) != last);
-					id = Math.Max(last + 1L, ticks).ToString(CultureInfo.InvariantCulture);
+					return id;
 				}
-				return id;
 			}
 		}
 
@@ -644,7 +647,8 @@ namespace App.Ui
 
 		public void Save()
 		{
-			lock (this)
+			// The parts lock, as DownloadTask holds it while it calls SaveSegment/ActivateSegment.
+			lock (segments)
 			{
 				try
 				{
@@ -695,7 +699,7 @@ namespace App.Ui
 			Put(key, "Added", Num(addedTime.Ticks));
 			Put(key, "Started", Num(startTime.Ticks));
 			Put(key, "Finished", Num(finishedTime.Ticks));
-			Put(key, "Flags", string.Concat(UseCredentials ? "1" : "0", ResumeSupported ? "1" : "0", PromptOnFinish ? "1" : "0", Queued ? "1" : "0", Hidden ? "1" : "0", Flagged ? "1" : "0"));
+			Put(key, "Flags", string.Concat(UseCredentials ? "1" : "0", ResumeSupported ? "1" : "0", PromptOnFinish ? "1" : "0", Queued ? "1" : "0", Hidden ? "1" : "0"));
 			System.Text.StringBuilder parts = new System.Text.StringBuilder();
 			lock (segments)
 			{
@@ -741,13 +745,12 @@ namespace App.Ui
 				item.addedTime = new DateTime(GetNum(key, "Added", DateTime.Now.Ticks));
 				item.startTime = new DateTime(GetNum(key, "Started", 0L));
 				item.finishedTime = new DateTime(GetNum(key, "Finished", 0L));
-				string flags = (key.GetValue("Flags") as string ?? "01").PadRight(6, '0');
+				string flags = (key.GetValue("Flags") as string ?? "01").PadRight(5, '0');
 				item.UseCredentials = flags[0] == '1';
 				item.ResumeSupported = flags[1] == '1';
 				item.PromptOnFinish = flags[2] == '1';
 				item.Queued = flags[3] == '1';
 				item.Hidden = flags[4] == '1';
-				item.Flagged = flags[5] == '1';
 				foreach (string part in (key.GetValue("Parts") as string ?? "").Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries))
 				{
 					string[] fields = part.Split(',');

@@ -565,7 +565,7 @@ namespace App.Ui
       // The item is marked Paused only when every worker accepted the cancel.
       if (paused)
       {
-        if (this.item.State != ItemState.None)
+        if (this.item.State != ItemState.None && this.item.State != ItemState.Completed)
         {
           this.form.GetNetworkState().SetItemState(this.item, ItemState.Paused);
         }

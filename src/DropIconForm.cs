@@ -77,8 +77,11 @@ namespace App.Ui
 		{
             if (imageList != null)
             {
+                // A form first shown wider (Mono) is shrunk here and needs one more paint.
+                bool resized = Width != 48 || Height != 48;
                 Width = 48;
                 Height = 48;
+                if (resized) Invalidate();
                 // The icon is drawn lit only while an accepted drag is over the form, and dimmed
                 // otherwise.
                 if (dragOver)

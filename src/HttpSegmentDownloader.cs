@@ -25,6 +25,13 @@ namespace App.Ui
     private volatile HttpWebRequest request;
     private volatile Stream stream;
 
+    static HttpSegmentDownloader()
+    {
+      // The framework allows two connections per server by default; the settings'
+      // MaxDownloads and MaxPerDownload are the real limit.
+      CategoryForm.SetConnectionLimit(1000, 0, 0);
+    }
+
     public HttpSegmentDownloader(MainForm form, DownloadItem item, DownloadProgress segment)
     {
       this.form = form;
@@ -46,11 +53,13 @@ namespace App.Ui
     }
 
     /// <summary>
-    /// True while no response stream is open, that is while connecting or when stopped.
+    /// Despite the name, true while the response stream is open (the worker is receiving): the
+    /// task splits again only once every worker with an unfinished part is receiving, and the
+    /// progress window shows it as a state of its own.
     /// </summary>
     public bool HasNoStream()
     {
-      return this.stream == null;
+      return this.stream != null;
     }
 
     /// <summary>

@@ -20,7 +20,7 @@ namespace App.Ui
 
 		internal static string GetValue(Control control, int key1, int key2)
 		{
-			return control.ProductName;
+			return Application.ProductVersion;
 		}
 
 		internal static void MoveFile(FileInfo file, string path, int key1, int key2)

@@ -326,10 +326,20 @@ namespace App.Ui
 				return;
 			}
 			itemList.ResetList();
-			statusBar.Text = string.Format("{0} downloads, {1} running, {2} waiting, {3} completed, {4} hidden",
-				downloads.ShownItems.Count, downloads.CountByState(ItemState.Downloading), downloads.CountByState(ItemState.Waiting),
-				downloads.CountByState(ItemState.Completed), downloads.HiddenItems.Count);
+			UpdateStatus();
 			RefreshMenus();
+		}
+
+		private void UpdateStatus()
+		{
+			int hidden = downloads.HiddenItems.Count;
+			foreach (DownloadItem item in downloads.ShownItems)
+			{
+				hidden += item.Hidden ? 1 : 0;
+			}
+			statusBar.Text = string.Format("{0} downloads, {1} running, {2} waiting, {3} completed, {4} hidden",
+				downloads.ShownItems.Count + downloads.HiddenItems.Count, downloads.CountByState(ItemState.Downloading), downloads.CountByState(ItemState.Waiting),
+				downloads.CountByState(ItemState.Completed), hidden);
 		}
 
 		internal void RefreshMenus()
@@ -349,8 +359,17 @@ namespace App.Ui
 
 		private void OnRefreshTick(object sender, EventArgs e)
 		{
-			itemList.GetPresenter().Refresh2();
-			RefreshMenus();
+			// Download threads change the queue lists while they run; a tick that meets such a change
+			// is skipped and the next one shows it.
+			try
+			{
+				itemList.GetPresenter().Refresh2();
+				UpdateStatus();
+				RefreshMenus();
+			}
+			catch (InvalidOperationException)
+			{
+			}
 		}
 
 		private MenuItem AddItem(Menu menu, string text, IEventListener listener)
@@ -405,7 +424,7 @@ namespace App.Ui
 			UpdateCheckMenuItem = AddItem(queue, "&Start all", downloadMenu);
 			PreferencesMenuItem = AddItem(queue, "S&top all", downloadMenu);
 			OptionsPageMenuItem = AddItem(queue, "&Options...", downloadMenu);
-			LogMenuItem = AddItem(queue, "&Log options...", downloadMenu);
+			LogMenuItem = AddItem(queue, "&Folder options...", downloadMenu);
 
 			MenuItem view = mainMenu.MenuItems.Add("&View");
 			AutoStartOptionItem = AddItem(view, "&Categories", viewMenu);
@@ -587,6 +606,7 @@ namespace App.Ui
 			if (form.ShowDialog(this) == DialogResult.OK)
 			{
 				categories.AddEntry(form.ReadCategory());
+				categories.Ⴄ();
 				BuildTree();
 				SelectFilterNode();
 			}
@@ -608,6 +628,7 @@ namespace App.Ui
 				category.Name = edited.Name;
 				category.Extensions = edited.Extensions;
 				category.Folder = edited.Folder;
+				categories.Ⴄ();
 				node.Text = category.Name;
 				RefreshCounters();
 			}
@@ -677,11 +698,14 @@ namespace App.Ui
 			}
 		}
 
-		protected override void OnClosed(EventArgs e)
+		protected override void Dispose(bool disposing)
 		{
-			refreshTimer.Stop();
-			TrayIcon.Visible = false;
-			base.OnClosed(e);
+			if (disposing)
+			{
+				refreshTimer.Dispose();
+				TrayIcon.Dispose();
+			}
+			base.Dispose(disposing);
 		}
 
 		private static Bitmap CreateBlankBitmap(int size, Color color)

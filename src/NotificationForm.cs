@@ -59,7 +59,7 @@ namespace App.Ui
 				}
 				else
 				{
-					this.messageLabel.Text = "Download failed:\n" + name + (item.Message != null ? "\n" + item.Message : "");
+					this.messageLabel.Text = "Download failed:\n" + item.FileName + (item.Message != null ? "\n" + item.Message : "");
 				}
 				this.CancelButton = this.AddButton("Close", 236, DialogResult.None, new EventHandler(this.OnClose));
 			}

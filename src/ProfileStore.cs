@@ -24,9 +24,9 @@ namespace App.Ui
 			control.BringToFront();
 		}
 
-		internal static void FocusForm(Control control, int key1, int key2)
+		internal static bool FocusForm(Control control, int key1, int key2)
 		{
-			control.BringToFront();
+			return control.Focus();
 		}
 
 		internal static int ToInt32(ref IntPtr handle, int key1, int key2)

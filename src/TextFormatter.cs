@@ -41,9 +41,9 @@ namespace App.Ui
 			return string.Concat(first, second, third);
 		}
 
-		internal static string Format(string first, string second, string third, int key1, int key2)
+		internal static string Format(string format, object first, object second, int key1, int key2)
 		{
-			return string.Concat(first, second, third);
+			return string.Format(format, first, second);
 		}
 
 		internal static Menu.MenuItemCollection GetMenuItems(Menu menu, int key1, int key2)

@@ -83,6 +83,20 @@ namespace App.Ui.Tests
 		}
 
 		[Fact]
+		public void ProgressWindow_RunsCompletionStepsOnce()
+		{
+			DownloadItem item = new DownloadItem();
+			item.Url = "http://127.0.0.1/files/a.zip";
+			item.State = DownloadItem.ItemState.Completed;
+			using (ControlSizeHelper window = new ControlSizeHelper(null, item))
+			{
+				// The first refresh did the completed-state steps and stopped the timer for good.
+				Assert.False(window.statusUpdater.Enabled);
+				Assert.True(window.openButton.Enabled);
+			}
+		}
+
+		[Fact]
 		public void CookiePicker_GivesHeaderOfCookiesForTheAddress()
 		{
 			CookieBundle jar = new CookieBundle();

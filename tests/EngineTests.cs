@@ -132,6 +132,7 @@ namespace App.Ui.Tests
 					session.Connections.MaxDownloads = 3;
 					session.Notifications.OnSuccess = false;
 					session.Notifications.OnFailure = true;
+					session.CheckUpdates.Checked = false;
 				}
 				return form;
 			}
@@ -180,7 +181,7 @@ namespace App.Ui.Tests
 				Assert.Equal(server.Data.Length, item.TotalSize);
 				Start(item);
 				WaitFor(() => item.State == DownloadItem.ItemState.Completed);
-				Assert.True(server.SplitRequests > 0);
+				Assert.True(server.SplitRequests > 1);
 				Assert.Equal(server.Data, File.ReadAllBytes(item.LocalPath));
 				Assert.False(File.Exists(item.TempPath));
 				Remove(item);
@@ -277,9 +278,8 @@ namespace App.Ui.Tests
 			{
 				foreach (Form open in Application.OpenForms)
 				{
-					if (open is NotificationForm)
+					if (open is NotificationForm && open.Text == "Download")
 					{
-						open.Close();
 						return true;
 					}
 				}

@@ -30,10 +30,10 @@ namespace App.Ui.Tests
 			DownloadItem item = NewItem("http://127.0.0.1/a.bin");
 			manager.ChangeState(DownloadItem.ItemState.Stopped, item);
 			manager.SetItemState(item, DownloadItem.ItemState.Downloading);
-			Assert.Contains(item, manager.PendingItems);
+			Assert.True(manager.PendingItems.Contains(item));
 			Assert.Equal(1, manager.CountByState(DownloadItem.ItemState.Downloading));
 			manager.SetItemState(item, DownloadItem.ItemState.Paused);
-			Assert.DoesNotContain(item, manager.PendingItems);
+			Assert.False(manager.PendingItems.Contains(item));
 		}
 
 		[Fact]
@@ -51,9 +51,10 @@ namespace App.Ui.Tests
 			// "Stop running" is enabled by Queued/Waiting and stops Downloading/Connecting.
 			Assert.Equal(manager.CountByState(DownloadItem.ItemState.Queued) + manager.CountByState(DownloadItem.ItemState.Waiting),
 				manager.GetItemsByState(DownloadItem.ItemState.Downloading).Count + manager.GetItemsByState(DownloadItem.ItemState.Connecting).Count);
-			// "Resume stopped" is enabled by an unlocked Marked item and resumes unlocked Stopped ones.
+			// "Resume stopped" is enabled by a Marked item not Flagged and resumes Stopped ones not
+			// IsLocked: both mean the item the user hid.
 			Assert.True(manager.HasMarkedItems());
-			stopped.IsLocked = true;
+			stopped.Hidden = true;
 			Assert.False(manager.HasMarkedItems());
 			// "Remove completed" is enabled by Saved and removes Completed.
 			Assert.Equal(1, manager.CountByState(DownloadItem.ItemState.Saved));
@@ -92,6 +93,7 @@ namespace App.Ui.Tests
 			item.UseCredentials = true;
 			item.UserName = "u";
 			item.Password = "p";
+			item.Hidden = true;
 			item.SaveSegment(new DownloadProgress { BytesDone = 0, Size = 1499, Reserved = 700, Priority = 1 });
 			item.SaveSegment(new DownloadProgress { BytesDone = 1500, Size = 2999, Reserved = 500, Priority = 2 });
 			item.State = DownloadItem.ItemState.Downloading;
@@ -110,6 +112,7 @@ namespace App.Ui.Tests
 				Assert.True(back.HasEntry);
 				Assert.Equal("u", back.EntryTitle);
 				Assert.Equal("p", back.EntryCategory);
+				Assert.True(back.IsLocked);
 				Assert.Equal(item.AddedTime, back.AddedDate);
 				// No task survives a restart, so a running download comes back paused.
 				Assert.Equal(DownloadItem.ItemState.Paused, back.State);

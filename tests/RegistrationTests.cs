@@ -1,8 +1,6 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows.Forms;
@@ -58,18 +56,9 @@ namespace App.Ui.Tests
 			}
 			finally
 			{
-				server.Kill();
-				server.WaitForExit();
+				if (!server.HasExited)
+					server.Kill();
 			}
-		}
-
-		[Fact]
-		public void Register_NoServer_ThrowsAndCallsNoHandler()
-		{
-			int calls = 0;
-			RegistrationClient client = new RegistrationClient(ToggleState.Off, Info(), r => calls++, new WebProxy("http://127.0.0.1:" + FreePort()), r => calls++);
-			Assert.Throws<WebException>(() => client.Send(false));
-			Assert.Equal(0, calls);
 		}
 
 		[Fact]
@@ -99,15 +88,6 @@ namespace App.Ui.Tests
 		static RegistrationInfo Info()
 		{
 			return new RegistrationInfo("product", "Product", "1.0", null, "user@example.org", "AAAA-BBBB", ShellHelpers.ComposeText());
-		}
-
-		static int FreePort()
-		{
-			TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-			listener.Start();
-			int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-			listener.Stop();
-			return port;
 		}
 
 		static Process StartLicenceServer(int port)

@@ -41,7 +41,7 @@ namespace App.Ui.Tests
 				session.Completion.Action = CompletionOptions.PowerAction.Lock;
 				session.Sounds.RootEntry.FilePath = "/tmp/done.wav";
 				session.Proxy.Port = 3128;
-				session.Entries.Items.Add(new Entry("http://127.0.0.1/", "user", "secret", null));
+				session.Entries.Items.Add(new EntryList.Entry("http://127.0.0.1/", "user", "secret", null));
 				session.Save(root);
 
 				ConnectionContext loaded = ConnectionContext.Load(root);
@@ -51,7 +51,7 @@ namespace App.Ui.Tests
 				Assert.Equal(CompletionOptions.PowerAction.Lock, loaded.Completion.Action);
 				Assert.Equal("/tmp/done.wav", loaded.Sounds.RootEntry.Path);
 				Assert.Equal((short)3128, loaded.Proxy.Port);
-				Entry entry = loaded.Entries.FindEntry("http://127.0.0.1/files/a.zip");
+				EntryList.Entry entry = loaded.Entries.FindEntry("http://127.0.0.1/files/a.zip");
 				Assert.Equal("user", entry.Title);
 				Assert.Null(entry.Path);
 				Assert.Null(loaded.Entries.FindEntry("http://localhost/a.zip"));
@@ -71,7 +71,7 @@ namespace App.Ui.Tests
 				ConnectionContext session = ConnectionContext.Load(root);
 				Assert.False(session.Completion.PowerActionEnabled);
 				Assert.Equal(AppConfig.BaseFolder, session.Paths.DownloadFolder);
-				Assert.Equal(0, session.Entries.Items.Count);
+				Assert.Empty(session.Entries.Items);
 			}
 			finally
 			{
@@ -134,7 +134,8 @@ namespace App.Ui.Tests
 		[Fact]
 		public void CategoryForm_EmptyNameIsToldAndKeepsTheDialogOpen()
 		{
-			Category category = NewCategory("   ", @"\.avi$");
+			// The empty name is a hidden string: the check compares with its placeholder.
+			Category category = NewCategory(AppStrings.Placeholder(1853195564, 1), @"\.avi$");
 			string told = null;
 			using (MainForm main = new MainForm())
 			using (CategoryForm form = new CategoryForm(category, main))

@@ -1,0 +1,182 @@
+using System;
+using System.Windows.Forms;
+using Xunit;
+
+namespace App.Ui.Tests
+{
+	/// <summary>
+	/// Drives the menu listeners through a real main window, on downloads added to its queue.
+	/// </summary>
+	public class MainWindowTests : IDisposable
+	{
+		private readonly MainForm form;
+
+		public MainWindowTests()
+		{
+			form = new MainForm();
+			// Downloads saved by earlier runs are left out; each test adds its own.
+			form.GetNetworkState().ShownItems.Clear();
+			form.GetNetworkState().HiddenItems.Clear();
+			form.Show();
+			form.GetSettingsStore().Ⴍ(ToolBarBehavior.FilterMode.Visible, -1);
+		}
+
+		public void Dispose()
+		{
+			form.Dispose();
+		}
+
+		private DownloadItem Add(string name, DownloadItem.ItemState state, long size)
+		{
+			DownloadItem item = new DownloadItem();
+			item.Url = "http://127.0.0.1:9/" + name;
+			item.FileName = name;
+			item.TotalSize = size;
+			form.GetNetworkState().ChangeState(state, item);
+			form.RefreshCounters();
+			return item;
+		}
+
+		private void Select(DownloadItem item)
+		{
+			form.GetItemManager().GetListView().SelectedItems.Clear();
+			form.GetItemManager().SelectItem(item);
+			form.RefreshCounters();
+		}
+
+		private bool Listed(DownloadItem item)
+		{
+			foreach (ListViewItem row in form.GetItemManager().GetListView().Items)
+			{
+				if (row.Tag == item)
+				{
+					return true;
+				}
+			}
+			return false;
+		}
+
+		[Fact]
+		public void DownloadMenu_HideMovesItemToHiddenView()
+		{
+			DownloadItem item = Add("h1.zip", DownloadItem.ItemState.Completed, 10);
+			Select(item);
+			form.PropertiesMenuItem.PerformClick();
+			Assert.True(item.Hidden);
+			Assert.False(Listed(item));
+			form.GetSettingsStore().Ⴍ(ToolBarBehavior.FilterMode.Hidden, -1);
+			Assert.True(Listed(item));
+		}
+
+		[Fact]
+		public void DownloadMenu_MoveToBottomReordersQueue()
+		{
+			DownloadItem first = Add("m1.zip", DownloadItem.ItemState.Stopped, 10);
+			Add("m2.zip", DownloadItem.ItemState.Stopped, 10);
+			Select(first);
+			Assert.True(form.TrayPauseMenuItem.Enabled);
+			form.TrayPauseMenuItem.PerformClick();
+			var shown = form.GetNetworkState().ShownItems;
+			Assert.Same(first, shown[shown.Count - 1]);
+		}
+
+		[Fact]
+		public void EnableRules_FollowSelectedItemState()
+		{
+			DownloadItem done = Add("e1.zip", DownloadItem.ItemState.Completed, 10);
+			DownloadItem paused = Add("e2.zip", DownloadItem.ItemState.Paused, 10);
+			DownloadItem running = Add("e3.zip", DownloadItem.ItemState.Downloading, 10);
+			form.GetItemManager().GetListView().SelectedItems.Clear();
+			form.RefreshCounters();
+			Assert.False(form.SelectAllMenuItem.Enabled);
+			Select(done);
+			Assert.True(form.StartQueueMenuItem.Enabled);
+			Assert.True(form.PropertiesMenuItem.Enabled);
+			Assert.False(form.ResumeMenuItem.Enabled);
+			Select(paused);
+			Assert.True(form.ResumeMenuItem.Enabled);
+			Assert.False(form.StopMenuItem.Enabled);
+			Select(running);
+			Assert.True(form.StopMenuItem.Enabled);
+			Assert.False(form.ResumeMenuItem.Enabled);
+			Assert.False(form.PropertiesMenuItem.Enabled);
+		}
+
+		[Fact]
+		public void ContextMenu_MirrorsMainMenuAndRoutes()
+		{
+			ItemListControl list = form.GetItemManager();
+			DownloadItem item = Add("c1.zip", DownloadItem.ItemState.Stopped, 10);
+			Select(item);
+			list.GetListView().ContextMenu.GetType().GetMethod("OnPopup", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+				.Invoke(list.GetListView().ContextMenu, new object[] { EventArgs.Empty });
+			Assert.Equal(form.ResumeMenuItem.Enabled, list.MenuCut.Enabled);
+			Assert.False(list.MenuPaste.Enabled);
+			list.MenuRefresh.PerformClick();
+			Assert.True(item.Hidden);
+		}
+
+		[Fact]
+		public void QueueMenu_RemoveCompletedLeavesOthers()
+		{
+			form.GetSessionState().Prompts.ConfirmRemoveAll = false;
+			DownloadItem done = Add("q1.zip", DownloadItem.ItemState.Completed, 10);
+			DownloadItem stopped = Add("q2.zip", DownloadItem.ItemState.Stopped, 10);
+			Assert.True(form.ExportMenuItem.Enabled);
+			form.ExportMenuItem.PerformClick();
+			Assert.False(form.GetNetworkState().ShownItems.Contains(done));
+			Assert.False(Listed(done));
+			Assert.True(Listed(stopped));
+		}
+
+		[Fact]
+		public void ViewMenu_SortsByChosenColumnAndTogglesTree()
+		{
+			Add("s1.zip", DownloadItem.ItemState.Stopped, 300);
+			Add("s2.zip", DownloadItem.ItemState.Stopped, 100);
+			Add("s3.zip", DownloadItem.ItemState.Stopped, 200);
+			form.SlotMenuItems.MenuItems[(int)MainForm.MenuSlot.Size].PerformClick();
+			Assert.Equal(MainForm.MenuSlot.Size, form.GetSelectedSlot());
+			ListView list = form.GetItemManager().GetListView();
+			for (int i = 1; i < list.Items.Count; i++)
+			{
+				Assert.True(((DownloadItem)list.Items[i - 1].Tag).TotalSize <= ((DownloadItem)list.Items[i].Tag).TotalSize);
+			}
+			Assert.False(form.GetSettingsStore().IsTrayEnabled());
+			bool shown = form.SettingsView.Visible;
+			form.AutoStartOptionItem.PerformClick();
+			Assert.Equal(!shown, form.SettingsView.Visible);
+		}
+
+		[Fact]
+		public void FileMenu_DropWindowToggles()
+		{
+			bool before = form.ExitMenuItem.Checked;
+			form.ExitMenuItem.PerformClick();
+			Assert.Equal(!before, form.DownloadHost.Visible);
+			form.ExitMenuItem.PerformClick();
+			Assert.Equal(before, form.DownloadHost.Visible);
+		}
+
+		[Fact]
+		public void Exit_RefusedWhileDownloadRuns()
+		{
+			DownloadItem item = Add("x1.zip", DownloadItem.ItemState.Downloading, 10);
+			Assert.False(form.ProgressTracker.Ⴐ());
+			form.GetNetworkState().SetItemState(item, DownloadItem.ItemState.Paused);
+			Assert.True(form.ProgressTracker.Ⴐ());
+		}
+
+		[Fact]
+		public void Exit_SavesWindowForNextStart()
+		{
+			form.MinimizeToTrayOptionItem.Checked = false;
+			Assert.True(new MainForm3(form).ConfirmExit());
+			ImageListSetup loaded = ImageListSetup.Load();
+			Assert.True(loaded.Loaded);
+			Assert.False(loaded.Ⴍ);
+			Assert.Equal(form.GetItemManager().GetImageIndices(), loaded.gb);
+			Assert.Equal(ToolBarBehavior.FilterMode.Visible, loaded.fz);
+		}
+	}
+}
