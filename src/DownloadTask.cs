@@ -156,8 +156,8 @@ namespace App.Ui
       DownloadProgress current = worker != null ? worker.GetSegment() : null;
       foreach (DownloadProgress segment in this.item.Segments)
       {
-        // Bytes still free in this part: Size is inclusive, hence the +1. Bytes other workers have
-        // reserved are taken off.
+        // Bytes still free in this part: Size is inclusive, hence the +1. The bytes already
+        // received (Reserved) are taken off.
         long remaining = segment.Size - segment.BytesDone + 1L - segment.Reserved;
         if (segment == current || remaining <= 0L || remaining <= largest)
         {
@@ -390,7 +390,8 @@ namespace App.Ui
           this.form.GetItemManager().UpdateItem(this.item);
         }
       }
-      else if (!this.item.ResumeSupported)
+      // Also when the size is still unknown: such a download cannot resume and starts over.
+      if (!this.item.ResumeSupported)
       {
         ResetIfNotResumable(this.item);
       }

@@ -312,7 +312,8 @@ namespace App.Ui
 
     /// <summary>
     /// Asks the server for the size, range support and the address after redirects. False (and
-    /// cancelled set) when the server could not be asked; the size then stays unknown.
+    /// cancelled set) when the server could not be asked; the size then stays unknown and the
+    /// download is not taken as resumable.
     /// </summary>
     public static bool QueryFileInfo(DownloadItem item, MainForm form, bool showErrors, ref bool cancelled)
     {
@@ -354,6 +355,7 @@ namespace App.Ui
       catch (Exception ex)
       {
         item.Message = ex.Message;
+        item.ResumeSupported = false;
         cancelled = true;
         if (showErrors)
         {

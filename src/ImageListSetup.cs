@@ -15,7 +15,7 @@ namespace App.Ui
 
 		public Point Ⴈ = new Point(100, 100);
 
-		public Size Ⴓ = new Size(960, 560);
+		public Size Ⴓ = new Size(1160, 600);
 
 		public FormWindowState Ⴄ = FormWindowState.Normal;
 

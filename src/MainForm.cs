@@ -704,6 +704,10 @@ namespace App.Ui
 			{
 				refreshTimer.Dispose();
 				TrayIcon.Dispose();
+				if (DownloadHost != null)
+				{
+					DownloadHost.Dispose();
+				}
 			}
 			base.Dispose(disposing);
 		}

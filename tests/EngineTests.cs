@@ -226,16 +226,21 @@ namespace App.Ui.Tests
 		}
 
 		[Fact]
-		public void UnknownSize_DownloadsToTheEnd()
+		public void UnknownSize_DownloadsToTheEndAndStartsOverAfterPause()
 		{
-			using (RangeServer server = new RangeServer(500000))
+			using (RangeServer server = new RangeServer(2 * 1024 * 1024))
 			{
 				server.Ranges = false;
 				server.Chunked = true;
 				DownloadItem item = NewItem(server.Url);
 				Assert.Equal(-1L, item.TotalSize);
 				Start(item);
+				WaitFor(() => item.Downloaded > 300000);
+				App().Invoke(new MethodInvoker(() => FileCommands.ProcessItem(item, App())));
+				Assert.Equal(DownloadItem.ItemState.Paused, item.State);
+				Start(item);
 				WaitFor(() => item.State == DownloadItem.ItemState.Completed);
+				Assert.Equal(server.Data.Length, item.Downloaded);
 				Assert.Equal(server.Data, File.ReadAllBytes(item.LocalPath));
 				Remove(item);
 			}

@@ -2,6 +2,9 @@ using System;
 using System.Windows.Forms;
 using Xunit;
 
+// Many tests read and write the same registry key (MainForm.AppSettingsKey): run them one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace App.Ui.Tests
 {
 	/// <summary>

@@ -145,11 +145,14 @@ namespace App.Ui.Tests
 				timer.Interval = 300;
 				timer.Tick += delegate
 				{
-					Form box = Form.ActiveForm;
-					if (box != null && box != form && box != main)
+					foreach (Form box in Application.OpenForms)
 					{
-						told = box.Text;
-						box.Close();
+						if (box != form && box != main && box.Visible)
+						{
+							told = box.Text;
+							box.Close();
+							break;
+						}
 					}
 				};
 				timer.Start();
