@@ -875,7 +875,7 @@ namespace App.Ui
         this.form.ProgressTracker.Highlight(true);
       }
       // The static flag makes sure only one completion action runs at a time. The action runs only
-      // once no items are left.
+      // once no download is left running or waiting.
       if (!actionRunning && !this.form.GetNetworkState().HasItems())
       {
         actionRunning = true;

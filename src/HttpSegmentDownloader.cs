@@ -95,7 +95,8 @@ namespace App.Ui
       {
         return true;
       }
-      return thread.Join(Monitor.IsEntered(this.item.Task) ? 0 : 10000);
+      DownloadTask task = this.item.Task;
+      return thread.Join(task != null && Monitor.IsEntered(task) ? 0 : 10000);
     }
 
     private void Run()

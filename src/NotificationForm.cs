@@ -49,7 +49,8 @@ namespace App.Ui
 			{
 				this.StartPosition = FormStartPosition.Manual;
 				Rectangle area = Screen.PrimaryScreen.WorkingArea;
-				this.Location = new Point(area.Right - this.Width - 8, area.Bottom - this.Height - 8);
+				// Each open notification pushes the new one up, so none hides another.
+				this.Location = new Point(area.Right - this.Width - 8, area.Bottom - (this.Height + 8) * (openForms.Count + 1));
 				string name = item.FileName + "\n" + item.LocalPath;
 				if (kind == NotificationKind.Completed)
 				{

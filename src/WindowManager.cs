@@ -389,7 +389,7 @@ public class WindowManager
 		bool result;
 		lock (this)
 		{
-			if (CollectionTools.GetCount(this.ShownItems, 675, 737) != 0)
+			if (this.CountByState(DownloadItem.ItemState.Waiting) != 0)
 			{
 				result = true;
 			}

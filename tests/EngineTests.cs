@@ -19,6 +19,7 @@ namespace App.Ui.Tests
 		public readonly string Url;
 		public bool Ranges = true;
 		public bool Chunked = false;
+		public int Delay = 10;
 		public int SplitRequests;
 		private readonly HttpListener listener = new HttpListener();
 
@@ -90,7 +91,7 @@ namespace App.Ui.Tests
 				for (long at = start; at <= end; at += 16384)
 				{
 					output.Write(Data, (int)at, (int)Math.Min(16384, end - at + 1));
-					Thread.Sleep(10);
+					Thread.Sleep(Delay);
 				}
 				context.Response.Close();
 			}
@@ -169,6 +170,7 @@ namespace App.Ui.Tests
 		private static void Remove(DownloadItem item)
 		{
 			App().Invoke(new MethodInvoker(() => FileCommands.RenameItem(item, App())));
+			Directory.Delete(Path.GetDirectoryName(item.LocalPath), true);
 		}
 
 		[Fact]
@@ -193,6 +195,7 @@ namespace App.Ui.Tests
 		{
 			using (RangeServer server = new RangeServer(3 * 1024 * 1024))
 			{
+				server.Delay = 40;
 				DownloadItem item = NewItem(server.Url);
 				Start(item);
 				WaitFor(() => item.Downloaded > 300000);
@@ -232,6 +235,7 @@ namespace App.Ui.Tests
 			{
 				server.Ranges = false;
 				server.Chunked = true;
+				server.Delay = 30;
 				DownloadItem item = NewItem(server.Url);
 				Assert.Equal(-1L, item.TotalSize);
 				Start(item);
