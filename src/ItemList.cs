@@ -154,8 +154,17 @@ namespace App.Ui
             if (name == null || list == null)
                 return null;
             foreach (Category category in list.Items)
-                if (category.Extensions != null && MatchesAnyPattern(name.ToLower(), category))
-                    return category;
+            {
+                try
+                {
+                    if (category.Extensions != null && MatchesAnyPattern(name.ToLower(), category))
+                        return category;
+                }
+                catch (ArgumentException)
+                {
+                    // A typed pattern that is no valid expression (like "*.zip") matches nothing.
+                }
+            }
             return null;
         }
         

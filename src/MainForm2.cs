@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 
@@ -79,7 +78,7 @@ namespace App.Ui
 			tabs.SelectedIndex = (int)page;
 			// Mono does not swap the shown page while the window is hidden.
 			for (int i = 0; i < tabs.TabPages.Count; i++)
-				tabs.TabPages[i].Visible = i == (int)page;
+				((Control)tabs.TabPages[i]).Visible = i == (int)page;
 		}
 
 		/// <summary>
@@ -126,10 +125,10 @@ namespace App.Ui
 		/// <summary>
 		/// The window is kept for reuse: closing it by the title bar only hides it.
 		/// </summary>
-		protected override void OnClosing(CancelEventArgs e)
+		protected override void OnFormClosing(FormClosingEventArgs e)
 		{
-			base.OnClosing(e);
-			if (!Modal && Visible)
+			base.OnFormClosing(e);
+			if (!Modal && Visible && e.CloseReason == CloseReason.UserClosing)
 			{
 				e.Cancel = true;
 				ShutdownPages();

@@ -83,6 +83,7 @@ namespace App.Ui.Tests
 		public void FindDefinition_FirstMatchingCategoryIgnoringCase()
 		{
 			ItemList list = new ItemList();
+			list.AddEntry(NewCategory("Typed", "*.zip"));
 			list.AddEntry(NewCategory("Music", @"\.mp3$"));
 			list.AddEntry(NewCategory("Archives", @"\.zip$", @"\.rar$"));
 			list.AddEntry(NewCategory("Other", @"\.zip$"));
@@ -145,13 +146,14 @@ namespace App.Ui.Tests
 				timer.Interval = 300;
 				timer.Tick += delegate
 				{
-					foreach (Form box in Application.OpenForms)
+					// Closes every other window, so one left open elsewhere cannot block the box.
+					foreach (Form box in new System.Collections.ArrayList(Application.OpenForms))
 					{
 						if (box != form && box != main && box.Visible)
 						{
-							told = box.Text;
+							if (box.Modal)
+								told = box.Text;
 							box.Close();
-							break;
 						}
 					}
 				};
