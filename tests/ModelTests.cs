@@ -37,6 +37,21 @@ namespace App.Ui.Tests
 		}
 
 		[Fact]
+		public void CompletionAction_WaitsOnlyForRunningOrWaitingDownloads()
+		{
+			WindowManager manager = new WindowManager();
+			DownloadItem done = NewItem("http://127.0.0.1/d.bin");
+			DownloadItem waiting = NewItem("http://127.0.0.1/w.bin");
+			manager.ChangeState(DownloadItem.ItemState.Completed, done);
+			manager.ChangeState(DownloadItem.ItemState.Waiting, waiting);
+			Assert.True(manager.HasItems());
+			manager.SetItemState(waiting, DownloadItem.ItemState.Downloading);
+			Assert.True(manager.HasItems());
+			manager.SetItemState(waiting, DownloadItem.ItemState.Completed);
+			Assert.False(manager.HasItems());
+		}
+
+		[Fact]
 		public void MenuRules_CountTheStatesTheCommandsActOn()
 		{
 			WindowManager manager = new WindowManager();
