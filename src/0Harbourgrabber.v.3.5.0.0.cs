@@ -165,8 +165,8 @@ namespace App.Ui
             if (System.Windows.Forms.DialogResult.OK == CookieBundle.ShowDialogFor(dialog, this, 259, 323))
             {
                 this.item.FilePath = MainForm3.GetFileName(dialog, 759, 719);
-                // The name is the part after the last backslash, so "C:\dl\a.mp4" gives "a.mp4".
-                this.item.FileName = LabelText.GetLastSegment(dialog.FileName, '\\');
+                // The name is the part after the last separator, so "C:\dl\a.mp4" gives "a.mp4".
+                this.item.FileName = LabelText.GetLastSegment(dialog.FileName, System.IO.Path.DirectorySeparatorChar);
             }
             else
             {

@@ -217,9 +217,9 @@ namespace App.Ui
 			if (nameTaken)
 			{
 				item.SavePath = DownloadTask.BuildUniqueFileName(item);
-				// FileName is kept as the last '\\' segment of the new SavePath, e.g.
+				// FileName is kept as the last separator segment of the new SavePath, e.g.
 				// "C:\\d\\a(1).zip" gives "a(1).zip".
-				item.FileName = LabelText.AfterLast(item.SavePath, '\\');
+				item.FileName = LabelText.AfterLast(item.SavePath, System.IO.Path.DirectorySeparatorChar);
 			}
 			return true;
 		}
@@ -710,7 +710,7 @@ namespace App.Ui
 			SaveFileDialog dialog = new SaveFileDialog();
 			dialog.FileName = item.FileName;
 			// The dialog opens in the folder part of SavePath, e.g. "C:\\d\\a.zip" gives "C:\\d".
-			dialog.InitialDirectory = LabelText.BeforeLast(item.SavePath, '\\');
+			dialog.InitialDirectory = LabelText.BeforeLast(item.SavePath, System.IO.Path.DirectorySeparatorChar);
 			dialog.Title = DownloadItem.DecodeString(1853195714, 8);
 			return dialog;
 		}
@@ -723,7 +723,7 @@ namespace App.Ui
 			}
 			this.saveAsTextBox.Text = dialog.FileName;
 			item.SavePath = dialog.FileName;
-			item.FileName = LabelText.AfterLast(dialog.FileName, '\\');
+			item.FileName = LabelText.AfterLast(dialog.FileName, System.IO.Path.DirectorySeparatorChar);
 			// With RememberCategoryFolders on, the chosen folder becomes the new default for the
 			// selected category, or for downloads when no category is selected.
 			if (!mainForm.GetSessionState().Paths.RememberCategoryFolders)
@@ -731,7 +731,7 @@ namespace App.Ui
 				return;
 			}
 			Category category = GetSelectedItem();
-			string folder = LabelText.BeforeLast(dialog.FileName, '\\');
+			string folder = LabelText.BeforeLast(dialog.FileName, System.IO.Path.DirectorySeparatorChar);
 			if (category != null)
 			{
 				category.Folder = folder;

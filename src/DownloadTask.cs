@@ -200,7 +200,7 @@ namespace App.Ui
     {
       string title = LabelText.GetTitle(item.FileName);
       string extension = LabelText.GetSuffix(item.FileName, '/');
-      string folder = LabelText.GetTextBeforeLast(item.LocalPath, '\\');
+      string folder = LabelText.GetTextBeforeLast(item.LocalPath, Path.DirectorySeparatorChar);
       // A matching suffix gets the fixed extension. Any other suffix gets the prefix joined before
       // it.
       if (CharValidator.Matches(extension, DownloadItem.GetText(1853195563, 6), 175, 233))
@@ -219,7 +219,7 @@ namespace App.Ui
         path = string.Concat(new object[]
         {
           folder,
-          '\\',
+          Path.DirectorySeparatorChar,
           title,
           DialogHelper.GetText(1789269909, 8),
           number++,
@@ -748,7 +748,7 @@ namespace App.Ui
           if (dialog.ShowDialog(this.form) == DialogResult.OK)
           {
             this.item.LocalPath = dialog.FileName;
-            this.item.FileName = LabelText.GetLastPart(dialog.FileName, '\\');
+            this.item.FileName = LabelText.GetLastPart(dialog.FileName, Path.DirectorySeparatorChar);
           }
         }
         else

@@ -618,9 +618,9 @@ namespace App.Ui
 			if(System.Windows.Forms.DialogResult.OK == dialog.ShowDialog(this))
 			{
 				this.pathBox.Text = dialog.FileName;
-				// The file name is kept as the part of the chosen path after the last backslash,
+				// The file name is kept as the part of the chosen path after the last separator,
 				// so name and path stay consistent.
-				this.fileNameBox.Text = LabelText.GetLastSegment(dialog.FileName,'\\');
+				this.fileNameBox.Text = LabelText.GetLastSegment(dialog.FileName,System.IO.Path.DirectorySeparatorChar);
 			}
 		}
 

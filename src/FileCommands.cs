@@ -231,10 +231,10 @@ namespace App.Ui {
      
         public static void RunCommand(string program, string template, string path) {
             try {
-                // The program path is split at its last backslash into working directory and file
+                // The program path is split at its last separator into working directory and file
                 // name.
-                string directory = LabelText.GetBeforeLast(program, '\\');
-                string fileName = LabelText.GetAfterLast(program, '\\');
+                string directory = LabelText.GetBeforeLast(program, System.IO.Path.DirectorySeparatorChar);
+                string fileName = LabelText.GetAfterLast(program, System.IO.Path.DirectorySeparatorChar);
                 string arguments = FileCommands.JoinPath(template, path);
 
                 // The tool is launched without waiting, so exitCode stays 0 and is not inspected.
@@ -287,7 +287,7 @@ namespace App.Ui {
 
         public static void OpenContainingFolder(Form owner, string path) {
             try {
-                string folder = LabelText.GetBeforeLast(path, '\\');
+                string folder = LabelText.GetBeforeLast(path, System.IO.Path.DirectorySeparatorChar);
 
                 if (!CategoryForm.EnsureFolderExists(owner, folder)) return;
 

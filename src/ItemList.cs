@@ -120,7 +120,7 @@ namespace App.Ui
 
         public static string ToBackslashes(string path)
         {
-            return LabelText.ApplySeparator(path, '\\');
+            return LabelText.ApplySeparator(path, System.IO.Path.DirectorySeparatorChar);
         }
 
         public static string ToRelativePath(string path)

@@ -333,6 +333,16 @@ namespace App.Ui.Tests
 		}
 
 		[Fact]
+		public void UniqueFileName_StaysInTheDownloadsFolder()
+		{
+			DownloadItem item = new DownloadItem();
+			item.FileName = "a.bin";
+			string folder = Path.Combine(Path.GetTempPath(), "unique");
+			item.LocalPath = Path.Combine(folder, "a.bin");
+			Assert.Equal(folder, Path.GetDirectoryName(DownloadTask.BuildUniqueFileName(item)));
+		}
+
+		[Fact]
 		public void Merge_JoinsFinishedNeighboursIntoOnePart()
 		{
 			DownloadItem item = new DownloadItem();
