@@ -171,6 +171,21 @@ namespace App.Ui
 			}
 		}
 
+		/// <summary>
+		/// Copies every value of one session's groups into another's, as Save and Load would
+		/// through the registry.
+		/// </summary>
+		public static void CopyFields(object from, object to)
+		{
+			foreach (FieldInfo field in from.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
+			{
+				if (IsValue(field.FieldType))
+					field.SetValue(to, field.GetValue(from));
+				else if (field.GetValue(from) != null && field.GetValue(to) != null && field.FieldType != typeof(EntryList))
+					CopyFields(field.GetValue(from), field.GetValue(to));
+			}
+		}
+
 		internal static void ClearList(ArrayList list, int key1, int key2)
 		{
 			list.Clear();

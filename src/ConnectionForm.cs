@@ -185,7 +185,7 @@ namespace App.Ui
 					string savePath = existing.SavePath;
 					string fileName = existing.FileName;
 					bool aborted = false;
-					if (new SavePathForm(mainForm, existing, true).ShowDialog() == DialogResult.Cancel)
+					if (new SavePathForm(mainForm, existing, true).ShowDialog() == DialogResult.Abort)
 					{
 						aborted = true;
 					}
@@ -212,7 +212,7 @@ namespace App.Ui
 			bool nameTaken = mainForm.GetNetworkState().FindItem(item.FileName, null, false) != null;
 			if (!nameTaken && ToolBarStyler.FileExists(item.SavePath, 199, 244))
 			{
-				return new SavePathForm(mainForm, item, false).ShowDialog() != DialogResult.Cancel;
+				return new SavePathForm(mainForm, item, false).ShowDialog() != DialogResult.Abort;
 			}
 			if (nameTaken)
 			{

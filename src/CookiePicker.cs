@@ -63,7 +63,8 @@ namespace App.Ui
 
 		/// <summary>
 		/// Shows the picker (when showDialog is true) and returns "name=value; ..." of the cookies
-		/// chosen for the address; Cancel gives all of the jar's cookies that match it.
+		/// chosen for the address; without the dialog, all of the jar's cookies that match it;
+		/// Cancel gives null.
 		/// </summary>
 		public static string PickCookies(string url, CookieBundle jar, bool showDialog, IWin32Window owner)
 		{
@@ -73,7 +74,7 @@ namespace App.Ui
 			{
 				return picker.GetHeader(true);
 			}
-			return picker.GetHeader(false);
+			return showDialog ? null : picker.GetHeader(false);
 		}
 
 		/// <summary>

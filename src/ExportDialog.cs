@@ -667,7 +667,7 @@ namespace App.Ui
 
 		private void OnCookiesClick(object sender,System.EventArgs e)
 		{
-			this.cookiesBox.Text = CookiePicker.PickCookies(item.Url,MainForm.CookieJar,true,this);
+			this.cookiesBox.Text = CookiePicker.PickCookies(item.Url,MainForm.CookieJar,true,this) ?? this.cookiesBox.Text;
 		}
 	}
 }

@@ -321,9 +321,15 @@ namespace App.Ui {
 
             ListUpdateHelper.BeginUpdate(list, 235, 166);
 
+            // Moving down goes from the last selected index up, so a move never shifts a selected
+            // row that is still to be moved.
+            int[] indices = new int[count];
+            selected.CopyTo(indices, 0);
+            if (!up) Array.Reverse(indices);
+
             // For single steps each selected index is swapped with its neighbour in place and
             // re-checked. For toEnd, nothing is swapped here and the list is rebuilt afterwards.
-            foreach (int index in selected) {
+            foreach (int index in indices) {
 
                 if (up) newIndex = mainForm.GetNetworkState().GetPreviousIndex(index, toEnd); 
                 else    newIndex = mainForm.GetNetworkState().GetNextIndex(index, toEnd);

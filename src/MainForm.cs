@@ -527,6 +527,11 @@ namespace App.Ui
 			statusBar.Visible = s.Ⴍ;
 			itemList.ApplyImageIndices(s.gb);
 			SlotMenuItems.MenuItems[(int)s.fy].Checked = true;
+			// The saved column sorts the list from the start; the sorter begins on Name, ascending.
+			if (s.Loaded)
+				itemList.SetSorterEnabled(true);
+			if (s.Loaded && s.fy != MenuSlot.Name)
+				itemList.SetViewMode(s.fy);
 			toolBar.SetLabelsVisible(session.Options.ShowLabels);
 			BuildTree();
 			filter.Ⴍ(s.fz, s.ga < categories.Items.Count ? s.ga : -1);

@@ -24,6 +24,8 @@ namespace App.Ui
 		private MainForm mainForm;
 		private TabControl tabs;
 		private IValueHolder[] pages;
+		/// <summary>The settings as they were when the window opened, put back by Cancel.</summary>
+		private ConnectionContext opened = new ConnectionContext();
 
 		public MainForm2(ConnectionContext session, MainForm mainForm)
 		{
@@ -82,10 +84,12 @@ namespace App.Ui
 		}
 
 		/// <summary>
-		/// Reloads every page from the settings, dropping edits not stored with OK.
+		/// Reloads every page from the settings, dropping edits not stored with OK, and keeps the
+		/// settings as they are now for Cancel to put back.
 		/// </summary>
 		public void ShutdownPages()
 		{
+			ConnectionContext.CopyFields(session, opened);
 			foreach (IValueHolder page in pages)
 				page.Refresh();
 		}
@@ -106,11 +110,14 @@ namespace App.Ui
 				}
 			}
 			session.Ⴄ();
+			ConnectionContext.CopyFields(session, opened);
 			Finish(DialogResult.OK);
 		}
 
 		private void OnCancelClick(object sender, EventArgs e)
 		{
+			// An OK that a later page refused has already written the earlier pages' edits.
+			ConnectionContext.CopyFields(opened, session);
 			ShutdownPages();
 			Finish(DialogResult.Cancel);
 		}
@@ -128,6 +135,8 @@ namespace App.Ui
 		protected override void OnFormClosing(FormClosingEventArgs e)
 		{
 			base.OnFormClosing(e);
+			if (e.CloseReason == CloseReason.UserClosing)
+				ConnectionContext.CopyFields(opened, session);
 			if (!Modal && Visible && e.CloseReason == CloseReason.UserClosing)
 			{
 				e.Cancel = true;

@@ -131,7 +131,7 @@ public class MainForm3 : IEventListener
         // per line.
         if ( selected == null )
         {
-            foreach ( DownloadItem item in this.application.GetNetworkState().GetCombinedItems() )
+            foreach ( DownloadItem item in this.application.GetNetworkState().GetCombinedItems() ?? new ArrayList() )
             {
                 streamWriter.WriteLine( item.lq );
             }

@@ -232,7 +232,8 @@ namespace App.Ui
                     image = ControlStyler.GetImages(this.ImageList, 177, 224)[button.ImageIndex + 13];
 
                 g.DrawImage(image, imageX, imageY);
-                g.DrawString(button.Text, this.Font, new SolidBrush(this.Parent.ForeColor),
+                if (mainForm.GetSessionState().Options.ShowLabels)
+                    g.DrawString(button.Text, this.Font, new SolidBrush(this.Parent.ForeColor),
                                     new Rectangle(textX, textY, bounds.Width, this.Font.Height), format);
             }
             else
@@ -240,7 +241,8 @@ namespace App.Ui
                 // The greyed image is blended against the parent's back colour, so it matches the
                 // form behind the strip.
                 ControlPaint.DrawImageDisabled(g, this.ImageList.Images[button.ImageIndex], imageX, imageY, this.Parent.BackColor);
-                ControlPaint.DrawStringDisabled(g, button.Text, this.Font, Color.White,
+                if (mainForm.GetSessionState().Options.ShowLabels)
+                    ControlPaint.DrawStringDisabled(g, button.Text, this.Font, Color.White,
                                     new Rectangle(bounds.X, 47, bounds.Width, this.Font.Height), format);
             }
 

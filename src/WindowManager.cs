@@ -547,6 +547,11 @@ public class WindowManager
 	internal static object InvokeOn(System.Windows.Forms.Control control, System.Delegate method, object[] args, int key1, int key2)
 	{
 		object obj = null;
+		// A window disposed meanwhile (the program exiting after a power action) takes no call.
+		if (control.IsDisposed)
+		{
+			return obj;
+		}
 		// Control.Invoke runs the delegate on the thread that owns the control's handle and blocks
 		// until it returns.
 		obj = control.Invoke(method, args);

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Windows.Forms;
 using Xunit;
 
@@ -22,6 +23,8 @@ namespace App.Ui.Tests
 			form.GetNetworkState().HiddenItems.Clear();
 			form.Show();
 			form.GetSettingsStore().Ⴍ(ToolBarBehavior.FilterMode.Visible, -1);
+			// The queue in queue order, as its tree node shows it, whatever sort was saved.
+			form.GetItemManager().SetSorterEnabled(false);
 		}
 
 		public void Dispose()
@@ -72,15 +75,75 @@ namespace App.Ui.Tests
 		}
 
 		[Fact]
-		public void DownloadMenu_MoveToBottomReordersQueue()
+		public void DownloadMenu_MoveToBottomMovesTheSelectedRows()
 		{
 			DownloadItem first = Add("m1.zip", DownloadItem.ItemState.Stopped, 10);
-			Add("m2.zip", DownloadItem.ItemState.Stopped, 10);
+			DownloadItem second = Add("m2.zip", DownloadItem.ItemState.Stopped, 10);
+			DownloadItem third = Add("m3.zip", DownloadItem.ItemState.Stopped, 10);
+			DownloadItem fourth = Add("m4.zip", DownloadItem.ItemState.Stopped, 10);
 			Select(first);
+			foreach (ListViewItem row in form.GetItemManager().GetListView().Items)
+			{
+				if (row.Tag == third)
+					row.Selected = true;
+			}
+			form.RefreshCounters();
 			Assert.True(form.TrayPauseMenuItem.Enabled);
 			form.TrayPauseMenuItem.PerformClick();
-			var shown = form.GetNetworkState().ShownItems;
-			Assert.Same(first, shown[shown.Count - 1]);
+			Assert.Equal(new object[] { second, fourth, third, first }, form.GetNetworkState().ShownItems.ToArray());
+			Assert.Equal(new object[] { third, first }, form.GetItemManager().GetSelectedItems());
+		}
+
+		/// <summary>Runs the command while a timer answers each modal window it opens.</summary>
+		private static void Answering(Action<Form> answer, Action command)
+		{
+			using (Timer timer = new Timer())
+			{
+				timer.Interval = 300;
+				timer.Tick += delegate
+				{
+					foreach (Form box in new System.Collections.ArrayList(Application.OpenForms))
+					{
+						if (box.Modal)
+							answer(box);
+					}
+				};
+				timer.Start();
+				command();
+			}
+		}
+
+		[Fact]
+		public void FileMenu_ExportWithNoDownloadsWritesAnEmptyList()
+		{
+			string path = Path.Combine(Path.GetTempPath(), "export-" + Guid.NewGuid().ToString("N") + ".txt");
+			Answering(box =>
+			{
+				foreach (Control control in box.Controls)
+				{
+					// The save dialog's file name box is its only editable combo.
+					if (control.GetType() == typeof(ComboBox) && ((ComboBox)control).DropDownStyle == ComboBoxStyle.DropDown)
+						control.Text = path;
+				}
+				((Button)box.AcceptButton).PerformClick();
+			}, () => form.ClearHistoryMenuItem.PerformClick());
+			Assert.Equal("", File.ReadAllText(path));
+			File.Delete(path);
+		}
+
+		[Fact]
+		public void AddUrl_ClosedFileExistsPromptLetsTheAddGoOn()
+		{
+			string path = Path.GetTempFileName();
+			DownloadItem item = new DownloadItem();
+			item.Url = "http://127.0.0.1:9/" + Path.GetFileName(path);
+			item.FileName = Path.GetFileName(path);
+			item.SavePath = path;
+			bool isNew = false;
+			bool goesOn = false;
+			Answering(box => box.Close(), () => goesOn = ConnectionForm.TryLoadProfile(form, ref item, ref isNew));
+			Assert.True(goesOn);
+			File.Delete(path);
 		}
 
 		[Fact]
