@@ -1,21 +1,16 @@
-using System.Windows.Forms;
+using System.Net.NetworkInformation;
 
 namespace App.Ui
 {
 	public class CheckBoxReader
 	{
 		/// <summary>
-		/// The running main window's check-for-updates option; false while there is none.
+		/// Whether the machine has a network connection: the guard every update check, manual or
+		/// automatic, passes through. The automatic-check option is tested by FileCommands.TryStartUpdate.
 		/// </summary>
 		public static bool IsChecked()
 		{
-			foreach (Form form in Application.OpenForms)
-			{
-				MainForm main = form as MainForm;
-				if (main != null)
-					return main.GetSessionState().CheckUpdates.Checked;
-			}
-			return false;
+			return NetworkInterface.GetIsNetworkAvailable();
 		}
 	}
 }
