@@ -106,9 +106,19 @@ namespace App.Ui.Tests
 		}
 	}
 
-	public class EngineTests
+	/// <summary>Closes the engine tests' main window once they are done: Mono draws through one X connection, and a second thread drawing beside another test's windows aborts the process.</summary>
+	public sealed class EngineWindow : IDisposable
+	{
+		public void Dispose()
+		{
+			EngineTests.Close();
+		}
+	}
+
+	public class EngineTests : IClassFixture<EngineWindow>
 	{
 		private static MainForm form;
+		private static Thread ui;
 
 		/// <summary>The main window, running its own message loop on an STA thread.</summary>
 		private static MainForm App()
@@ -118,7 +128,7 @@ namespace App.Ui.Tests
 				if (form == null)
 				{
 					ManualResetEvent ready = new ManualResetEvent(false);
-					Thread ui = new Thread(() =>
+					ui = new Thread(() =>
 					{
 						form = new MainForm();
 						form.Load += (s, e) => ready.Set();
@@ -136,6 +146,19 @@ namespace App.Ui.Tests
 					session.CheckUpdates.Checked = false;
 				}
 				return form;
+			}
+		}
+
+		internal static void Close()
+		{
+			lock (typeof(EngineTests))
+			{
+				if (form != null)
+				{
+					form.Invoke(new MethodInvoker(form.Dispose));
+					Assert.True(ui.Join(60000));
+					form = null;
+				}
 			}
 		}
 
