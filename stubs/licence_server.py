@@ -40,5 +40,6 @@ if __name__ == "__main__":
     parser = argparse.ArgumentParser(description=__doc__.splitlines()[0])
     parser.add_argument("--port", type=int, default=8471)
     port = parser.parse_args().port
+    server = HTTPServer(("127.0.0.1", port), Refuse)
     print("licence stand-in (always refuses) on http://127.0.0.1:%d/" % port, file=sys.stderr, flush=True)
-    HTTPServer(("127.0.0.1", port), Refuse).serve_forever()
+    server.serve_forever()
