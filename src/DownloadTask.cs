@@ -286,7 +286,7 @@ namespace App.Ui
     
     protected HttpSegmentDownloader CreateWorker(DownloadProgress segment)
     {
-      HttpSegmentDownloader worker = new HttpSegmentDownloader(this.form, this.item, segment);
+      HttpSegmentDownloader worker = new HttpSegmentDownloader(this.form, this.item, this, segment);
       this.AddWorker(worker);
       return worker;
     }

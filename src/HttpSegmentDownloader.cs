@@ -19,6 +19,7 @@ namespace App.Ui
     public long totalBytesWritten;
     private MainForm form;
     private DownloadItem item;
+    private DownloadTask task;
     private DownloadProgress segment;
     private Thread thread;
     private volatile bool cancelled = false;
@@ -32,11 +33,12 @@ namespace App.Ui
       CategoryForm.SetConnectionLimit(1000, 0, 0);
     }
 
-    public HttpSegmentDownloader(MainForm form, DownloadItem item, DownloadProgress segment)
+    public HttpSegmentDownloader(MainForm form, DownloadItem item, DownloadTask task, DownloadProgress segment)
     {
       this.form = form;
       this.item = item;
-      this.threadIndex = item.Task.CountActiveWorkers();
+      this.task = task;
+      this.threadIndex = task.CountActiveWorkers();
       this.SetSegment(segment);
     }
 
@@ -95,13 +97,11 @@ namespace App.Ui
       {
         return true;
       }
-      DownloadTask task = this.item.Task;
-      return thread.Join(task != null && Monitor.IsEntered(task) ? 0 : 10000);
+      return thread.Join(Monitor.IsEntered(this.task) ? 0 : 10000);
     }
 
     private void Run()
     {
-      DownloadTask task = this.item.Task;
       int failures = 0;
       while (!this.cancelled)
       {
@@ -243,9 +243,9 @@ namespace App.Ui
                   BarChartControl.ComputeBarHeight(this.segment, this.item);
                 }
                 // The bytes of this tick; RefreshScheduler moves them into ChunkCounts.
-                lock (this.item.Task.ChunkCounts)
+                lock (this.task.ChunkCounts)
                 {
-                  this.item.Task.ByteCount += count;
+                  this.task.ByteCount += count;
                 }
               }
               if (known && this.segment.IsFinished())

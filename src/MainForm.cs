@@ -527,9 +527,7 @@ namespace App.Ui
 			statusBar.Visible = s.Ⴍ;
 			itemList.ApplyImageIndices(s.gb);
 			SlotMenuItems.MenuItems[(int)s.fy].Checked = true;
-			// The saved column sorts the list from the start; the sorter begins on Name, ascending.
-			if (s.Loaded)
-				itemList.SetSorterEnabled(true);
+			// A saved column other than Name sorts the list from the start; Name leaves the queue order.
 			if (s.Loaded && s.fy != MenuSlot.Name)
 				itemList.SetViewMode(s.fy);
 			toolBar.SetLabelsVisible(session.Options.ShowLabels);

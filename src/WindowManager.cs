@@ -167,8 +167,8 @@ public class WindowManager
 //-----------------------------------------------------------
 	public System.Collections.ArrayList GetStoppableItems()
 	{
-		System.Collections.ArrayList items = this.GetItemsByState(DownloadItem.ItemState.Downloading);
-		items.AddRange(this.GetItemsByState(DownloadItem.ItemState.Waiting));
+		System.Collections.ArrayList items = this.GetItemsByState(DownloadItem.ItemState.Waiting);
+		items.AddRange(this.GetItemsByState(DownloadItem.ItemState.Downloading));
 		return items;
 	}
 //-----------------------------------------------------------

@@ -300,6 +300,35 @@ namespace App.Ui.Tests
 		}
 
 		[Fact]
+		public void StopAll_WithOneRunningAndOneWaiting_StartsNeither()
+		{
+			using (RangeServer server = new RangeServer(1024 * 1024))
+			{
+				server.Delay = 50;
+				DownloadItem first = NewItem(server.Url);
+				DownloadItem second = NewItem(server.Url);
+				App().GetSessionState().Connections.MaxDownloads = 1;
+				try
+				{
+					Start(first);
+					Start(second);
+					WaitFor(() => first.Downloaded > 0);
+					App().Invoke(new MethodInvoker(App().PreferencesMenuItem.PerformClick));
+					Thread.Sleep(2000);
+				}
+				finally
+				{
+					App().GetSessionState().Connections.MaxDownloads = 3;
+				}
+				Assert.Equal(DownloadItem.ItemState.Paused, first.State);
+				Assert.Equal(DownloadItem.ItemState.Paused, second.State);
+				Assert.Equal(0, second.Downloaded);
+				Remove(first);
+				Remove(second);
+			}
+		}
+
+		[Fact]
 		public void DeadUrl_EndsFailedWithNotification()
 		{
 			DownloadItem item = NewItem("http://127.0.0.1:" + RangeServer.FreePort() + "/gone.bin");

@@ -23,8 +23,6 @@ namespace App.Ui.Tests
 			form.GetNetworkState().HiddenItems.Clear();
 			form.Show();
 			form.GetSettingsStore().Ⴍ(ToolBarBehavior.FilterMode.Visible, -1);
-			// The queue in queue order, as its tree node shows it, whatever sort was saved.
-			form.GetItemManager().SetSorterEnabled(false);
 		}
 
 		public void Dispose()
@@ -212,6 +210,29 @@ namespace App.Ui.Tests
 			bool shown = form.SettingsView.Visible;
 			form.AutoStartOptionItem.PerformClick();
 			Assert.Equal(!shown, form.SettingsView.Visible);
+		}
+
+		[Fact]
+		public void Start_KeepsQueueOrderUnlessAnotherColumnWasSaved()
+		{
+			ImageListSetup saved = ImageListSetup.Load();
+			try
+			{
+				foreach (MainForm.MenuSlot slot in new[] { MainForm.MenuSlot.Name, MainForm.MenuSlot.Size })
+				{
+					saved.fy = slot;
+					saved.Ⴗ();
+					using (MainForm next = new MainForm())
+					{
+						Assert.Equal(slot != MainForm.MenuSlot.Name, next.GetItemManager().GetListView().ListViewItemSorter != null);
+					}
+				}
+			}
+			finally
+			{
+				saved.fy = MainForm.MenuSlot.Name;
+				saved.Ⴗ();
+			}
 		}
 
 		[Fact]

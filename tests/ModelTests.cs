@@ -76,7 +76,7 @@ namespace App.Ui.Tests
 			manager.RemoveAllOfState(DownloadItem.ItemState.Completed);
 			Assert.Equal(0, manager.CountByState(DownloadItem.ItemState.Saved));
 			Assert.Equal(new object[] { stopped }, manager.GetStartableItems().ToArray());
-			Assert.Equal(new object[] { running, waiting }, manager.GetStoppableItems().ToArray());
+			Assert.Equal(new object[] { waiting, running }, manager.GetStoppableItems().ToArray());
 		}
 
 		[Fact]
