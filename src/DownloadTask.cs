@@ -305,7 +305,7 @@ namespace App.Ui
     private void StartWorkers(bool restart)
     {
       // Unless a restart is asked for, the existing workers are started again as they are.
-      // Otherwise one new worker is made for each unfinished part.
+      // Otherwise one new worker is made for each unfinished part, and for a part of unknown size.
       if (!restart && this.Workers.Count != 0)
       {
         foreach (HttpSegmentDownloader worker in this.Workers)
@@ -320,7 +320,7 @@ namespace App.Ui
         for (int i = 0; i < this.item.Segments.Count; i++)
         {
           DownloadProgress segment = (DownloadProgress)this.item.Segments[i];
-          if (segment.IsFinished())
+          if (segment.IsFinished() && segment.Size != -1L)
           {
             continue;
           }

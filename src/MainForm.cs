@@ -543,6 +543,7 @@ namespace App.Ui
 		private void BuildTree()
 		{
 			ItemList.BeginTreeUpdate(SettingsView, 0, 99);
+			SettingsView.SelectedNode = null;
 			SettingsView.Nodes.Clear();
 			TreeNode queue = SettingsView.Nodes.Add("Downloads");
 			queue.Tag = ToolBarBehavior.FilterMode.Visible;
@@ -591,10 +592,12 @@ namespace App.Ui
 				}
 			}
 			ToolBarBehavior.FilterMode mode = (ToolBarBehavior.FilterMode)e.Node.Tag;
-			// The queue node shows the downloads in queue order again, unsorted.
+			// The queue node shows the downloads in queue order again, unsorted, and Sort by goes back to Name.
 			if (e.Node.Parent == null && mode == ToolBarBehavior.FilterMode.Visible && e.Action != TreeViewAction.Unknown)
 			{
 				itemList.SetSorterEnabled(false);
+				SlotMenuItems.MenuItems[(int)GetSelectedSlot()].Checked = false;
+				SlotMenuItems.MenuItems[(int)MenuSlot.Name].Checked = true;
 				filter.Ⴍ(mode, index);
 			}
 			else if (mode != filter.ႷႷ() || index != filter.ႷႭ())

@@ -349,6 +349,19 @@ namespace App.Ui.Tests
 			Remove(item);
 		}
 
+		[Fact]
+		public void FailedUnknownSize_StartedAgainByANewTask_EndsFailedAgain()
+		{
+			DownloadItem item = NewItem("http://127.0.0.1:" + RangeServer.FreePort() + "/gone.bin");
+			Start(item);
+			WaitFor(() => item.State == DownloadItem.ItemState.Failed);
+			// As after a restart: the part of unknown size is kept, the task is not.
+			item.Task = null;
+			Start(item);
+			WaitFor(() => item.State == DownloadItem.ItemState.Failed);
+			Remove(item);
+		}
+
 		private class RulesTask : DownloadTask
 		{
 			public RulesTask(DownloadItem item) : base(item, null)
