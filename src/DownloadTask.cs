@@ -396,7 +396,12 @@ namespace App.Ui
         ResetIfNotResumable(this.item);
       }
       this.item.StartTime = DateTime.Now;
-      this.pausing = false;
+      // A pause made while the size was looked up is kept: nothing is downloaded.
+      if (this.pausing)
+      {
+        this.finished = true;
+        return;
+      }
       this.finished = false;
       if (this.item.Segments.Count != 0)
       {
@@ -772,7 +777,7 @@ namespace App.Ui
       }
       this.item.Segments.Clear();
       this.item.OnSegmentsCleared();
-      this.item.Task.Workers.Clear();
+      this.Workers.Clear();
       this.form.GetNetworkState().SetItemState(this.item, ItemState.Completed);
       if (this.item.TotalSize != -1L)
       {

@@ -20,6 +20,7 @@ namespace App.Ui.Tests
 		public bool Ranges = true;
 		public bool Chunked = false;
 		public int Delay = 10;
+		public int ProbeDelay = 0;
 		public int SplitRequests;
 		private readonly HttpListener listener = new HttpListener();
 
@@ -64,6 +65,10 @@ namespace App.Ui.Tests
 			{
 				long start = 0, end = Data.Length - 1;
 				string range = context.Request.Headers["Range"];
+				if (range != null)
+				{
+					Thread.Sleep(ProbeDelay);
+				}
 				if (Ranges && range != null)
 				{
 					string[] bounds = range.Substring(6).Split('-');
@@ -360,6 +365,29 @@ namespace App.Ui.Tests
 			Start(item);
 			WaitFor(() => item.State == DownloadItem.ItemState.Failed);
 			Remove(item);
+		}
+
+		[Fact]
+		public void UnknownSize_PausedWhileTheSizeIsAsked_StaysPausedAndResumes()
+		{
+			using (RangeServer server = new RangeServer(1024 * 1024))
+			{
+				server.Ranges = false;
+				server.Chunked = true;
+				DownloadItem item = NewItem(server.Url);
+				server.ProbeDelay = 3000;
+				Start(item);
+				Thread.Sleep(1000);
+				App().Invoke(new MethodInvoker(() => FileCommands.ProcessItem(item, App())));
+				Thread.Sleep(4000);
+				Assert.Equal(DownloadItem.ItemState.Paused, item.State);
+				Assert.False(File.Exists(item.LocalPath));
+				server.ProbeDelay = 0;
+				Start(item);
+				WaitFor(() => item.State == DownloadItem.ItemState.Completed);
+				Assert.Equal(server.Data, File.ReadAllBytes(item.LocalPath));
+				Remove(item);
+			}
 		}
 
 		private class RulesTask : DownloadTask
