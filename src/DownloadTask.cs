@@ -390,18 +390,18 @@ namespace App.Ui
           this.form.GetItemManager().UpdateItem(this.item);
         }
       }
-      // Also when the size is still unknown: such a download cannot resume and starts over.
-      if (!this.item.ResumeSupported)
-      {
-        ResetIfNotResumable(this.item);
-      }
-      this.item.StartTime = DateTime.Now;
       // A pause made while the size was looked up is kept: nothing is downloaded.
       if (this.pausing)
       {
         this.finished = true;
         return;
       }
+      // Also when the size is still unknown: such a download cannot resume and starts over.
+      if (!this.item.ResumeSupported)
+      {
+        ResetIfNotResumable(this.item);
+      }
+      this.item.StartTime = DateTime.Now;
       this.finished = false;
       if (this.item.Segments.Count != 0)
       {

@@ -374,14 +374,19 @@ namespace App.Ui.Tests
 			{
 				server.Ranges = false;
 				server.Chunked = true;
+				server.Delay = 30;
 				DownloadItem item = NewItem(server.Url);
+				Start(item);
+				WaitFor(() => item.Downloaded > 100000);
+				App().Invoke(new MethodInvoker(() => FileCommands.ProcessItem(item, App())));
+				long downloaded = item.Downloaded;
 				server.ProbeDelay = 3000;
 				Start(item);
 				Thread.Sleep(1000);
 				App().Invoke(new MethodInvoker(() => FileCommands.ProcessItem(item, App())));
 				Thread.Sleep(4000);
 				Assert.Equal(DownloadItem.ItemState.Paused, item.State);
-				Assert.False(File.Exists(item.LocalPath));
+				Assert.Equal(downloaded, item.Downloaded);
 				server.ProbeDelay = 0;
 				Start(item);
 				WaitFor(() => item.State == DownloadItem.ItemState.Completed);
