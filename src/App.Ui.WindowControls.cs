@@ -17,6 +17,7 @@ namespace App.Ui
             Bitmap bmp = Program.ConvertIconToBitmap(icon, 735, 710);
             ItemCounter.CountMath.RotateFlip(bmp, RotateFlipType.Rotate90FlipNone, 538, 608);
             IntPtr hIcon = BarChartControl.GetBitmapIconHandle(bmp, 359, 362);
+            bmp.Dispose();
             // Clone copies the icon so the returned Icon stays valid after hIcon is destroyed on
             // the next line.
             Icon source = (Icon) Icon.FromHandle(hIcon).Clone();

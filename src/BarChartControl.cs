@@ -30,9 +30,9 @@ namespace App.Ui
             // A total size of -1 leaves Flags unchanged, so the marker keeps its last value.
             if (item.TotalSize != -1)
             {
-                // The marker position is scaled to 425, the control's initial width, rather than
-                // the current width. For example, 500 bytes done plus 500 reserved out of 2000
-                // gives 1000 * 425 / 2000 = 212.
+                // The marker position is scaled to 425, the control's initial width; OnPaint scales
+                // it to the current width. For example, 500 bytes done plus 500 reserved out of
+                // 2000 gives 1000 * 425 / 2000 = 212.
                 progress.Flags = (short)((progress.BytesDone + progress.Reserved) * 425L / item.TotalSize);
             }
         }
@@ -65,7 +65,7 @@ namespace App.Ui
                         // The extra pixel keeps a part with zero reserved bytes visible as a
                         // one-pixel sliver.
                         e.Graphics.FillRectangle(Brushes.Blue, start, 0, length + 1, base.Height - 1);
-                        e.Graphics.DrawLine(Pens.Red, part.Flags, 0, part.Flags, base.Height - 1);
+                        e.Graphics.DrawLine(Pens.Red, part.Flags * base.Width / 425, 0, part.Flags * base.Width / 425, base.Height - 1);
                     }
                 }
                 else

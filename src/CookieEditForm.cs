@@ -52,6 +52,8 @@ namespace App.Ui
 		public CookieEditForm()
 		{
 			this.InitializeForm();
+			// Clears the designer's sample text from the boxes.
+			this.LoadCookie();
             // Applied after the controls exist, since it walks the form's control collection.
             ControlStyler.ApplyFlatStyleToAll(this.Controls);
 			System.GC.Collect();
@@ -76,8 +78,9 @@ namespace App.Ui
         private void InitializeToolTips()
         {
             // The tooltip is not stored in a field, so it cannot be changed after the form is
-            // built.
-            ToolTip toolTip = new ToolTip();
+            // built; it is kept in components, which Dispose releases.
+            this.components = new System.ComponentModel.Container();
+            ToolTip toolTip = new ToolTip(this.components);
             toolTip.SetToolTip(this.nameTextBox, "Email of user for where to use this cookie.");
             toolTip.SetToolTip(this.valueTextBox, "The path on the domain for which to use this cookie.");
             toolTip.SetToolTip(this.domainTextBox, "A value in days for how long to keep the cookie.");

@@ -65,14 +65,14 @@ namespace App.Ui
                 _pluginParams.Username = webServicePortTextBox.Text;
                 _pluginParams.Password = torrentManagerPortTextBox.Text;
                 this.ActiveControl = userNameTextBox;
-                // short.Parse throws on empty or non-numeric text and on values outside
-                // -32768..32767, so "70000" fails here, as does the designer default "test".
-                _pluginParams.Port = short.Parse(userNameTextBox.Text);
+                // ushort.Parse throws on empty or non-numeric text and on values outside the port
+                // range 0..65535, so "70000" fails here, as does the designer default "test".
+                _pluginParams.Port = ushort.Parse(userNameTextBox.Text);
                 // ActiveControl is set before each parse so that, when short.Parse throws, focus
                 // is left on the field that failed; moving these lines after the parse would leave
                 // focus on the previous field.
                 this.ActiveControl = passwordTextBox;
-                _pluginParams.PortTorrentManager = short.Parse(passwordTextBox.Text);
+                _pluginParams.PortTorrentManager = ushort.Parse(passwordTextBox.Text);
             }
             catch (Exception e)
             {

@@ -69,6 +69,7 @@ namespace App.Ui
             Thread.Sleep(250);
             
             DrawIcon(graphics);
+            graphics.Dispose();
 
             System.GC.Collect();
         }
@@ -207,7 +208,7 @@ namespace App.Ui
 				String title = null;
                 // A text drop with more than one line carries the link on its first line and the
                 // title on its second.
-                String[] lines = url.Split('\n');
+                String[] lines = url == null ? new String[0] : url.Split('\n');
                 if (lines.Length > 1)
 				{
                     // FF or most newsgroup readers 
@@ -222,24 +223,22 @@ namespace App.Ui
 					stream.Read (buffer, 0, 512);
 					stream.Close ();
 					StringBuilder name = new StringBuilder ();
-					// The file name is read from byte 76 onward, one character per second byte
-					// (the low byte of each UTF-16 character), until a zero byte or the end of the
-					// 512-byte buffer.
-					for (int i = 76; i < buffer.Length && buffer[i] != 0; i += 2)
+					// The file name is read from byte 76 onward, one UTF-16 character per two bytes,
+					// until a zero character or the end of the 512-byte buffer.
+					for (int i = 76; i + 1 < buffer.Length && (buffer[i] | buffer[i + 1]) != 0; i += 2)
 					{
-						name.Append((char)buffer[i]);
+						name.Append((char)(buffer[i] | buffer[i + 1] << 8));
 					}
-                    // Only a name ending in ".ico" is accepted. Any other name throws, the catch
-                    // below swallows it, and nothing is queued. For example, "News.ico" gives the
-                    // title "News".
-                    if (name.ToString(name.Length - 4, 4).ToLower() != ".ico")
+                    // Only a link file, a name ending in ".url", is accepted. Any other name throws,
+                    // the catch below swallows it, and nothing is queued. For example, "News.url"
+                    // gives the title "News".
+                    if (name.ToString(name.Length - 4, 4).ToLower() != ".url")
                     {
                         throw new Exception();
                     }
                     title = name.ToString(0, name.Length - 4);
 				}
-                // Data that is not a string leaves url null, so Split above throws and nothing is
-                // queued.
+                // Data that is not a string leaves url null, so nothing is queued.
                 if (url != null)
                 {
                     DownloadItem item = new DownloadItem();

@@ -622,6 +622,7 @@ namespace App.Ui
 				// so name and path stay consistent.
 				this.fileNameBox.Text = LabelText.GetLastSegment(dialog.FileName,System.IO.Path.DirectorySeparatorChar);
 			}
+			dialog.Dispose();
 		}
 
 		private void OnOpenClick(object sender,System.EventArgs e)

@@ -83,10 +83,10 @@ namespace App.Ui {
 		}
 
 		private void btnBrowseInputURL_Click(object sender, System.EventArgs e) {
-			FolderBrowserDialog dialog = new FolderBrowserDialog();
-			dialog.SelectedPath = textBoxInputURL.Text;
+			OpenFileDialog dialog = new OpenFileDialog();
+			dialog.FileName = textBoxInputURL.Text;
 			if (dialog.ShowDialog(this) == DialogResult.OK)
-				textBoxInputURL.Text = dialog.SelectedPath;
+				textBoxInputURL.Text = dialog.FileName;
 		}
 
 		internal static System.Collections.IEnumerator EnumerateItems(System.Collections.IEnumerable items, int key1, int key2) {
@@ -97,8 +97,12 @@ namespace App.Ui {
             // Both paths are checked before anything is written to cfgInfo, so a failure leaves
             // the config untouched.
             ValidatePath(txtLogOutputFolder.Text, txtLogOutputFolder);
-            if (rdLogOutput.Checked) {
-                ValidatePath(textBoxInputURL.Text, textBoxInputURL);
+            // The input is a file: it must exist, and no folder is made for it.
+            if (rdLogOutput.Checked && !File.Exists(textBoxInputURL.Text.Trim())) {
+                FileNotFoundException missing = new FileNotFoundException("The input file does not exist: " + textBoxInputURL.Text, textBoxInputURL.Text);
+                this.ActiveControl = textBoxInputURL;
+                MessageBox.Show(mf,missing.Message,mf.Text,MessageBoxButtons.OK,MessageBoxIcon.Information);
+                throw missing;
             }
             // Compares the stored folder with the new one before it is overwritten; a change of
             // drive letter restarts the services.
@@ -169,7 +173,7 @@ namespace App.Ui {
             this.chkLogFlv.Name = "chkLogFlv";
             this.chkLogFlv.Size = new System.Drawing.Size(166, 24);
             this.chkLogFlv.TabIndex = 3;
-            this.chkLogFlv.Text = InvalidPathMessage;
+            this.chkLogFlv.Text = "Log FLV files";
             // 
             // btnBrowseLogFolder
             // 

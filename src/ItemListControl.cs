@@ -485,12 +485,12 @@ namespace App.Ui
 				switch (SortColumn)
 				{
 				case 1:
-					// Equal values give -1 rather than 0, so ties are never reported as equal.
+					// Equal values leave num at 0.
 					if (((DownloadItem)ToolbarStateUpdater.GetItemTag(listViewItem, 724, 745)).TotalSize > ((DownloadItem)ToolbarStateUpdater.GetItemTag(listViewItem2, 4, 57)).TotalSize)
 					{
 						num = 1;
 					}
-					else
+					else if (((DownloadItem)listViewItem.Tag).TotalSize < ((DownloadItem)listViewItem2.Tag).TotalSize)
 					{
 						num = -1;
 					}
@@ -500,7 +500,7 @@ namespace App.Ui
 					{
 						num = 1;
 					}
-					else
+					else if (GetRank((DownloadItem)listViewItem.Tag) < GetRank((DownloadItem)listViewItem2.Tag))
 					{
 						num = -1;
 					}
@@ -526,7 +526,7 @@ namespace App.Ui
 						{
 							num = 1;
 						}
-						else
+						else if (num2 * 100 / num3 < num4 * 100 / num5)
 						{
 							num = -1;
 						}
@@ -559,7 +559,7 @@ namespace App.Ui
 						{
 							num = 1;
 						}
-						else
+						else if (a < b)
 						{
 							num = -1;
 						}

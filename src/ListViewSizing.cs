@@ -10,8 +10,8 @@ namespace App.Ui
 		public string ComPort = ProfileStore.NoProfile;
 		public string Username;
 		public string Password;
-		public short Port = 0;
-		public short PortTorrentManager = 0;
+		public int Port = 0;
+		public int PortTorrentManager = 0;
 
 		internal static long GetContentLength(NetworkConnection connection, int key1, int key2)
 		{

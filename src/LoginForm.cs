@@ -303,16 +303,11 @@ namespace App.Ui
 
 		private void OnOkClick(object sender, System.EventArgs e)
 		{
-			// A null entry means a new site; it is created only when OK is pressed.
-			if(site==null)
-				site = new EntryList.Entry(null,null,null,null);
-
 			try
 			{
 				// Uri throws for empty, relative or malformed text, so the name is set only when
 				// this succeeds.
 				new Uri(txtSite.Text);
-				site.Name=this.txtSite.Text;
 			}
 			catch (Exception ex)
 			{
@@ -323,6 +318,10 @@ namespace App.Ui
 				return;
 			}
 
+			// A null entry means a new site; it is created only when OK is pressed on a valid address.
+			if(site==null)
+				site = new EntryList.Entry(null,null,null,null);
+			site.Name=this.txtSite.Text;
 			site.Title=txtAuthenticationName.Text;
 			site.Category=this.txtPassword.Text;
 			// Null means a direct connection, which LoadSite reads back as rbNoProxy.

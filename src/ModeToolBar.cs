@@ -229,18 +229,22 @@ namespace App.Ui
                 // Hover and press images sit 13 slots after the normal ones, one per button.
                 // Button 3 therefore uses image 16. A pushed toggle button keeps its normal image.
                 if (!MenuStateController.IsButtonPushed(button, 234, 219) && (hovered || pressed))
+                {
+                    image.Dispose();
                     image = ControlStyler.GetImages(this.ImageList, 177, 224)[button.ImageIndex + 13];
+                }
 
                 g.DrawImage(image, imageX, imageY);
                 if (mainForm.GetSessionState().Options.ShowLabels)
-                    g.DrawString(button.Text, this.Font, new SolidBrush(this.Parent.ForeColor),
+                    using (SolidBrush brush = new SolidBrush(this.Parent.ForeColor))
+                        g.DrawString(button.Text, this.Font, brush,
                                     new Rectangle(textX, textY, bounds.Width, this.Font.Height), format);
             }
             else
             {
                 // The greyed image is blended against the parent's back colour, so it matches the
                 // form behind the strip.
-                ControlPaint.DrawImageDisabled(g, this.ImageList.Images[button.ImageIndex], imageX, imageY, this.Parent.BackColor);
+                ControlPaint.DrawImageDisabled(g, image, imageX, imageY, this.Parent.BackColor);
                 if (mainForm.GetSessionState().Options.ShowLabels)
                     ControlPaint.DrawStringDisabled(g, button.Text, this.Font, Color.White,
                                     new Rectangle(bounds.X, 47, bounds.Width, this.Font.Height), format);

@@ -26,9 +26,7 @@ namespace App.Ui
 				return null;
 			}
 			contentStart = startIndex + ErrorReporter.GetLength(startMarker, 231, 143);
-			// The end search starts 38 characters past the content start, so an endMarker within
-			// those 38 characters is skipped.
-			endIndex = CharValidator.IndexOfFrom(text, endMarker, contentStart + 38, 265, 356);
+			endIndex = CharValidator.IndexOfFrom(text, endMarker, contentStart, 265, 356);
 			if (endIndex == -1)
 			{
 				return null;

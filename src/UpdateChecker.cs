@@ -103,6 +103,12 @@ namespace App.Ui
 			}
 		}
 		public static void OpenFile(PageRecord xml) {
+			// Only a web address is handed to the shell: the reply is not signed, so a program or
+			// command named in it is refused.
+			Uri link;
+			if(!Uri.TryCreate(xml.Slug, UriKind.Absolute, out link) || (link.Scheme != Uri.UriSchemeHttp && link.Scheme != Uri.UriSchemeHttps)) {
+				throw new Exception("The download address is not a web address: " + xml.Slug);
+			}
 			Process.Start(xml.Slug);
 		}
 		public void ShowUpdatePrompt(PageRecord xml) {

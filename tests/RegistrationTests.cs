@@ -23,6 +23,21 @@ namespace App.Ui.Tests
 			Assert.Equal("http://127.0.0.1/x.zip", record.Slug);
 		}
 
+		[Fact]
+		public void Update_HandsOnlyAWebAddressToTheShell()
+		{
+			// A record naming a program instead of a download page: nothing is started.
+			Exception refused = Assert.Throws<Exception>(() => UpdateChecker.OpenFile(PageRecord.Parse("<page kind=\"Template\"><slug>/bin/true</slug></page>")));
+			Assert.Contains("/bin/true", refused.Message);
+		}
+
+		[Fact]
+		public void ExtractBetween_TakesTheTextUpToTheNextEndMarker()
+		{
+			string text = "<td>42</td><td>7</td>";
+			Assert.Equal("42", TextHelpers.ExtractBetween(ref text, "<td>", "</td>"));
+		}
+
 		[Theory]
 		[InlineData("Error: not found")]
 		[InlineData("<html><body/></html>")]

@@ -50,7 +50,7 @@ namespace App.Ui.Tests
 				Assert.False(loaded.Options.ConfirmDownloads);
 				Assert.Equal(CompletionOptions.PowerAction.Lock, loaded.Completion.Action);
 				Assert.Equal("/tmp/done.wav", loaded.Sounds.RootEntry.Path);
-				Assert.Equal((short)3128, loaded.Proxy.Port);
+				Assert.Equal(3128, loaded.Proxy.Port);
 				EntryList.Entry entry = loaded.Entries.FindEntry("http://127.0.0.1/files/a.zip");
 				Assert.Equal("user", entry.Title);
 				Assert.Null(entry.Path);
@@ -115,6 +115,30 @@ namespace App.Ui.Tests
 			{
 				Drop(root);
 			}
+		}
+
+		[Fact]
+		public void OptionsPages_TakeAHighPortAndAnExistingInputFile()
+		{
+			ListViewSizing proxy = new ListViewSizing();
+			using (CredentialsPanel panel = new CredentialsPanel(proxy, null))
+			{
+				panel.Controls.Find("userNameTextBox", true)[0].Text = "50000";
+				panel.GetValue();
+				Assert.Equal(50000, proxy.Port);
+			}
+			string input = System.IO.Path.GetTempFileName();
+			AppConfig paths = new AppConfig();
+			using (FolderPathControl page = new FolderPathControl(paths, null))
+			{
+				page.Controls.Find("txtLogOutputFolder", true)[0].Text = paths.DownloadFolder;
+				((RadioButton)page.Controls.Find("rdLogOutput", true)[0]).Checked = true;
+				page.Controls.Find("textBoxInputURL", true)[0].Text = input;
+				page.GetValue();
+				Assert.Equal(input, paths.GetInputURL(null));
+				Assert.True(System.IO.File.Exists(input));
+			}
+			System.IO.File.Delete(input);
 		}
 
 		[Fact]
