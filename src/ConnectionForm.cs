@@ -365,7 +365,13 @@ namespace App.Ui
 				categoryComboBox.Text = category == null ? ResourceLookup.DecodeString(1731759963, 7) : category.Name;
 				try
 				{
+					// The bitmap ShowItem set is replaced, so it is disposed here.
+					Image shown = iconPictureBox.Image;
 					iconPictureBox.Image = ShellIcons.GetFileIconBitmap(item.Url, false);
+					if (shown != null)
+					{
+						shown.Dispose();
+					}
 				}
 				catch (Exception)
 				{
@@ -668,8 +674,8 @@ namespace App.Ui
 			bool wasPaused = item.State == ItemState.Paused;
 			CaptureFields();
 			item.StartTimestamp = ShellIcons.GetCurrentTimestamp(225, 238);
-			// A completed item stays Completed. Otherwise the item goes to Downloading if
-			// DownloadTask.CanStart allows it, or Waiting if not.
+			// A completed item stays Completed. Otherwise the item goes to Downloading while a
+			// download slot is free, or Waiting when DownloadTask.CanStart finds them all taken.
 			ApplyMode(item.State != ItemState.Completed ? (DownloadTask.CanStart(item, mainForm) ? ItemState.Waiting : ItemState.Downloading) : ItemState.Completed);
 			item.Commit();
 			// When the probe found no download is needed, the item is completed at once and none

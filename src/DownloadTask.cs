@@ -333,7 +333,7 @@ namespace App.Ui
     
     /// <summary>
     /// A download that cannot resume and has data on disk starts over: its progress and parts are
-    /// cleared and the partial target file is deleted.
+    /// cleared and the partial (temp) file is deleted.
     /// </summary>
     private static void ResetIfNotResumable(DownloadItem item)
     {
@@ -349,9 +349,9 @@ namespace App.Ui
       item.Downloaded = 0L;
       item.ResetProgress();
       item.Segments.Clear();
-      if (File.Exists(item.LocalPath))
+      if (File.Exists(item.TempPath))
       {
-        File.Delete(item.LocalPath);
+        File.Delete(item.TempPath);
       }
       item.Save();
     }
@@ -522,6 +522,8 @@ namespace App.Ui
       }
       catch (Exception)
       {
+        // As in RunThread: no worker thread runs, so MarkPausing in HandleFailure must not wait.
+        this.finished = true;
         this.HandleFailure();
       }
     }
@@ -735,8 +737,8 @@ namespace App.Ui
       }
       bool moveFile = true;
       bool notified = false;
-      // Both the temp file and the target exist. Yes deletes the target, No asks for a new path,
-      // and Cancel throws away the temp file and skips the move.
+      // Both the temp file and the target exist. Yes deletes the target, No asks for a new path
+      // (cancelling that skips the move), and Cancel throws away the temp file and skips the move.
       if (File.Exists(this.item.TempPath) && File.Exists(this.item.LocalPath))
       {
         InvokeSafely(this.form);
@@ -754,6 +756,11 @@ namespace App.Ui
           {
             this.item.LocalPath = dialog.FileName;
             this.item.FileName = LabelText.GetLastPart(dialog.FileName, Path.DirectorySeparatorChar);
+          }
+          else
+          {
+            // No new name: the existing file is kept, and the download stays in its temp file.
+            moveFile = false;
           }
         }
         else

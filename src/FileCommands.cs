@@ -33,8 +33,8 @@ namespace App.Ui {
         protected DownloadItem GetCurrentItem() { return mainForm.GetCurrentItem(); }
         
         /// <summary>
-        /// Returns the manager's full item set as the manager defines it, and every bulk command
-        /// below loops over this array.
+        /// Returns the rows selected in the list (MainForm.GetAllItems is the list's selection),
+        /// and every bulk command below loops over this array.
         /// </summary>
         protected DownloadItem[] GetSelectedItems() { return mainForm.GetAllItems(); }
 
@@ -198,9 +198,10 @@ namespace App.Ui {
 
             item.ResetProgress();
 
-            // The file on disk is deleted before restarting, so the download begins from zero
-            // bytes together with the reset progress.
+            // The file on disk and the partial file are deleted before restarting, so the download
+            // begins from zero bytes together with the reset progress.
             if (ToolBarStyler.FileExists(item.FilePath, 344, 363)) ListViewColumns.DeleteFile(item.FilePath, 81, 68);
+            if (ToolBarStyler.FileExists(item.TempPath, 344, 363)) ListViewColumns.DeleteFile(item.TempPath, 81, 68);
             
             StartItemDownload(item, form);
             item.Refresh();

@@ -126,24 +126,30 @@ public class MainForm3 : IEventListener
         }
         // The second argument is false, so an existing file is overwritten, not appended to.
         StreamWriter streamWriter = new StreamWriter( GetFileName( saveFileDialog1, 771, 827 ), false );
-        DownloadItem[] selected = this.application.GetAllItems();
-        // A null result means there is no selection, so every combined item is exported, one URL
-        // per line.
-        if ( selected == null )
+        try
         {
-            foreach ( DownloadItem item in this.application.GetNetworkState().GetCombinedItems() ?? new ArrayList() )
+            DownloadItem[] selected = this.application.GetAllItems();
+            // A null result means there is no selection, so every combined item is exported, one URL
+            // per line.
+            if ( selected == null )
             {
-                streamWriter.WriteLine( item.lq );
+                foreach ( DownloadItem item in this.application.GetNetworkState().GetCombinedItems() ?? new ArrayList() )
+                {
+                    streamWriter.WriteLine( item.lq );
+                }
+            }
+            else
+            {
+                foreach ( DownloadItem item in selected )
+                {
+                    streamWriter.WriteLine( item.lq );
+                }
             }
         }
-        else
+        finally
         {
-            foreach ( DownloadItem item in selected )
-            {
-                streamWriter.WriteLine( item.lq );
-            }
+            streamWriter.Close();
         }
-        streamWriter.Close();
     }
     public void OpenFile()
     {
@@ -161,42 +167,48 @@ public class MainForm3 : IEventListener
         }
         WindowManager url_manager = application.GetNetworkState();
         StreamReader streamReader = new StreamReader( GetFileName( ofd, 806, 798 ) );
-        string line = null;
-        // Each line is read and checked on its own.
-        while ( ( line = streamReader.ReadLine() ) != null )
+        try
         {
-            try
+            string line = null;
+            // Each line is read and checked on its own.
+            while ( ( line = streamReader.ReadLine() ) != null )
             {
-                // The Uri constructor is used only as a validity check: it throws on a malformed
-                // URL.
-                new Uri( line );
-            }
-            catch ( Exception )
-            {
-                // Answering No stops reading the rest of the file. Answering Yes skips only the
-                // bad line.
-                if ( DialogResult.No == ErrorReporter.Ⴓ( application,
-                        EntryList.Entry.JoinStrings( line, AppStrings.hd( 1202916946, 8 ), 589, 553 ),
-                        ResourceLookup.Ⴅ( 1731759274, 1 ),
-                        MessageBoxButtons.YesNo, MessageBoxIcon.Warning, 331, 310 ) )
+                try
                 {
-                    break;
+                    // The Uri constructor is used only as a validity check: it throws on a malformed
+                    // URL.
+                    new Uri( line );
                 }
-                continue;
-            }
-            DownloadItem fi = new DownloadItem();
-            fi.lq = line;
-            // Valid lines start in one of two states, chosen by whether the item can be resumed.
-            if ( HttpSegmentDownloader.CanResume( fi, application ) )
-            {
-                url_manager.ChangeState( DownloadItem.ItemState.ႤႼ, fi );
-            }
-            else
-            {
-                url_manager.ChangeState( DownloadItem.ItemState.ႷႷ, fi );
+                catch ( Exception )
+                {
+                    // Answering No stops reading the rest of the file. Answering Yes skips only the
+                    // bad line.
+                    if ( DialogResult.No == ErrorReporter.Ⴓ( application,
+                            EntryList.Entry.JoinStrings( line, AppStrings.hd( 1202916946, 8 ), 589, 553 ),
+                            ResourceLookup.Ⴅ( 1731759274, 1 ),
+                            MessageBoxButtons.YesNo, MessageBoxIcon.Warning, 331, 310 ) )
+                    {
+                        break;
+                    }
+                    continue;
+                }
+                DownloadItem fi = new DownloadItem();
+                fi.lq = line;
+                // Valid lines start in one of two states, chosen by whether the item can be resumed.
+                if ( HttpSegmentDownloader.CanResume( fi, application ) )
+                {
+                    url_manager.ChangeState( DownloadItem.ItemState.ႤႼ, fi );
+                }
+                else
+                {
+                    url_manager.ChangeState( DownloadItem.ItemState.ႷႷ, fi );
+                }
             }
         }
-        streamReader.Close();
+        finally
+        {
+            streamReader.Close();
+        }
         // After the import, the list filter is reset and the counters are refreshed, so the new
         // items become visible.
         application.GetSettingsStore().Ⴍ( default( ToolBarBehavior.FilterMode ), -1 );

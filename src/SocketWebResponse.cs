@@ -31,7 +31,8 @@ namespace App.Ui
         {
             get
             {
-                return ListViewSizing.GetContentLength(connection, 101, 102);
+                // A value set on this response wins over the connection's.
+                return contentLength != -1 ? contentLength : ListViewSizing.GetContentLength(connection, 101, 102);
             }
             set
             {

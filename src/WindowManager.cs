@@ -293,11 +293,11 @@ public class WindowManager
 		{
 			ConnectionSettings2.RemoveItem(this.PendingItems, item, 143, 224);
 		}
-		// Moving to Hidden only takes the item out of ShownItems; it is not added to HiddenItems
-		// here.
+		// Moving to Hidden takes the item out of ShownItems and appends it to HiddenItems.
 		if (state == DownloadItem.ItemState.Hidden)
 		{
 			ConnectionSettings2.RemoveItem(this.ShownItems, item, 1019, 916);
+			EntryList.AddToList(this.HiddenItems, item, 775, 823);
 			item.State = DownloadItem.ItemState.Hidden;
 			return;
 		}

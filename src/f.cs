@@ -161,9 +161,8 @@ namespace App.Ui
 			ArrayList items = mainForm.GetNetworkState().GetItemsByState(DownloadItem.ItemState.Downloading);
 			bool result = TryRemoveItems(items);
 			items = mainForm.GetNetworkState().GetItemsByState(DownloadItem.ItemState.Connecting);
-			// This second call overwrites the first result, so the return value reflects only the
-			// Connecting items; a failure among Downloading items is not reported.
-			result = TryRemoveItems(items);
+			// Both lists are processed; the result is false when either had a failure.
+			result = TryRemoveItems(items) && result;
 			return result;
 		}
 

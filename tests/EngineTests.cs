@@ -15,7 +15,7 @@ namespace App.Ui.Tests
 	/// </summary>
 	public sealed class RangeServer : IDisposable
 	{
-		public readonly byte[] Data;
+		public byte[] Data;
 		public readonly string Url;
 		public bool Ranges = true;
 		public bool Chunked = false;
@@ -63,7 +63,8 @@ namespace App.Ui.Tests
 		{
 			try
 			{
-				long start = 0, end = Data.Length - 1;
+				byte[] data = Data;
+				long start = 0, end = data.Length - 1;
 				string range = context.Request.Headers["Range"];
 				if (range != null)
 				{
@@ -82,7 +83,7 @@ namespace App.Ui.Tests
 						Interlocked.Increment(ref SplitRequests);
 					}
 					context.Response.StatusCode = 206;
-					context.Response.AddHeader("Content-Range", "bytes " + start + "-" + end + "/" + Data.Length);
+					context.Response.AddHeader("Content-Range", "bytes " + start + "-" + end + "/" + data.Length);
 				}
 				if (Chunked)
 				{
@@ -95,7 +96,7 @@ namespace App.Ui.Tests
 				Stream output = context.Response.OutputStream;
 				for (long at = start; at <= end; at += 16384)
 				{
-					output.Write(Data, (int)at, (int)Math.Min(16384, end - at + 1));
+					output.Write(data, (int)at, (int)Math.Min(16384, end - at + 1));
 					Thread.Sleep(Delay);
 				}
 				context.Response.Close();
@@ -270,6 +271,9 @@ namespace App.Ui.Tests
 				WaitFor(() => item.Downloaded > 300000);
 				App().Invoke(new MethodInvoker(() => FileCommands.ProcessItem(item, App())));
 				Assert.Equal(DownloadItem.ItemState.Paused, item.State);
+				// The file on the server is now shorter than what the first try wrote: none of that
+				// is kept.
+				Array.Resize(ref server.Data, 200000);
 				Start(item);
 				WaitFor(() => item.State == DownloadItem.ItemState.Completed);
 				Assert.Equal(server.Data.Length, item.Downloaded);

@@ -145,6 +145,35 @@ namespace App.Ui.Tests
 		}
 
 		[Fact]
+		public void FileExistsAtTheEnd_NoThenNoNewName_KeepsTheExistingFile()
+		{
+			DownloadItem item = Add("o1.bin", DownloadItem.ItemState.Downloading, 3);
+			// In the temp folder itself: the save dialog opens next time in the folder it last showed.
+			item.LocalPath = Path.Combine(Path.GetTempPath(), "exists-" + Guid.NewGuid().ToString("N") + ".bin");
+			item.TempPath = item.LocalPath + ".part";
+			File.WriteAllText(item.LocalPath, "old");
+			File.WriteAllText(item.TempPath, "new");
+			bool committed = false;
+			// No to overwriting, then Cancel in the save dialog that asks for another name.
+			Answering(box =>
+			{
+				foreach (Control control in box.Controls)
+				{
+					if (control is Button && control.Text.Replace("&", "") == "No")
+					{
+						((Button)control).PerformClick();
+						return;
+					}
+				}
+				((Button)box.CancelButton).PerformClick();
+			}, () => new DownloadTask(item, form).ProcessAction(null, ref committed));
+			Assert.Equal("old", File.ReadAllText(item.LocalPath));
+			FileCommands.RenameItem(item, form);
+			File.Delete(item.LocalPath);
+			File.Delete(item.TempPath);
+		}
+
+		[Fact]
 		public void EnableRules_FollowSelectedItemState()
 		{
 			DownloadItem done = Add("e1.zip", DownloadItem.ItemState.Completed, 10);
@@ -199,6 +228,7 @@ namespace App.Ui.Tests
 			Add("s1.zip", DownloadItem.ItemState.Stopped, 300);
 			Add("s2.zip", DownloadItem.ItemState.Stopped, 100);
 			Add("s3.zip", DownloadItem.ItemState.Stopped, 200);
+			Add("s4.zip", DownloadItem.ItemState.Stopped, 100);
 			form.SlotMenuItems.MenuItems[(int)MainForm.MenuSlot.Size].PerformClick();
 			Assert.Equal(MainForm.MenuSlot.Size, form.GetSelectedSlot());
 			ListView list = form.GetItemManager().GetListView();
@@ -206,6 +236,9 @@ namespace App.Ui.Tests
 			{
 				Assert.True(((DownloadItem)list.Items[i - 1].Tag).TotalSize <= ((DownloadItem)list.Items[i].Tag).TotalSize);
 			}
+			// Rows of equal size compare as equal both ways.
+			Assert.Equal(0, list.ListViewItemSorter.Compare(list.Items[0], list.Items[1]));
+			Assert.Equal(0, list.ListViewItemSorter.Compare(list.Items[1], list.Items[0]));
 			Assert.False(form.GetSettingsStore().IsTrayEnabled());
 			bool shown = form.SettingsView.Visible;
 			form.AutoStartOptionItem.PerformClick();

@@ -80,6 +80,20 @@ namespace App.Ui.Tests
 		}
 
 		[Fact]
+		public void HiddenState_MovesTheItemToTheHiddenList()
+		{
+			WindowManager manager = new WindowManager();
+			DownloadItem item = NewItem("http://127.0.0.1/h.bin");
+			manager.ChangeState(DownloadItem.ItemState.Completed, item);
+			manager.SetItemState(item, DownloadItem.ItemState.Hidden);
+			Assert.Empty(manager.ShownItems);
+			Assert.Equal(new object[] { item }, manager.HiddenItems.ToArray());
+			manager.SetItemState(item, DownloadItem.ItemState.Completed);
+			Assert.Empty(manager.HiddenItems);
+			Assert.Equal(new object[] { item }, manager.ShownItems.ToArray());
+		}
+
+		[Fact]
 		public void Parts_StayInFileOrder()
 		{
 			DownloadItem item = NewItem("http://127.0.0.1/p.bin");
