@@ -68,7 +68,7 @@ namespace App.Ui
                 // ushort.Parse throws on empty or non-numeric text and on values outside the port
                 // range 0..65535, so "70000" fails here, as does the designer default "test".
                 _pluginParams.Port = ushort.Parse(userNameTextBox.Text);
-                // ActiveControl is set before each parse so that, when short.Parse throws, focus
+                // ActiveControl is set before each parse so that, when ushort.Parse throws, focus
                 // is left on the field that failed; moving these lines after the parse would leave
                 // focus on the previous field.
                 this.ActiveControl = passwordTextBox;
