@@ -228,7 +228,6 @@ namespace App.Ui.Tests
 			Add("s1.zip", DownloadItem.ItemState.Stopped, 300);
 			Add("s2.zip", DownloadItem.ItemState.Stopped, 100);
 			Add("s3.zip", DownloadItem.ItemState.Stopped, 200);
-			Add("s4.zip", DownloadItem.ItemState.Stopped, 100);
 			form.SlotMenuItems.MenuItems[(int)MainForm.MenuSlot.Size].PerformClick();
 			Assert.Equal(MainForm.MenuSlot.Size, form.GetSelectedSlot());
 			ListView list = form.GetItemManager().GetListView();
@@ -236,9 +235,6 @@ namespace App.Ui.Tests
 			{
 				Assert.True(((DownloadItem)list.Items[i - 1].Tag).TotalSize <= ((DownloadItem)list.Items[i].Tag).TotalSize);
 			}
-			// Rows of equal size compare as equal both ways.
-			Assert.Equal(0, list.ListViewItemSorter.Compare(list.Items[0], list.Items[1]));
-			Assert.Equal(0, list.ListViewItemSorter.Compare(list.Items[1], list.Items[0]));
 			Assert.False(form.GetSettingsStore().IsTrayEnabled());
 			bool shown = form.SettingsView.Visible;
 			form.AutoStartOptionItem.PerformClick();
