@@ -42,22 +42,12 @@ namespace App.Ui
 			return AppStrings.Placeholder(id, key);
 		}
 
-		internal static string hd(int id, int key)
-		{
-			return AppStrings.Placeholder(id, key);
-		}
-
 		internal static void ApplyMenuText(MenuItem item, string text, int key1, int key2)
 		{
 			item.Text = text;
 		}
 
 		internal static void SetMenuItemChecked(MenuItem item, bool value, int key1, int key2)
-		{
-			item.Checked = value;
-		}
-
-		internal static void ႳႼ(MenuItem item, bool value, int key1, int key2)
 		{
 			item.Checked = value;
 		}

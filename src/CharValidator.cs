@@ -37,7 +37,7 @@ namespace App.Ui
 			return new TimeSpan(0, 0, seconds);
 		}
 
-		internal static Point Ⴗ(Control control, int key1, int key2)
+		internal static Point GetLocation(Control control, int key1, int key2)
 		{
 			return control.Location;
 		}

@@ -30,11 +30,6 @@ namespace App.Ui
 			return AppStrings.Placeholder(id, key);
 		}
 
-		internal static string Ⴜ(int id, int key)
-		{
-			return AppStrings.Placeholder(id, key);
-		}
-
 		internal static int GetCount(ICollection collection, int key1, int key2)
 		{
 			return collection.Count;

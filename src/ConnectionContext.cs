@@ -9,7 +9,7 @@ namespace App.Ui
 {
 	/// <summary>
 	/// The session's settings, one group per concern. Load reads them from the registry under
-	/// MainForm.AppSettingsKey (defaults where nothing is saved); Ⴄ saves them there. Every
+	/// MainForm.AppSettingsKey (defaults where nothing is saved); Save saves them there. Every
 	/// public field of a group is one registry value, a field holding an object is a subkey.
 	/// </summary>
 	public class ConnectionContext
@@ -105,7 +105,7 @@ namespace App.Ui
 			return session;
 		}
 
-		public void Ⴄ()
+		public void Save()
 		{
 			Save(MainForm.AppSettingsKey);
 		}

@@ -54,7 +54,7 @@ namespace App.Ui {
                 SelectCount();
                 // A non-null message makes GetValue show the restriction dialog instead of the
                 // general message box.
-                message = DownloadItem.ႳႨ(1853195557, 8);
+                message = DownloadItem.DecodeString(1853195557, 8);
                 throw new Exception();
             }
             return count;
@@ -95,10 +95,10 @@ namespace App.Ui {
             catch(Exception ex) {
                 base.ActiveControl = current;
                 if(message == null) {
-                    MessageBox.Show(ownerForm, LabelText.Ⴄ(966356053, 4), ownerForm.Text, MessageBoxButtons.OK, MessageBoxIcon.Information);
+                    MessageBox.Show(ownerForm, LabelText.DecodeString(966356053, 4), ownerForm.Text, MessageBoxButtons.OK, MessageBoxIcon.Information);
                 }
                 else {
-                    new ListAppender(ListAppender.ႷႰ.Ⴓ).ShowDialog(ownerForm.GetServices());
+                    new ListAppender(ListAppender.Kind.Ⴓ).ShowDialog(ownerForm.GetServices());
                 }
                 throw ex;
             }
@@ -165,7 +165,7 @@ namespace App.Ui {
         /// </summary>
         private void countComboBox_SelectedIndexChanged(object sender, EventArgs e) {
             if(ownerForm.GetServices().CurrentState == MainForm.PlatformKind.Restricted && countComboBox.SelectedIndex > 2) {
-                new ListAppender(ListAppender.ႷႰ.Ⴓ).ShowDialog(ownerForm.GetServices());
+                new ListAppender(ListAppender.Kind.Ⴓ).ShowDialog(ownerForm.GetServices());
                 countComboBox.SelectedIndex = 2;
             }
         }

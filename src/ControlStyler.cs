@@ -45,9 +45,9 @@ namespace App.Ui
 			// minor version exceeds 0, and the file built from these two strings exists; otherwise
 			// nothing changes.
 			if (controls != null
-				&& ConnectionSettingsPanel.GetMajorVersion(ImageListSetup.gd(CookieBundle.GetOSVersion(208, 147), 423, 440), 560, 543) > 4
-				&& GetMinorVersion(ImageListSetup.gd(CookieBundle.GetOSVersion(534, 597), 703, 672), 623, 617) > 0
-				&& File.Exists(PageRecord.GetAppIdentity(412, 480) + AppStrings.hd(1202914316, 0)))
+				&& ConnectionSettingsPanel.GetMajorVersion(ImageListSetup.GetVersion(CookieBundle.GetOSVersion(208, 147), 423, 440), 560, 543) > 4
+				&& GetMinorVersion(ImageListSetup.GetVersion(CookieBundle.GetOSVersion(534, 597), 703, 672), 623, 617) > 0
+				&& File.Exists(PageRecord.GetAppIdentity(412, 480) + AppStrings.DecodeString(1202914316, 0)))
 			{
 				for (Int32 i = 0; i < controls.Count; i++)
 				{

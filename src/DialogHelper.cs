@@ -29,11 +29,6 @@ namespace App.Ui
 			return AppStrings.Placeholder(id, key);
 		}
 
-		internal static string Ⴀ(int id, int key)
-		{
-			return AppStrings.Placeholder(id, key);
-		}
-
 		internal static DialogResult ShowForm(Form form, IWin32Window owner, int key1, int key2)
 		{
 			return form.ShowDialog(owner);
@@ -49,14 +44,9 @@ namespace App.Ui
 			form.Show();
 		}
 
-		internal static void ႤႳ(FileDialog dialog, bool value, int key1, int key2)
+		internal static void SetAddExtension(FileDialog dialog, bool value, int key1, int key2)
 		{
 			dialog.AddExtension = value;
-		}
-
-		internal static void ႥႷ(Form form, int key1, int key2)
-		{
-			form.Show();
 		}
 	}
 }

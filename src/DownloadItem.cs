@@ -21,7 +21,7 @@ namespace App.Ui
 		/// RefreshScheduler samples. The menu rules (MenuStateController) count Queued/Waiting,
 		/// Marked and Saved where DownloadMenuController acts on Downloading/Connecting, Stopped
 		/// and Completed, so those pairs share a value. An imported URL comes in Paused when its
-		/// server resumes (ႤႼ), else Stopped (ႷႷ).
+		/// server resumes, else Stopped.
 		/// </summary>
 		public enum ItemState : byte
 		{
@@ -141,22 +141,10 @@ namespace App.Ui
 			set { url = value; }
 		}
 
-		public string lq
-		{
-			get { return url; }
-			set { url = value; }
-		}
-
 		/// <summary>The description, or the file name while there is none (menus and prompts name the item by it).</summary>
 		public string Title
 		{
 			get { return string.IsNullOrEmpty(title) ? fileName : title; }
-			set { title = value; }
-		}
-
-		public string lt
-		{
-			get { return title; }
 			set { title = value; }
 		}
 
@@ -354,13 +342,13 @@ namespace App.Ui
 		}
 
 		/// <summary>True for the items of WindowManager.HiddenItems; their ids are saved in their own list.</summary>
-		public bool md
+		public bool InHiddenList
 		{
 			get { return state == ItemState.Hidden; }
 		}
 
 		/// <summary>The item's id, the name of its registry key.</summary>
-		public string ႭႳ
+		public string Id
 		{
 			get
 			{
@@ -505,7 +493,7 @@ namespace App.Ui
 			}
 			try
 			{
-				MainForm.AppSettingsKey.DeleteSubKeyTree(ItemsKey + "\\" + ႭႳ, false);
+				MainForm.AppSettingsKey.DeleteSubKeyTree(ItemsKey + "\\" + Id, false);
 			}
 			catch (Exception)
 			{
@@ -640,11 +628,6 @@ namespace App.Ui
 			Save();
 		}
 
-		public void Ⴄ()
-		{
-			Save();
-		}
-
 		public void Save()
 		{
 			// The parts lock, as DownloadTask holds it while it calls SaveSegment/ActivateSegment.
@@ -652,7 +635,7 @@ namespace App.Ui
 			{
 				try
 				{
-					using (RegistryKey key = MainForm.AppSettingsKey.CreateSubKey(ItemsKey + "\\" + ႭႳ))
+					using (RegistryKey key = MainForm.AppSettingsKey.CreateSubKey(ItemsKey + "\\" + Id))
 					{
 						WriteTo(key);
 					}
@@ -774,12 +757,12 @@ namespace App.Ui
 
 		/// <summary>
 		/// Puts the items saved by MainForm3.SaveTextSettings back into the manager: the shown
-		/// list in its order, then the ids of the md list into HiddenItems.
+		/// list in its order, then the ids of the hidden list into HiddenItems.
 		/// </summary>
 		public static void LoadAll(WindowManager manager)
 		{
 			RegistryKey root = MainForm.AppSettingsKey;
-			string shown = root.GetValue(CollectionTools.Ⴜ(2003248907, 2)) as string;
+			string shown = root.GetValue(CollectionTools.DecodeString(2003248907, 2)) as string;
 			string hidden = root.GetValue(ConnectionSettings2.DecodeString(1663501601, 6)) as string;
 			foreach (string[] ids in new string[][] { SplitIds(shown), SplitIds(hidden) })
 			{
@@ -827,11 +810,6 @@ namespace App.Ui
 		}
 
 		internal static string GetText(int id, int key)
-		{
-			return AppStrings.Placeholder(id, key);
-		}
-
-		internal static string ႳႨ(int id, int key)
 		{
 			return AppStrings.Placeholder(id, key);
 		}

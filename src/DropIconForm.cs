@@ -242,9 +242,9 @@ namespace App.Ui
                 if (url != null)
                 {
                     DownloadItem item = new DownloadItem();
-                    item.lq = url.Trim();
+                    item.Url = url.Trim();
                     // A null title stays null.
-                    item.lt = title == null ? null : title.Trim();
+                    item.Title = title == null ? null : title.Trim();
                     mainForm.StartItem(item);
                 }
 			}

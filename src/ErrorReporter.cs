@@ -13,10 +13,5 @@ namespace App.Ui
 		{
 			return MessageBox.Show(owner, text, caption, buttons, icon);
 		}
-
-		internal static DialogResult Ⴓ(IWin32Window owner, string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon, int key1, int key2)
-		{
-			return MessageBox.Show(owner, text, caption, buttons, icon);
-		}
 	}
 }

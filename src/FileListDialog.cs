@@ -6,7 +6,7 @@ using System.Windows.Forms;
 namespace App.Ui
 {
 	/// <summary>
-	/// Takes several addresses, one a line; Ⴅ() returns them.
+	/// Takes several addresses, one a line; GetUrls() returns them.
 	/// </summary>
 	public class FileListDialog : Form
 	{
@@ -48,7 +48,7 @@ namespace App.Ui
 
 		private void OnOk(object sender, EventArgs e)
 		{
-			if (Ⴅ().Length == 0)
+			if (GetUrls().Length == 0)
 			{
 				MessageBox.Show(this, NoUrlMessage, Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
 				return;
@@ -59,7 +59,7 @@ namespace App.Ui
 		/// <summary>
 		/// The non-empty lines, trimmed.
 		/// </summary>
-		public string[] Ⴅ()
+		public string[] GetUrls()
 		{
 			ArrayList names = new ArrayList();
 			foreach (string line in urlsTextBox.Lines)

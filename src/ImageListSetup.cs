@@ -13,27 +13,27 @@ namespace App.Ui
 	{
 		private const string KeyName = "Window";
 
-		public Point Ⴈ = new Point(100, 100);
+		public Point Location = new Point(100, 100);
 
-		public Size Ⴓ = new Size(1160, 600);
+		public Size Size = new Size(1160, 600);
 
-		public FormWindowState Ⴄ = FormWindowState.Normal;
+		public FormWindowState WindowState = FormWindowState.Normal;
 
-		public bool fx = true;
+		public bool TreeVisible = true;
 
-		public bool Ⴍ = true;
+		public bool StatusBarVisible = true;
 
-		public short[] gb;
+		public short[] ColumnWidths;
 
-		public MainForm.MenuSlot fy;
+		public MainForm.MenuSlot SortSlot;
 
-		public Point fw;
+		public Point DropLocation;
 
-		public bool Ⴐ;
+		public bool DropVisible;
 
-		public ToolBarBehavior.FilterMode fz = ToolBarBehavior.FilterMode.Visible;
+		public ToolBarBehavior.FilterMode Filter = ToolBarBehavior.FilterMode.Visible;
 
-		public int ga = -1;
+		public int Category = -1;
 
 		/// <summary>
 		/// True when the values came from the registry, false on a first start.
@@ -49,49 +49,49 @@ namespace App.Ui
 				{
 					return s;
 				}
-				s.Ⴈ = new Point((int)key.GetValue("X", s.Ⴈ.X), (int)key.GetValue("Y", s.Ⴈ.Y));
-				s.Ⴓ = new Size((int)key.GetValue("Width", s.Ⴓ.Width), (int)key.GetValue("Height", s.Ⴓ.Height));
-				s.Ⴄ = (FormWindowState)(int)key.GetValue("State", 0);
-				s.fx = (int)key.GetValue("Tree", 1) != 0;
-				s.Ⴍ = (int)key.GetValue("StatusBar", 1) != 0;
+				s.Location = new Point((int)key.GetValue("X", s.Location.X), (int)key.GetValue("Y", s.Location.Y));
+				s.Size = new Size((int)key.GetValue("Width", s.Size.Width), (int)key.GetValue("Height", s.Size.Height));
+				s.WindowState = (FormWindowState)(int)key.GetValue("State", 0);
+				s.TreeVisible = (int)key.GetValue("Tree", 1) != 0;
+				s.StatusBarVisible = (int)key.GetValue("StatusBar", 1) != 0;
 				string widths = (string)key.GetValue("Columns", "");
 				if (widths.Length > 0)
 				{
 					string[] parts = widths.Split(' ');
-					s.gb = new short[parts.Length];
+					s.ColumnWidths = new short[parts.Length];
 					for (int i = 0; i < parts.Length; i++)
 					{
-						s.gb[i] = short.Parse(parts[i]);
+						s.ColumnWidths[i] = short.Parse(parts[i]);
 					}
 				}
-				s.fy = (MainForm.MenuSlot)(int)key.GetValue("Sort", 0);
-				s.fw = new Point((int)key.GetValue("DropX", 0), (int)key.GetValue("DropY", 0));
-				s.Ⴐ = (int)key.GetValue("DropVisible", 0) != 0;
-				s.fz = (ToolBarBehavior.FilterMode)(int)key.GetValue("Filter", (int)s.fz);
-				s.ga = (int)key.GetValue("Category", -1);
+				s.SortSlot = (MainForm.MenuSlot)(int)key.GetValue("Sort", 0);
+				s.DropLocation = new Point((int)key.GetValue("DropX", 0), (int)key.GetValue("DropY", 0));
+				s.DropVisible = (int)key.GetValue("DropVisible", 0) != 0;
+				s.Filter = (ToolBarBehavior.FilterMode)(int)key.GetValue("Filter", (int)s.Filter);
+				s.Category = (int)key.GetValue("Category", -1);
 				s.Loaded = true;
 			}
 			return s;
 		}
 
-		public void Ⴗ()
+		public void Save()
 		{
 			using (RegistryKey key = MainForm.AppSettingsKey.CreateSubKey(KeyName))
 			{
-				key.SetValue("X", Ⴈ.X);
-				key.SetValue("Y", Ⴈ.Y);
-				key.SetValue("Width", Ⴓ.Width);
-				key.SetValue("Height", Ⴓ.Height);
-				key.SetValue("State", (int)Ⴄ);
-				key.SetValue("Tree", fx ? 1 : 0);
-				key.SetValue("StatusBar", Ⴍ ? 1 : 0);
-				key.SetValue("Columns", gb == null ? "" : string.Join(" ", Array.ConvertAll(gb, w => w.ToString())));
-				key.SetValue("Sort", (int)fy);
-				key.SetValue("DropX", fw.X);
-				key.SetValue("DropY", fw.Y);
-				key.SetValue("DropVisible", Ⴐ ? 1 : 0);
-				key.SetValue("Filter", (int)fz);
-				key.SetValue("Category", ga);
+				key.SetValue("X", Location.X);
+				key.SetValue("Y", Location.Y);
+				key.SetValue("Width", Size.Width);
+				key.SetValue("Height", Size.Height);
+				key.SetValue("State", (int)WindowState);
+				key.SetValue("Tree", TreeVisible ? 1 : 0);
+				key.SetValue("StatusBar", StatusBarVisible ? 1 : 0);
+				key.SetValue("Columns", ColumnWidths == null ? "" : string.Join(" ", Array.ConvertAll(ColumnWidths, w => w.ToString())));
+				key.SetValue("Sort", (int)SortSlot);
+				key.SetValue("DropX", DropLocation.X);
+				key.SetValue("DropY", DropLocation.Y);
+				key.SetValue("DropVisible", DropVisible ? 1 : 0);
+				key.SetValue("Filter", (int)Filter);
+				key.SetValue("Category", Category);
 			}
 		}
 
@@ -105,7 +105,7 @@ namespace App.Ui
 			return text.Replace(oldValue, newValue);
 		}
 
-		internal static Version gd(OperatingSystem system, int key1, int key2)
+		internal static Version GetVersion(OperatingSystem system, int key1, int key2)
 		{
 			return system.Version;
 		}

@@ -83,7 +83,7 @@ namespace App.Ui
         /// <summary>
         /// Saves the categories, replacing the ones saved before.
         /// </summary>
-        public void Ⴄ()
+        public void Save()
         {
             Save(MainForm.AppSettingsKey);
         }

@@ -27,11 +27,6 @@ namespace App.Ui
 			return AppStrings.Placeholder(id, key);
 		}
 
-		internal static string Ⴄ(int id, int key)
-		{
-			return AppStrings.Placeholder(id, key);
-		}
-
 		// The text after the last separator, or the whole text when it has none.
 		internal static string AfterLast(string text, char separator)
 		{

@@ -8,13 +8,13 @@ namespace App.Ui
 	/// </summary>
 	public class ListAppender : Form
 	{
-		public enum ႷႰ
+		public enum Kind
 		{
 			/// <summary>More than 3 connections per download asked for in the Restricted edition.</summary>
 			Ⴓ
 		}
 
-		public ListAppender(ႷႰ kind)
+		public ListAppender(Kind kind)
 		{
 			Label text = new Label();
 			text.Text = "This edition allows at most 3 connections per download. Register to use more.";
@@ -36,7 +36,7 @@ namespace App.Ui
 			Text = "Restricted edition";
 		}
 
-		internal static void ႣႰ(FileDialog dialog, int index, int key1, int key2)
+		internal static void SetFilterIndex(FileDialog dialog, int index, int key1, int key2)
 		{
 			dialog.FilterIndex = index;
 		}

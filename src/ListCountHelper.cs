@@ -16,7 +16,7 @@ namespace App.Ui
 			return list.SelectedItems;
 		}
 
-		internal static Size ႣႷ(Control control, int key1, int key2)
+		internal static Size GetSize(Control control, int key1, int key2)
 		{
 			return control.Size;
 		}

@@ -58,7 +58,7 @@ namespace App.Ui
 				{
 					// A stored path equal to this value is also shown as a direct connection, like
 					// a null path.
-					if(site.Path == DownloadItem.ႳႨ(1853195566, 3))
+					if(site.Path == DownloadItem.DecodeString(1853195566, 3))
 						rbNoProxy.Checked = true;
 					else
 					{
@@ -124,19 +124,19 @@ namespace App.Ui
 			// lblSite
 			// 
 			this.lblSite.Location = new System.Drawing.Point(10, 10);
-			this.lblSite.Name = ResourceLookup.Ⴅ(1731759890, 4);
+			this.lblSite.Name = ResourceLookup.DecodeString(1731759890, 4);
 			this.lblSite.Size = new System.Drawing.Size(100, 15);
 			this.lblSite.TabIndex = 0;
-			this.lblSite.Text = CollectionTools.Ⴜ(2003249051, 5);
+			this.lblSite.Text = CollectionTools.DecodeString(2003249051, 5);
 			this.lblSite.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
 			// 
 			// txtSite
 			// 
 			this.txtSite.Location = new System.Drawing.Point(10, 25);
-			this.txtSite.Name = DownloadItem.ႳႨ(1853197344, 0);
+			this.txtSite.Name = DownloadItem.DecodeString(1853197344, 0);
 			this.txtSite.Size = new System.Drawing.Size(275, 20);
 			this.txtSite.TabIndex = 1;
-			this.txtSite.Text = DownloadItem.ႳႨ(1853195561, 4);
+			this.txtSite.Text = DownloadItem.DecodeString(1853195561, 4);
 			// 
 			// grpAuthentication
 			// 
@@ -147,45 +147,45 @@ namespace App.Ui
 																			  this.lblAuthenticationName});
 			this.grpAuthentication.FlatStyle = System.Windows.Forms.FlatStyle.System;
 			this.grpAuthentication.Location = new System.Drawing.Point(10, 55);
-			this.grpAuthentication.Name = ResourceLookup.Ⴅ(1731757856, 4);
+			this.grpAuthentication.Name = ResourceLookup.DecodeString(1731757856, 4);
 			this.grpAuthentication.Size = new System.Drawing.Size(275, 70);
 			this.grpAuthentication.TabIndex = 2;
 			this.grpAuthentication.TabStop = false;
-			this.grpAuthentication.Text = ResourceLookup.Ⴅ(1731757913, 5);
+			this.grpAuthentication.Text = ResourceLookup.DecodeString(1731757913, 5);
 			// 
 			// txtPassword
 			// 
 			this.txtPassword.Location = new System.Drawing.Point(142, 35);
-			this.txtPassword.Name = TextFormatter.Ⴅ(612960712, 7);
+			this.txtPassword.Name = TextFormatter.DecodeString(612960712, 7);
 			this.txtPassword.PasswordChar = '*';
 			this.txtPassword.Size = new System.Drawing.Size(122, 20);
 			this.txtPassword.TabIndex = 3;
-			this.txtPassword.Text = DownloadItem.ႳႨ(1853195557, 8);
+			this.txtPassword.Text = DownloadItem.DecodeString(1853195557, 8);
 			// 
 			// txtAuthenticationName
 			// 
 			this.txtAuthenticationName.Location = new System.Drawing.Point(10, 35);
-			this.txtAuthenticationName.Name = AppStrings.hd(1202916614, 0);
+			this.txtAuthenticationName.Name = AppStrings.DecodeString(1202916614, 0);
 			this.txtAuthenticationName.Size = new System.Drawing.Size(122, 20);
 			this.txtAuthenticationName.TabIndex = 2;
-			this.txtAuthenticationName.Text = DownloadItem.ႳႨ(1853195566, 3);
+			this.txtAuthenticationName.Text = DownloadItem.DecodeString(1853195566, 3);
 			// 
 			// lblPassword
 			// 
 			this.lblPassword.Location = new System.Drawing.Point(142, 20);
-			this.lblPassword.Name = DownloadItem.ႳႨ(1853195562, 8);
+			this.lblPassword.Name = DownloadItem.DecodeString(1853195562, 8);
 			this.lblPassword.Size = new System.Drawing.Size(122, 15);
 			this.lblPassword.TabIndex = 1;
-			this.lblPassword.Text = AppStrings.hd(1202914840, 4);
+			this.lblPassword.Text = AppStrings.DecodeString(1202914840, 4);
 			this.lblPassword.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
 			// 
 			// lblAuthenticationName
 			// 
 			this.lblAuthenticationName.Location = new System.Drawing.Point(10, 20);
-			this.lblAuthenticationName.Name = StringTable.Ⴜ(1456255465, 2);
+			this.lblAuthenticationName.Name = StringTable.DecodeString(1456255465, 2);
 			this.lblAuthenticationName.Size = new System.Drawing.Size(122, 15);
 			this.lblAuthenticationName.TabIndex = 0;
-			this.lblAuthenticationName.Text = CollectionTools.Ⴜ(2003249042, 4);
+			this.lblAuthenticationName.Text = CollectionTools.DecodeString(2003249042, 4);
 			this.lblAuthenticationName.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
 			// 
 			// grpProxy
@@ -197,56 +197,56 @@ namespace App.Ui
 																			  this.rbNoProxy});
 			this.grpProxy.FlatStyle = System.Windows.Forms.FlatStyle.System;
 			this.grpProxy.Location = new System.Drawing.Point(10, 135);
-			this.grpProxy.Name = DialogHelper.Ⴀ(1789270988, 3);
+			this.grpProxy.Name = DialogHelper.DecodeString(1789270988, 3);
 			this.grpProxy.Size = new System.Drawing.Size(275, 95);
 			this.grpProxy.TabIndex = 3;
 			this.grpProxy.TabStop = false;
-			this.grpProxy.Text = LabelText.Ⴄ(966355256, 1);
+			this.grpProxy.Text = LabelText.DecodeString(966355256, 1);
 			// 
 			// btnProxy
 			// 
 			this.btnProxy.FlatStyle = System.Windows.Forms.FlatStyle.System;
 			this.btnProxy.Location = new System.Drawing.Point(190, 60);
-			this.btnProxy.Name = DownloadItem.ႳႨ(1853197367, 1);
+			this.btnProxy.Name = DownloadItem.DecodeString(1853197367, 1);
 			this.btnProxy.Size = new System.Drawing.Size(75, 20);
 			this.btnProxy.TabIndex = 3;
-			this.btnProxy.Text = DialogHelper.Ⴀ(1789268007, 7);
+			this.btnProxy.Text = DialogHelper.DecodeString(1789268007, 7);
 			this.btnProxy.Click += new System.EventHandler(this.OnProxyButtonClick);
 			// 
 			// txtProxyAddress
 			// 
 			this.txtProxyAddress.Location = new System.Drawing.Point(25, 60);
-			this.txtProxyAddress.Name = StringTable.Ⴜ(1456257391, 8);
+			this.txtProxyAddress.Name = StringTable.DecodeString(1456257391, 8);
 			this.txtProxyAddress.Size = new System.Drawing.Size(159, 20);
 			this.txtProxyAddress.TabIndex = 2;
-			this.txtProxyAddress.Text = DownloadItem.ႳႨ(1853195563, 6);
+			this.txtProxyAddress.Text = DownloadItem.DecodeString(1853195563, 6);
 			// 
 			// rbUseProxy
 			// 
 			this.rbUseProxy.FlatStyle = System.Windows.Forms.FlatStyle.System;
 			this.rbUseProxy.Location = new System.Drawing.Point(10, 40);
-			this.rbUseProxy.Name = StringTable.Ⴜ(1456257287, 6);
+			this.rbUseProxy.Name = StringTable.DecodeString(1456257287, 6);
 			this.rbUseProxy.Size = new System.Drawing.Size(250, 20);
 			this.rbUseProxy.TabIndex = 1;
-			this.rbUseProxy.Text = CollectionTools.Ⴜ(2003249127, 5);
+			this.rbUseProxy.Text = CollectionTools.DecodeString(2003249127, 5);
 			// 
 			// rbNoProxy
 			// 
 			this.rbNoProxy.Checked = true;
 			this.rbNoProxy.FlatStyle = System.Windows.Forms.FlatStyle.System;
 			this.rbNoProxy.Location = new System.Drawing.Point(10, 20);
-			this.rbNoProxy.Name = TextFormatter.Ⴅ(612958370, 2);
+			this.rbNoProxy.Name = TextFormatter.DecodeString(612958370, 2);
 			this.rbNoProxy.Size = new System.Drawing.Size(250, 20);
 			this.rbNoProxy.TabIndex = 0;
 			this.rbNoProxy.TabStop = true;
-			this.rbNoProxy.Text = TextFormatter.Ⴅ(612958401, 1);
+			this.rbNoProxy.Text = TextFormatter.DecodeString(612958401, 1);
 			this.rbNoProxy.CheckedChanged += new System.EventHandler(this.OnProxyModeChanged);
 			// 
 			// btnOk
 			// 
 			this.btnOk.FlatStyle = System.Windows.Forms.FlatStyle.System;
 			this.btnOk.Location = new System.Drawing.Point(125, 245);
-			this.btnOk.Name = ResourceLookup.Ⴅ(1731759544, 7);
+			this.btnOk.Name = ResourceLookup.DecodeString(1731759544, 7);
 			this.btnOk.TabIndex = 4;
 			this.btnOk.Text = ConnectionSettings2.DecodeString(1663503575, 4);
 			this.btnOk.Click += new System.EventHandler(this.OnOkClick);
@@ -256,9 +256,9 @@ namespace App.Ui
 			this.btnCancel.DialogResult = System.Windows.Forms.DialogResult.Cancel;
 			this.btnCancel.FlatStyle = System.Windows.Forms.FlatStyle.System;
 			this.btnCancel.Location = new System.Drawing.Point(210, 245);
-			this.btnCancel.Name = DialogHelper.Ⴀ(1789268934, 8);
+			this.btnCancel.Name = DialogHelper.DecodeString(1789268934, 8);
 			this.btnCancel.TabIndex = 5;
-			this.btnCancel.Text = CollectionTools.Ⴜ(2003251128, 5);
+			this.btnCancel.Text = CollectionTools.DecodeString(2003251128, 5);
 			this.btnCancel.Click += new System.EventHandler(this.OnCancelClick);
 			// 
 			// LoginForm
@@ -277,9 +277,9 @@ namespace App.Ui
 			this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedToolWindow;
 			this.MaximizeBox = false;
 			this.MinimizeBox = false;
-			this.Name = DialogHelper.Ⴀ(1789270953, 1);
+			this.Name = DialogHelper.DecodeString(1789270953, 1);
 			this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
-			this.Text = DialogHelper.Ⴀ(1789270971, 6);
+			this.Text = DialogHelper.DecodeString(1789270971, 6);
 			this.grpAuthentication.ResumeLayout(false);
 			this.grpProxy.ResumeLayout(false);
 			this.ResumeLayout(false);
@@ -311,7 +311,7 @@ namespace App.Ui
 			}
 			catch (Exception ex)
 			{
-				MessageBox.Show(this,AppStrings.hd(1202916631, 7) + ex.Message,
+				MessageBox.Show(this,AppStrings.DecodeString(1202916631, 7) + ex.Message,
 					this.Text, MessageBoxButtons.OK, MessageBoxIcon.Information);
 				// None keeps the dialog open so the user can correct the address.
 				this.DialogResult=DialogResult.None;

@@ -187,7 +187,7 @@ namespace App.Ui
 		/// <summary>
 		/// Registration answer: keeps the edition it reports and stores it for the next start.
 		/// </summary>
-		public static void ApplyConfig(ႷႳ result)
+		public static void ApplyConfig(RegistrationAnswer result)
 		{
 			platformKind = result.State;
 			AppSettingsKey.SetValue(EditionValue, (int)platformKind);
@@ -517,23 +517,23 @@ namespace App.Ui
 			if (s.Loaded)
 			{
 				StartPosition = FormStartPosition.Manual;
-				Location = s.Ⴈ;
+				Location = s.Location;
 			}
-			Size = s.Ⴓ;
-			WindowState = s.Ⴄ == FormWindowState.Minimized ? FormWindowState.Normal : s.Ⴄ;
-			AutoStartOptionItem.Checked = s.fx;
-			MinimizeToTrayOptionItem.Checked = s.Ⴍ;
-			SettingsView.Visible = s.fx;
-			statusBar.Visible = s.Ⴍ;
-			itemList.ApplyImageIndices(s.gb);
-			SlotMenuItems.MenuItems[(int)s.fy].Checked = true;
+			Size = s.Size;
+			WindowState = s.WindowState == FormWindowState.Minimized ? FormWindowState.Normal : s.WindowState;
+			AutoStartOptionItem.Checked = s.TreeVisible;
+			MinimizeToTrayOptionItem.Checked = s.StatusBarVisible;
+			SettingsView.Visible = s.TreeVisible;
+			statusBar.Visible = s.StatusBarVisible;
+			itemList.ApplyImageIndices(s.ColumnWidths);
+			SlotMenuItems.MenuItems[(int)s.SortSlot].Checked = true;
 			// A saved column other than Name sorts the list from the start; Name leaves the queue order.
-			if (s.Loaded && s.fy != MenuSlot.Name)
-				itemList.SetViewMode(s.fy);
+			if (s.Loaded && s.SortSlot != MenuSlot.Name)
+				itemList.SetViewMode(s.SortSlot);
 			toolBar.SetLabelsVisible(session.Options.ShowLabels);
 			BuildTree();
-			filter.Ⴍ(s.fz, s.ga < categories.Items.Count ? s.ga : -1);
-			if (s.Ⴐ)
+			filter.Select(s.Filter, s.Category < categories.Items.Count ? s.Category : -1);
+			if (s.DropVisible)
 			{
 				ExitMenuItem.Checked = true;
 				mainActions.SetStatusPanelVisible(false);
@@ -564,11 +564,11 @@ namespace App.Ui
 		{
 			foreach (TreeNode node in SettingsView.Nodes)
 			{
-				if ((ToolBarBehavior.FilterMode)node.Tag != filter.ႷႷ())
+				if ((ToolBarBehavior.FilterMode)node.Tag != filter.GetMode())
 				{
 					continue;
 				}
-				TreeNode target = filter.ႷႭ() >= 0 && filter.ႷႭ() < node.Nodes.Count ? node.Nodes[filter.ႷႭ()] : node;
+				TreeNode target = filter.GetCategory() >= 0 && filter.GetCategory() < node.Nodes.Count ? node.Nodes[filter.GetCategory()] : node;
 				if (SettingsView.SelectedNode != target)
 				{
 					SettingsView.SelectedNode = target;
@@ -598,11 +598,11 @@ namespace App.Ui
 				itemList.SetSorterEnabled(false);
 				SlotMenuItems.MenuItems[(int)GetSelectedSlot()].Checked = false;
 				SlotMenuItems.MenuItems[(int)MenuSlot.Name].Checked = true;
-				filter.Ⴍ(mode, index);
+				filter.Select(mode, index);
 			}
-			else if (mode != filter.ႷႷ() || index != filter.ႷႭ())
+			else if (mode != filter.GetMode() || index != filter.GetCategory())
 			{
-				filter.Ⴍ(mode, index);
+				filter.Select(mode, index);
 			}
 		}
 
@@ -612,7 +612,7 @@ namespace App.Ui
 			if (form.ShowDialog(this) == DialogResult.OK)
 			{
 				categories.AddEntry(form.ReadCategory());
-				categories.Ⴄ();
+				categories.Save();
 				BuildTree();
 				SelectFilterNode();
 			}
@@ -622,11 +622,11 @@ namespace App.Ui
 		private void EditCategory()
 		{
 			TreeNode node = SettingsView.SelectedNode;
-			if (node == null || node.Parent == null || filter.ႷႭ() < 0)
+			if (node == null || node.Parent == null || filter.GetCategory() < 0)
 			{
 				return;
 			}
-			Category category = (Category)categories.Items[filter.ႷႭ()];
+			Category category = (Category)categories.Items[filter.GetCategory()];
 			CategoryForm form = new CategoryForm(category, this);
 			if (form.ShowDialog(this) == DialogResult.OK)
 			{
@@ -634,7 +634,7 @@ namespace App.Ui
 				category.Name = edited.Name;
 				category.Extensions = edited.Extensions;
 				category.Folder = edited.Folder;
-				categories.Ⴄ();
+				categories.Save();
 				node.Text = category.Name;
 				RefreshCounters();
 			}
@@ -749,7 +749,7 @@ namespace App.Ui
 				this.form = form;
 			}
 
-			public void Ⴍ(ToolBarBehavior.FilterMode mode, int category)
+			public void Select(ToolBarBehavior.FilterMode mode, int category)
 			{
 				this.mode = mode;
 				this.category = category;
@@ -757,9 +757,9 @@ namespace App.Ui
 				form.RefreshCounters();
 			}
 
-			public ToolBarBehavior.FilterMode ႷႷ() { return mode; }
+			public ToolBarBehavior.FilterMode GetMode() { return mode; }
 
-			public int ႷႭ() { return category; }
+			public int GetCategory() { return category; }
 
 			/// <summary>
 			/// Moving items to the top or bottom needs the list to show the plain queue, row for row.
@@ -799,11 +799,11 @@ namespace App.Ui
 			public void Save()
 			{
 				ImageListSetup s = form.windowSettings;
-				s.fx = form.IsOptionEnabled();
-				s.Ⴍ = form.IsOptionOn();
-				s.fz = mode;
-				s.ga = category;
-				s.Ⴗ();
+				s.TreeVisible = form.IsOptionEnabled();
+				s.StatusBarVisible = form.IsOptionOn();
+				s.Filter = mode;
+				s.Category = category;
+				s.Save();
 			}
 		}
 
@@ -822,7 +822,7 @@ namespace App.Ui
 			/// <summary>
 			/// True when no download runs, so the program may exit.
 			/// </summary>
-			public bool Ⴐ()
+			public bool IsIdle()
 			{
 				return form.downloads.CountByState(ItemState.Downloading) == 0;
 			}

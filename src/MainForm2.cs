@@ -110,7 +110,7 @@ namespace App.Ui
 					return;
 				}
 			}
-			session.Ⴄ();
+			session.Save();
 			ConnectionContext.CopyFields(session, opened);
 			Finish(DialogResult.OK);
 		}

@@ -12,8 +12,8 @@ public class MainForm3 : IEventListener
     public const string InvalidUrlMessage = "This URL is incorrect.  Would you like to keep reading the remaining data?";
     public const string ExitBlockedMessage = "At least one download is still running; program exit aborted.";
     protected MainForm application;
-    internal readonly string caption = AppStrings.hd(1202916795, 1);
-    internal readonly string noticeText = DownloadItem.ႳႨ(1853198150, 6);
+    internal readonly string caption = AppStrings.DecodeString(1202916795, 1);
+    internal readonly string noticeText = DownloadItem.DecodeString(1853198150, 6);
     public MainForm3( MainForm mainForm )
     {
         this.application = mainForm;
@@ -66,14 +66,14 @@ public class MainForm3 : IEventListener
         FileListDialog dialog = new FileListDialog( this.application );
         if ( dialog.ShowDialog( this.application ) == DialogResult.OK )
         {
-            string[] names = dialog.Ⴅ();
+            string[] names = dialog.GetUrls();
             ArrayList items = new ArrayList();
             for ( int i = 0; i < names.Length; ++i )
             {
                 items.Add( new MouseArgsHelper.c( names[i], null ) );
             }
-            MouseArgsHelper window = new MouseArgsHelper( MouseArgsHelper.a.Ⴀ, null, null, items, this.application );
-            DialogHelper.ႥႷ( window, 604, 551 );
+            MouseArgsHelper window = new MouseArgsHelper( MouseArgsHelper.Kind.Ⴀ, null, null, items, this.application );
+            DialogHelper.ShowWindow( window, 604, 551 );
             window.Focus();
             window.Activate();
             window.BringToFront();
@@ -90,7 +90,7 @@ public class MainForm3 : IEventListener
         MenuItem mi = application.ExitMenuItem;
         if ( toggle )
         {
-            AppStrings.ႳႼ( mi, !mi.Checked, 545, 576 );
+            AppStrings.SetMenuItemChecked( mi, !mi.Checked, 545, 576 );
         }
         if ( mi.Checked )
         {
@@ -101,7 +101,7 @@ public class MainForm3 : IEventListener
             {
                 application.DownloadHost = new DropIconForm( application );
                 DropIconForm p = application.DownloadHost;
-                p.Location = application.IsQueueEmpty() ? ႭႥ.Ⴃ( p ) : application.GetQueueManager().fw;
+                p.Location = application.IsQueueEmpty() ? DropWindowPlacement.GetStartLocation( p ) : application.GetQueueManager().DropLocation;
             }
             ((Control)application.DownloadHost).Show();
         }
@@ -113,13 +113,13 @@ public class MainForm3 : IEventListener
     public void SaveFile()
     {
         SaveFileDialog saveFileDialog1 = new SaveFileDialog();
-        DialogHelper.ႤႳ( saveFileDialog1, true, 955, 903 );
+        DialogHelper.SetAddExtension( saveFileDialog1, true, 955, 903 );
         saveFileDialog1.CreatePrompt = false;
-        saveFileDialog1.DefaultExt = CollectionTools.Ⴜ( 2003248944, 0 );
-        ConnectionSettings2.ConfigureDialog( saveFileDialog1, AppStrings.hd( 1202916904, 6 ), 578, 588 );
-        ListAppender.ႣႰ( saveFileDialog1, 0, 401, 400 );
-        DownloadPresenter.SetDialogPath( saveFileDialog1, EntryList.Entry.JoinStrings( AppStrings.hd( 1202916954, 7 ), saveFileDialog1.DefaultExt, 155, 255 ), 718, 732 );
-        ConnectionSettings2.ConfigureDialog( saveFileDialog1, TextFormatter.Ⴅ( 612958459, 3 ), 175, 162 );
+        saveFileDialog1.DefaultExt = CollectionTools.DecodeString( 2003248944, 0 );
+        ConnectionSettings2.ConfigureDialog( saveFileDialog1, AppStrings.DecodeString( 1202916904, 6 ), 578, 588 );
+        ListAppender.SetFilterIndex( saveFileDialog1, 0, 401, 400 );
+        DownloadPresenter.SetDialogPath( saveFileDialog1, EntryList.Entry.JoinStrings( AppStrings.DecodeString( 1202916954, 7 ), saveFileDialog1.DefaultExt, 155, 255 ), 718, 732 );
+        ConnectionSettings2.ConfigureDialog( saveFileDialog1, TextFormatter.DecodeString( 612958459, 3 ), 175, 162 );
         if ( DialogResult.OK != saveFileDialog1.ShowDialog() )
         {
             return;
@@ -135,14 +135,14 @@ public class MainForm3 : IEventListener
             {
                 foreach ( DownloadItem item in this.application.GetNetworkState().GetCombinedItems() ?? new ArrayList() )
                 {
-                    streamWriter.WriteLine( item.lq );
+                    streamWriter.WriteLine( item.Url );
                 }
             }
             else
             {
                 foreach ( DownloadItem item in selected )
                 {
-                    streamWriter.WriteLine( item.lq );
+                    streamWriter.WriteLine( item.Url );
                 }
             }
         }
@@ -154,13 +154,13 @@ public class MainForm3 : IEventListener
     public void OpenFile()
     {
         OpenFileDialog ofd = new OpenFileDialog();
-        DialogHelper.ႤႳ( ofd, true, 318, 258 );
+        DialogHelper.SetAddExtension( ofd, true, 318, 258 );
         ofd.CheckFileExists = true;
         ofd.CheckPathExists = true;
-        ofd.DefaultExt = CollectionTools.Ⴜ( 2003248948, 4 );
-        ConnectionSettings2.ConfigureDialog( ofd, AppStrings.hd( 1202916910, 0 ), 212, 218 );
-        ListAppender.ႣႰ( ofd, 0, 319, 318 );
-        ConnectionSettings2.ConfigureDialog( ofd, ResourceLookup.Ⴅ( 1731757963, 3 ), 851, 862 );
+        ofd.DefaultExt = CollectionTools.DecodeString( 2003248948, 4 );
+        ConnectionSettings2.ConfigureDialog( ofd, AppStrings.DecodeString( 1202916910, 0 ), 212, 218 );
+        ListAppender.SetFilterIndex( ofd, 0, 319, 318 );
+        ConnectionSettings2.ConfigureDialog( ofd, ResourceLookup.DecodeString( 1731757963, 3 ), 851, 862 );
         if ( DialogResult.OK != ofd.ShowDialog() )
         {
             return;
@@ -183,9 +183,9 @@ public class MainForm3 : IEventListener
                 {
                     // Answering No stops reading the rest of the file. Answering Yes skips only the
                     // bad line.
-                    if ( DialogResult.No == ErrorReporter.Ⴓ( application,
-                            EntryList.Entry.JoinStrings( line, AppStrings.hd( 1202916946, 8 ), 589, 553 ),
-                            ResourceLookup.Ⴅ( 1731759274, 1 ),
+                    if ( DialogResult.No == ErrorReporter.ShowMessage( application,
+                            EntryList.Entry.JoinStrings( line, AppStrings.DecodeString( 1202916946, 8 ), 589, 553 ),
+                            ResourceLookup.DecodeString( 1731759274, 1 ),
                             MessageBoxButtons.YesNo, MessageBoxIcon.Warning, 331, 310 ) )
                     {
                         break;
@@ -193,15 +193,15 @@ public class MainForm3 : IEventListener
                     continue;
                 }
                 DownloadItem fi = new DownloadItem();
-                fi.lq = line;
+                fi.Url = line;
                 // Valid lines start in one of two states, chosen by whether the item can be resumed.
                 if ( HttpSegmentDownloader.CanResume( fi, application ) )
                 {
-                    url_manager.ChangeState( DownloadItem.ItemState.ႤႼ, fi );
+                    url_manager.ChangeState( DownloadItem.ItemState.Paused, fi );
                 }
                 else
                 {
-                    url_manager.ChangeState( DownloadItem.ItemState.ႷႷ, fi );
+                    url_manager.ChangeState( DownloadItem.ItemState.Stopped, fi );
                 }
             }
         }
@@ -211,17 +211,17 @@ public class MainForm3 : IEventListener
         }
         // After the import, the list filter is reset and the counters are refreshed, so the new
         // items become visible.
-        application.GetSettingsStore().Ⴍ( default( ToolBarBehavior.FilterMode ), -1 );
+        application.GetSettingsStore().Select( default( ToolBarBehavior.FilterMode ), -1 );
         application.RefreshCounters();
     }
     public bool ConfirmExit()
     {
         // When the tracker reports false, the user is told and exit is aborted; nothing has been
         // saved at that point.
-        if ( !application.ProgressTracker.Ⴐ() )
+        if ( !application.ProgressTracker.IsIdle() )
         {
-            ErrorReporter.Ⴓ( application, DownloadItem.ႳႨ( 1853198292, 0 ),
-                ResourceLookup.Ⴅ( 1731759278, 5 ),
+            ErrorReporter.ShowMessage( application, DownloadItem.DecodeString( 1853198292, 0 ),
+                ResourceLookup.DecodeString( 1731759278, 5 ),
                 MessageBoxButtons.OK, MessageBoxIcon.Information, 389, 504 );
             return false;
         }
@@ -230,7 +230,7 @@ public class MainForm3 : IEventListener
         CaptureWindowSettings();
         SaveTextSettings();
         SaveLayoutState();
-        ႳႰႰ.Ⴓ( application.TrayIcon, false, 270, 373 );
+        TrayIconHelper.SetVisible( application.TrayIcon, false, 270, 373 );
         MainForm.CloseRegistry();
         return true;
     }
@@ -244,7 +244,7 @@ public class MainForm3 : IEventListener
     internal void SaveLayoutState()
     {
         bool enabled = application.GetSessionState().abg.ge;
-        ႨႼ.Ⴃ( application.AppVersion, enabled ? MainForm.GetInstallPath() : DownloadItem.ႳႨ( 1853195565, 0 ), enabled );
+        AutoStart.SetEntry( application.AppVersion, enabled ? MainForm.GetInstallPath() : DownloadItem.DecodeString( 1853195565, 0 ), enabled );
     }
     internal void CaptureWindowSettings()
     {
@@ -253,29 +253,29 @@ public class MainForm3 : IEventListener
         // position are kept.
         if ( application.WindowState != FormWindowState.Minimized )
         {
-            settings.Ⴈ = CharValidator.Ⴗ( application, 767, 656 );
-            settings.Ⴓ = ListCountHelper.ႣႷ( application, 159, 207 );
+            settings.Location = CharValidator.GetLocation( application, 767, 656 );
+            settings.Size = ListCountHelper.GetSize( application, 159, 207 );
         }
-        settings.Ⴄ = application.WindowState;
-        settings.fx = application.IsOptionEnabled();
-        settings.Ⴍ = application.IsOptionOn();
-        settings.gb = application.GetItemManager().GetImageIndices();
-        settings.fy = application.GetSelectedSlot();
+        settings.WindowState = application.WindowState;
+        settings.TreeVisible = application.IsOptionEnabled();
+        settings.StatusBarVisible = application.IsOptionOn();
+        settings.ColumnWidths = application.GetItemManager().GetImageIndices();
+        settings.SortSlot = application.GetSelectedSlot();
         // The drop window's position and visibility are stored only if the window was ever
         // created.
         if ( application.DownloadHost != null )
         {
-            settings.fw = CharValidator.Ⴗ( application.DownloadHost, 716, 675 );
-            settings.Ⴐ = application.DownloadHost.Visible;
+            settings.DropLocation = CharValidator.GetLocation( application.DownloadHost, 716, 675 );
+            settings.DropVisible = application.DownloadHost.Visible;
         }
-        settings.fz = application.GetSettingsStore().ႷႷ();
-        settings.ga = application.GetSettingsStore().ႷႭ();
+        settings.Filter = application.GetSettingsStore().GetMode();
+        settings.Category = application.GetSettingsStore().GetCategory();
     }
     public void SaveTextSettings()
     {
-        application.GetQueueManager().Ⴗ();
-        application.GetStorageInfo().Ⴄ();
-        application.GetSessionState().Ⴄ();
+        application.GetQueueManager().Save();
+        application.GetStorageInfo().Save();
+        application.GetSessionState().Save();
         // The combined list may be null. In that case the flagged-item value is not written at
         // all.
         System.Collections.ArrayList urls = application.GetNetworkState().GetCombinedItems();
@@ -284,26 +284,26 @@ public class MainForm3 : IEventListener
         {
             foreach ( DownloadItem lin in urls )
             {
-                // Ⴄ() is called on every item before its md flag is read.
-                lin.Ⴄ();
-                // Only items with md set are joined, each followed by a space.
-                if ( lin.md )
+                // Save() is called on every item before its InHiddenList flag is read.
+                lin.Save();
+                // Only items with InHiddenList set are joined, each followed by a space.
+                if ( lin.InHiddenList )
                 {
-                    EntryList.Entry.AppendText( landau, lin.ႭႳ, 226, 183 );
-                    TextFormatter.ႥႷ( landau, ' ', 627, 518 );
+                    EntryList.Entry.AppendText( landau, lin.Id, 226, 183 );
+                    TextFormatter.AppendChar( landau, ' ', 627, 518 );
                 }
             }
-            ToolBarStyler.Ⴐ( MainForm.AppSettingsKey, ConnectionSettings2.DecodeString( 1663501601, 6 ), ႭႠ.Ⴓ( landau.ToString(), new char[0], 727, 656 ), 118, 118 );
+            ToolBarStyler.SetRegistryValue( MainForm.AppSettingsKey, ConnectionSettings2.DecodeString( 1663501601, 6 ), TextTrimmer.TrimEnd( landau.ToString(), new char[0], 727, 656 ), 118, 118 );
         }
         StringBuilder aggregator = new StringBuilder();
         // Shown items are joined with spaces. The trailing space is trimmed before the value is
         // stored.
         foreach ( DownloadItem lin in application.GetNetworkState().ShownItems )
         {
-            EntryList.Entry.AppendText( aggregator, lin.ႭႳ, 555, 638 );
-            TextFormatter.ႥႷ( aggregator, ' ', 425, 476 );
+            EntryList.Entry.AppendText( aggregator, lin.Id, 555, 638 );
+            TextFormatter.AppendChar( aggregator, ' ', 425, 476 );
         }
-        MainForm.AppSettingsKey.SetValue( CollectionTools.Ⴜ( 2003248907, 2 ), aggregator.ToString().TrimEnd() );
+        MainForm.AppSettingsKey.SetValue( CollectionTools.DecodeString( 2003248907, 2 ), aggregator.ToString().TrimEnd() );
     }
     /// <summary>
     /// Each of these static helpers acts only when key1 XOR key2 equals its fixed constant. For any

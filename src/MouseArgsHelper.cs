@@ -11,7 +11,7 @@ namespace App.Ui
 	/// </summary>
 	public class MouseArgsHelper : Form
 	{
-		public enum a
+		public enum Kind
 		{
 			Ⴀ,
 		}
@@ -31,13 +31,13 @@ namespace App.Ui
 			}
 		}
 
-		private a kind;
+		private Kind kind;
 		private string referer;
 		private string cookies;
 		private MainForm mainForm;
 		private ListView listView;
 
-		public MouseArgsHelper(a kind, string referer, string cookies, ArrayList rows, MainForm mainForm)
+		public MouseArgsHelper(Kind kind, string referer, string cookies, ArrayList rows, MainForm mainForm)
 		{
 			this.kind = kind;
 			this.referer = referer;

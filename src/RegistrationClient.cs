@@ -43,14 +43,14 @@ namespace App.Ui
 				thread.Start();
 				return;
 			}
-			ႷႳ result;
+			RegistrationAnswer result;
 			try
 			{
 				WebClient client = new WebClient();
 				if (this.proxy != null)
 					client.Proxy = this.proxy;
 				client.Headers[HttpRequestHeader.ContentType] = "application/x-www-form-urlencoded";
-				result = ႷႳ.FromAnswer(client.UploadString(ServerAddress(), this.info.ToQuery()));
+				result = RegistrationAnswer.FromAnswer(client.UploadString(ServerAddress(), this.info.ToQuery()));
 			}
 			catch (WebException e)
 			{

@@ -27,11 +27,6 @@ namespace App.Ui
 			return AppStrings.Placeholder(id, key);
 		}
 
-		internal static string Ⴅ(int id, int key)
-		{
-			return AppStrings.Placeholder(id, key);
-		}
-
 		internal static void Normalize(ref string url)
 		{
 			url = url.Trim().ToLower();

@@ -1,7 +1,7 @@
 namespace App.Ui
 {
 	/// <summary>
-	/// Handler that receives the changed ႷႳ value.
+	/// Handler that receives the changed RegistrationAnswer value.
 	/// </summary>
-	public delegate void StateChangedHandler(ႷႳ settings);
+	public delegate void StateChangedHandler(RegistrationAnswer settings);
 }

@@ -26,10 +26,5 @@ namespace App.Ui
 		{
 			return AppStrings.Placeholder(id, key);
 		}
-
-		internal static string Ⴜ(int id, int key)
-		{
-			return AppStrings.Placeholder(id, key);
-		}
 	}
 }

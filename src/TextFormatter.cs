@@ -21,11 +21,6 @@ namespace App.Ui
 			return AppStrings.Placeholder(id, key);
 		}
 
-		internal static string Ⴅ(int id, int key)
-		{
-			return AppStrings.Placeholder(id, key);
-		}
-
 		internal static string BuildFolderPath(string root, string separator, string name, int key1, int key2)
 		{
 			return string.Concat(root, separator, name);
@@ -61,7 +56,7 @@ namespace App.Ui
 			bar.Value = value;
 		}
 
-		internal static void ႥႷ(StringBuilder builder, char value, int key1, int key2)
+		internal static void AppendChar(StringBuilder builder, char value, int key1, int key2)
 		{
 			builder.Append(value);
 		}

@@ -10,7 +10,7 @@ namespace App.Ui
 			return File.Exists(path);
 		}
 
-		internal static void Ⴐ(RegistryKey key, string name, object value, int key1, int key2)
+		internal static void SetRegistryValue(RegistryKey key, string name, object value, int key1, int key2)
 		{
 			key.SetValue(name, value);
 		}

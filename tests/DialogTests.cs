@@ -52,7 +52,7 @@ namespace App.Ui.Tests
 			using (FileListDialog dialog = new FileListDialog(null))
 			{
 				Find<TextBox>(dialog, null).Text = " http://127.0.0.1/a.zip\r\n\r\nhttp://127.0.0.1/b.zip  \r\n   \r\nhttp://127.0.0.1/c.zip";
-				Assert.Equal(new string[] { "http://127.0.0.1/a.zip", "http://127.0.0.1/b.zip", "http://127.0.0.1/c.zip" }, dialog.Ⴅ());
+				Assert.Equal(new string[] { "http://127.0.0.1/a.zip", "http://127.0.0.1/b.zip", "http://127.0.0.1/c.zip" }, dialog.GetUrls());
 			}
 		}
 
@@ -62,7 +62,7 @@ namespace App.Ui.Tests
 			ArrayList rows = new ArrayList();
 			rows.Add(new MouseArgsHelper.c("http://127.0.0.1/a.zip", null));
 			rows.Add(new MouseArgsHelper.c("not an address", null));
-			using (MouseArgsHelper window = new MouseArgsHelper(MouseArgsHelper.a.Ⴀ, null, null, rows, null))
+			using (MouseArgsHelper window = new MouseArgsHelper(MouseArgsHelper.Kind.Ⴀ, null, null, rows, null))
 			{
 				ListView list = Find<ListView>(window, null);
 				Assert.True(list.Items[0].Checked);

@@ -22,7 +22,7 @@ namespace App.Ui.Tests
 			form.GetNetworkState().ShownItems.Clear();
 			form.GetNetworkState().HiddenItems.Clear();
 			form.Show();
-			form.GetSettingsStore().Ⴍ(ToolBarBehavior.FilterMode.Visible, -1);
+			form.GetSettingsStore().Select(ToolBarBehavior.FilterMode.Visible, -1);
 		}
 
 		public void Dispose()
@@ -68,7 +68,7 @@ namespace App.Ui.Tests
 			form.PropertiesMenuItem.PerformClick();
 			Assert.True(item.Hidden);
 			Assert.False(Listed(item));
-			form.GetSettingsStore().Ⴍ(ToolBarBehavior.FilterMode.Hidden, -1);
+			form.GetSettingsStore().Select(ToolBarBehavior.FilterMode.Hidden, -1);
 			Assert.True(Listed(item));
 		}
 
@@ -249,8 +249,8 @@ namespace App.Ui.Tests
 			{
 				foreach (MainForm.MenuSlot slot in new[] { MainForm.MenuSlot.Name, MainForm.MenuSlot.Size })
 				{
-					saved.fy = slot;
-					saved.Ⴗ();
+					saved.SortSlot = slot;
+					saved.Save();
 					using (MainForm next = new MainForm())
 					{
 						Assert.Equal(slot != MainForm.MenuSlot.Name, next.GetItemManager().GetListView().ListViewItemSorter != null);
@@ -259,8 +259,8 @@ namespace App.Ui.Tests
 			}
 			finally
 			{
-				saved.fy = MainForm.MenuSlot.Name;
-				saved.Ⴗ();
+				saved.SortSlot = MainForm.MenuSlot.Name;
+				saved.Save();
 			}
 		}
 
@@ -278,9 +278,9 @@ namespace App.Ui.Tests
 		public void Exit_RefusedWhileDownloadRuns()
 		{
 			DownloadItem item = Add("x1.zip", DownloadItem.ItemState.Downloading, 10);
-			Assert.False(form.ProgressTracker.Ⴐ());
+			Assert.False(form.ProgressTracker.IsIdle());
 			form.GetNetworkState().SetItemState(item, DownloadItem.ItemState.Paused);
-			Assert.True(form.ProgressTracker.Ⴐ());
+			Assert.True(form.ProgressTracker.IsIdle());
 		}
 
 		[Fact]
@@ -290,9 +290,9 @@ namespace App.Ui.Tests
 			Assert.True(new MainForm3(form).ConfirmExit());
 			ImageListSetup loaded = ImageListSetup.Load();
 			Assert.True(loaded.Loaded);
-			Assert.False(loaded.Ⴍ);
-			Assert.Equal(form.GetItemManager().GetImageIndices(), loaded.gb);
-			Assert.Equal(ToolBarBehavior.FilterMode.Visible, loaded.fz);
+			Assert.False(loaded.StatusBarVisible);
+			Assert.Equal(form.GetItemManager().GetImageIndices(), loaded.ColumnWidths);
+			Assert.Equal(ToolBarBehavior.FilterMode.Visible, loaded.Filter);
 		}
 	}
 }

@@ -129,8 +129,8 @@ namespace App.Ui.Tests
 			item.Save();
 			try
 			{
-				DownloadItem back = DownloadItem.Load(item.ႭႳ);
-				Assert.Equal(item.Url, back.lq);
+				DownloadItem back = DownloadItem.Load(item.Id);
+				Assert.Equal(item.Url, back.Url);
 				Assert.Equal("big.iso", back.Name);
 				Assert.Equal("/tmp/big.iso", back.LocalPath);
 				Assert.Equal(item.TempPath, back.TempPath);
@@ -154,7 +154,7 @@ namespace App.Ui.Tests
 			{
 				item.Release();
 			}
-			Assert.Null(DownloadItem.Load(item.ႭႳ));
+			Assert.Null(DownloadItem.Load(item.Id));
 		}
 
 		[Fact]
@@ -178,8 +178,8 @@ namespace App.Ui.Tests
 				{
 					item.Save();
 				}
-				root.SetValue(shownName, b.ႭႳ + " " + a.ႭႳ);
-				root.SetValue(hiddenName, h.ႭႳ);
+				root.SetValue(shownName, b.Id + " " + a.Id);
+				root.SetValue(hiddenName, h.Id);
 				WindowManager manager = new WindowManager();
 				DownloadItem.LoadAll(manager);
 				Assert.Equal(new string[] { b.Url, a.Url }, new string[] { ((DownloadItem)manager.ShownItems[0]).Url, ((DownloadItem)manager.ShownItems[1]).Url });

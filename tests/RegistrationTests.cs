@@ -50,7 +50,7 @@ namespace App.Ui.Tests
 		[Fact]
 		public void Answer_NamingAState_GrantsIt()
 		{
-			ႷႳ result = ႷႳ.FromAnswer("Registered\nThank you.\n");
+			RegistrationAnswer result = RegistrationAnswer.FromAnswer("Registered\nThank you.\n");
 			Assert.Equal(MainForm.PlatformKind.Registered, result.State);
 			Assert.Equal("Thank you.", result.Message);
 		}
@@ -62,7 +62,7 @@ namespace App.Ui.Tests
 			Process server = StartLicenceServer(address.Port);
 			try
 			{
-				ႷႳ accepted = null, refused = null;
+				RegistrationAnswer accepted = null, refused = null;
 				RegistrationClient client = new RegistrationClient(ToggleState.Off, Info(), r => accepted = r, null, r => refused = r);
 				client.Send(false);
 				Assert.Null(accepted);

@@ -5,14 +5,14 @@ namespace App.Ui
 	/// <summary>
 	/// Start with the system: the program's value under the current user's Run key.
 	/// </summary>
-	public class ႨႼ
+	public class AutoStart
 	{
 		internal const string RunKeyPath = @"Software\Microsoft\Windows\CurrentVersion\Run";
 
 		/// <summary>
 		/// Writes the start command under the name when enabled, otherwise removes the value.
 		/// </summary>
-		internal static void Ⴃ(string name, string command, bool enabled)
+		internal static void SetEntry(string name, string command, bool enabled)
 		{
 			using (RegistryKey key = Registry.CurrentUser.CreateSubKey(RunKeyPath))
 			{

@@ -6,7 +6,7 @@ namespace App.Ui
 	/// The registration server's answer: the state it grants (Unspecified when it refuses) and
 	/// its message.
 	/// </summary>
-	public class ႷႳ
+	public class RegistrationAnswer
 	{
 		public MainForm.PlatformKind State { get; private set; }
 		public string Message { get; private set; }
@@ -15,9 +15,9 @@ namespace App.Ui
 		/// The first line of the answer names the state, the rest is the message. A first line that
 		/// names no state counts as a refusal.
 		/// </summary>
-		public static ႷႳ FromAnswer(string answer)
+		public static RegistrationAnswer FromAnswer(string answer)
 		{
-			ႷႳ result = new ႷႳ();
+			RegistrationAnswer result = new RegistrationAnswer();
 			int end = answer.IndexOf('\n');
 			string first = (end == -1 ? answer : answer.Substring(0, end)).Trim();
 			result.State = Enum.IsDefined(typeof(MainForm.PlatformKind), first) ? (MainForm.PlatformKind)Enum.Parse(typeof(MainForm.PlatformKind), first) : MainForm.PlatformKind.Unspecified;
