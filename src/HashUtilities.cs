@@ -18,23 +18,23 @@ namespace App.Ui
 		public static string ComputeFileMd5(string path)
 		{
 			string result;
-			using (MD5CryptoServiceProvider mD5CryptoServiceProvider = new MD5CryptoServiceProvider())
+			using (MD5CryptoServiceProvider md5 = new MD5CryptoServiceProvider())
 			{
-				byte[] array;
+				byte[] digest;
 				// FileShare.Read lets other readers keep the file open while it is hashed, but not
 				// writers.
 				using (FileStream fileStream = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read))
 				{
 					// ComputeHash reads the stream from its current position to the end.
-					array = mD5CryptoServiceProvider.ComputeHash(fileStream);
+					digest = md5.ComputeHash(fileStream);
 					fileStream.Close();
 				}
 				StringBuilder stringBuilder = new StringBuilder();
-				for (int i = 0; i < array.Length; i++)
+				for (int i = 0; i < digest.Length; i++)
 				{
 					// The format string comes from ControlEnableHelper and applies to each byte in
 					// digest order.
-					stringBuilder.Append(array[i].ToString(ControlEnableHelper.FormatNumber(612958423, 2)));
+					stringBuilder.Append(digest[i].ToString(ControlEnableHelper.FormatNumber(612958423, 2)));
 				}
 				result = stringBuilder.ToString();
 			}
