@@ -27,7 +27,7 @@ namespace App.Ui
       this.item.Task = this;
     }
     
-    public MainForm GetContext()
+    public MainForm GetForm()
     {
       return this.form;
     }
@@ -43,7 +43,7 @@ namespace App.Ui
     /// Only a finished part is merged. It is first joined backwards into finished neighbours, then
     /// forwards, so a run of finished parts becomes one.
     /// </summary>
-    public void ProcessSegment(DownloadProgress segment)
+    public void MergeWithFinishedNeighbours(DownloadProgress segment)
     {
       if (!segment.IsFinished())
       {
@@ -113,7 +113,7 @@ namespace App.Ui
       }
     }
     
-    public long GetTimeoutMs()
+    public long GetMinimumSplitSize()
     {
       return (long)(28000.0 + this.Speed * 2.0);
     }
@@ -122,11 +122,11 @@ namespace App.Ui
     /// Runs under the parts lock so two workers cannot split the same part at once. Gives the
     /// worker a new part cut from the largest other part.
     /// </summary>
-    public bool TryCommit(HttpSegmentDownloader worker)
+    public bool TryTakeOverSegment(HttpSegmentDownloader worker)
     {
       lock (this.item.Segments)
       {
-        if (!this.AreAllSegmentsDone(false))
+        if (!this.AreWorkersReceivingOrDone(false))
         {
           return false;
         }
@@ -169,7 +169,7 @@ namespace App.Ui
       return result;
     }
     
-    public DownloadProgress FindFirstSegment()
+    public DownloadProgress FindLargestSegment()
     {
       return this.FindSegment(null);
     }
@@ -262,7 +262,7 @@ namespace App.Ui
         return null;
       }
       // The minimum part length grows with Speed: 28000 + 2 * Speed.
-      long minimum = this.GetTimeoutMs();
+      long minimum = this.GetMinimumSplitSize();
       DownloadProgress split = new DownloadProgress();
       // Start of the new part: half of what is left (plus Reserved) past BytesDone, pushed on by
       // the minimum. With BytesDone 0, Size 999999, Reserved 0 and Speed 0, the minimum is 28000,
@@ -291,7 +291,7 @@ namespace App.Ui
       return worker;
     }
     
-    protected void ReleaseWorker(DownloadProgress segment)
+    protected void StartNewWorker(DownloadProgress segment)
     {
       if (segment == null)
       {
@@ -410,7 +410,7 @@ namespace App.Ui
       }
       else
       {
-        this.ReleaseWorker(CreateSegment(this.item, this.form.GetSessionState()));
+        this.StartNewWorker(CreateSegment(this.item, this.form.GetSessionState()));
       }
       bool split = true;
       // Keeps opening connections until pausing, until the download turns out not to be resumable,
@@ -419,7 +419,7 @@ namespace App.Ui
       {
         // Waits in 250 ms steps until every worker has a stream and its part is done before trying
         // the next split.
-        if (!this.AreAllSegmentsDone(true))
+        if (!this.AreWorkersReceivingOrDone(true))
         {
           Thread.Sleep(250);
           continue;
@@ -427,11 +427,11 @@ namespace App.Ui
         lock (this.item.Segments)
         {
           split = false;
-          DownloadProgress largest = this.FindFirstSegment();
+          DownloadProgress largest = this.FindLargestSegment();
           DownloadProgress next = this.SplitSegment(largest);
           if (next != null)
           {
-            this.ReleaseWorker(next);
+            this.StartNewWorker(next);
             split = true;
           }
         }
@@ -462,7 +462,7 @@ namespace App.Ui
     /// <summary>
     /// Starts the first waiting item, creating its task if needed.
     /// </summary>
-    protected static void AttachTask(MainForm form)
+    protected static void StartNextWaiting(MainForm form)
     {
       DownloadItem next = form.GetNetworkState().FindFirstByState(ItemState.Waiting);
       if (next == null)
@@ -479,7 +479,7 @@ namespace App.Ui
     
     public static void InvokeSafely(MainForm form)
     {
-      WindowManager.InvokeOn(form, new ControlAction(DownloadTask.AttachTask), new object[] { form }, 111, 10);
+      WindowManager.InvokeOn(form, new ControlAction(DownloadTask.StartNextWaiting), new object[] { form }, 111, 10);
     }
     
     
@@ -590,7 +590,7 @@ namespace App.Ui
     /// <summary>
     /// Returns the highest worker index plus one, or 1 when there are no workers.
     /// </summary>
-    public byte CountActiveWorkers()
+    public byte NextThreadIndex()
     {
       lock (this.Workers)
       {
@@ -648,7 +648,7 @@ namespace App.Ui
     /// Moves the temp file to the target path only if nothing is there yet. Errors are shown to the
     /// user, not thrown.
     /// </summary>
-    protected void SetFileDate()
+    protected void MoveTempFile()
     {
       try
       {
@@ -670,7 +670,7 @@ namespace App.Ui
       this.form.GetNetworkState().SetItemState(this.item, ItemState.Failed);
       this.item.Save();
       this.form.OnItemCompleted(this.item);
-      DownloadTask.ResumeSegments(this.item, this.form);
+      DownloadTask.NotifyFailure(this.item, this.form);
       if (this.item.ProgressWindow != null)
       {
         this.item.ProgressWindow.StatusPanel.Refresh();
@@ -714,7 +714,7 @@ namespace App.Ui
           {
             // Otherwise this worker tries to take over part of a larger remaining part. It returns
             // as soon as it gets one.
-            if (this.TryCommit(worker))
+            if (this.TryTakeOverSegment(worker))
             {
               committed = true;
               return;
@@ -779,7 +779,7 @@ namespace App.Ui
           {
             File.Delete(this.item.LocalPath);
           }
-          this.SetFileDate();
+          this.MoveTempFile();
         }
       }
       this.item.Segments.Clear();
@@ -793,7 +793,7 @@ namespace App.Ui
       }
       this.item.Save();
       this.form.OnItemCompleted(this.item);
-      this.RunLoop();
+      this.NotifyCompletion();
       if (this.item.ProgressWindow != null)
       {
         this.item.ProgressWindow.StatusPanel.Refresh();
@@ -859,7 +859,7 @@ namespace App.Ui
     }
     
     
-    protected void RunLoop()
+    protected void NotifyCompletion()
     {
       ConnectionContext session = this.form.GetSessionState();
       if (session.Sounds.RootEntry != null && session.Sounds.RootEntry.Enabled)
@@ -875,7 +875,7 @@ namespace App.Ui
         }
         else
         {
-          this.RaiseStatusChanged();
+          this.ShowCompletedNotification();
         }
       }
       if (session.Completion.RunProgram)
@@ -898,7 +898,7 @@ namespace App.Ui
     }
     
     
-    public static void ResumeSegments(DownloadItem item, MainForm form)
+    public static void NotifyFailure(DownloadItem item, MainForm form)
     {
       ConnectionContext session = form.GetSessionState();
       if (session.Sounds.LeafEntry != null && session.Sounds.LeafEntry.Enabled)
@@ -907,11 +907,11 @@ namespace App.Ui
       }
       if (session.Notifications.OnFailure)
       {
-        DownloadTask.RaiseItemEvent(item, form);
+        DownloadTask.ShowFailedNotification(item, form);
       }
     }
     
-    protected void RaiseStatusChanged()
+    protected void ShowCompletedNotification()
     {
       try
       {
@@ -928,7 +928,7 @@ namespace App.Ui
       }
     }
     
-    public static void RaiseItemEvent(DownloadItem item, MainForm form)
+    public static void ShowFailedNotification(DownloadItem item, MainForm form)
     {
       try
       {
@@ -949,7 +949,7 @@ namespace App.Ui
     /// False when there are no workers. Workers without a stream are skipped. With checkSegments
     /// false, any worker list gives true.
     /// </summary>
-    public bool AreAllSegmentsDone(bool checkSegments)
+    public bool AreWorkersReceivingOrDone(bool checkSegments)
     {
       if (this.Workers.Count == 0)
       {
@@ -973,7 +973,7 @@ namespace App.Ui
       return true;
     }
     
-    public bool HasUnfinishedSegments()
+    public bool IsAnyWorkerReceiving()
     {
       foreach (HttpSegmentDownloader worker in this.Workers)
       {

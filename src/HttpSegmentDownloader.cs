@@ -38,7 +38,7 @@ namespace App.Ui
       this.form = form;
       this.item = item;
       this.task = task;
-      this.threadIndex = task.CountActiveWorkers();
+      this.threadIndex = task.NextThreadIndex();
       this.SetSegment(segment);
     }
 
@@ -154,7 +154,7 @@ namespace App.Ui
           }
           lock (this.item.Segments)
           {
-            task.ProcessSegment(this.segment);
+            task.MergeWithFinishedNeighbours(this.segment);
           }
           task.ProcessAction(this, ref committed);
         }

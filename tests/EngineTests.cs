@@ -427,7 +427,7 @@ namespace App.Ui.Tests
 			Assert.Equal(577998, part.Size);
 			Assert.Equal(999999, tail.Size);
 			// The first part still has the most free bytes: 477999 against 422001.
-			Assert.Equal(part, task.FindFirstSegment());
+			Assert.Equal(part, task.FindLargestSegment());
 			// A part whose tail would not exceed the minimum is not split.
 			part.Reserved = part.Size - 30000;
 			Assert.Null(task.Split(part));
@@ -458,12 +458,12 @@ namespace App.Ui.Tests
 			item.SaveSegment(third);
 			// One byte is still missing from the third part, so only the first two join.
 			Assert.False(third.IsFinished());
-			task.ProcessSegment(second);
+			task.MergeWithFinishedNeighbours(second);
 			Assert.Equal(new object[] { first, third }, item.Segments.ToArray());
 			Assert.Equal(199, first.Size);
 			Assert.Equal(200, first.Reserved);
 			third.Reserved = 100;
-			task.ProcessSegment(third);
+			task.MergeWithFinishedNeighbours(third);
 			Assert.Single(item.Segments);
 			Assert.Equal(299, first.Size);
 			Assert.Equal(300, FileCommands.GetReservedTotal(item));
