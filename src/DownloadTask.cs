@@ -417,8 +417,8 @@ namespace App.Ui
       // until a split fails, or until the per-download connection limit is reached.
       while (!this.pausing && this.item.ResumeSupported && split && this.Workers.Count < this.form.GetSessionState().Connections.MaxPerDownload)
       {
-        // Waits in 250 ms steps until every worker has a stream and its part is done before trying
-        // the next split.
+        // Waits in 250 ms steps until every worker is receiving or has its part done before
+        // trying the next split.
         if (!this.AreWorkersReceivingOrDone(true))
         {
           Thread.Sleep(250);
@@ -946,8 +946,8 @@ namespace App.Ui
     }
     
     /// <summary>
-    /// False when there are no workers. Workers without a stream are skipped. With checkSegments
-    /// false, any worker list gives true.
+    /// False when there are no workers. Workers with an open stream (receiving) are skipped.
+    /// With checkSegments false, any worker list gives true.
     /// </summary>
     public bool AreWorkersReceivingOrDone(bool checkSegments)
     {
