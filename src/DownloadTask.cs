@@ -298,8 +298,7 @@ namespace App.Ui
         return;
       }
       this.item.ActivateSegment(segment);
-      HttpSegmentDownloader worker = this.CreateWorker(segment);
-      worker.StartThread();
+      this.CreateWorker(segment).StartThread();
     }
     
     private void StartWorkers(bool restart)
@@ -405,8 +404,7 @@ namespace App.Ui
       this.finished = false;
       if (this.item.Segments.Count != 0)
       {
-        bool merged = this.MergeFinishedSegments();
-        this.StartWorkers(merged);
+        this.StartWorkers(this.MergeFinishedSegments());
       }
       else
       {
@@ -427,8 +425,7 @@ namespace App.Ui
         lock (this.item.Segments)
         {
           split = false;
-          DownloadProgress largest = this.FindLargestSegment();
-          DownloadProgress next = this.SplitSegment(largest);
+          DownloadProgress next = this.SplitSegment(this.FindLargestSegment());
           if (next != null)
           {
             this.StartNewWorker(next);
@@ -870,8 +867,7 @@ namespace App.Ui
       {
         if (session.Completion.PowerActionEnabled)
         {
-          NotificationForm notification = new NotificationForm(NotificationForm.NotificationKind.Completed, this.item, this.form);
-          WindowDisplay.Show(notification, 530, 516);
+          WindowDisplay.Show(new NotificationForm(NotificationForm.NotificationKind.Completed, this.item, this.form), 530, 516);
         }
         else
         {
@@ -915,8 +911,7 @@ namespace App.Ui
     {
       try
       {
-        MainForm.ItemVisitor handler = new MainForm.ItemVisitor(NotificationForm.Display);
-        WindowManager.InvokeOn(this.form, handler, new object[]
+        WindowManager.InvokeOn(this.form, new MainForm.ItemVisitor(NotificationForm.Display), new object[]
         {
           NotificationForm.NotificationKind.Completed,
           this.item,
@@ -932,8 +927,7 @@ namespace App.Ui
     {
       try
       {
-        MainForm.ItemVisitor handler = new MainForm.ItemVisitor(NotificationForm.Display);
-        WindowManager.InvokeOn(form, handler, new object[]
+        WindowManager.InvokeOn(form, new MainForm.ItemVisitor(NotificationForm.Display), new object[]
         {
           NotificationForm.NotificationKind.Failed,
           item,
