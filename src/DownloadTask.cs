@@ -12,7 +12,7 @@ namespace App.Ui
     public readonly ArrayList Workers;
     private DownloadItem item;
     private MainForm form;
-    public volatile int[] ChunkCounts = new int[19];
+    public volatile int[] ChunkCounts = new int[RefreshScheduler.PeriodCount];
     public volatile int ByteCount;
     public double Speed;
     private volatile bool pausing = false;
