@@ -77,17 +77,17 @@ namespace App.Ui
             // swallowed so the timer keeps running.
             try
             {
-                ReleaseMatchingEntries();
+                UpdateIndicators();
                 // Once per 19-tick cycle, totals are recomputed before the indicators advance, so
                 // each indicator step sees fresh totals.
                 if (TickCounter % ResetPeriod == 1)
                 {
-                    ComputeEntryValues();
-                    ReleaseEntries();
+                    UpdateTotalBytes();
+                    AdvanceIndicators();
                 }
                 // The sample is stored under the current TickCounter before it advances, so each
                 // tick writes its own slot.
-                ResetCounters();
+                RecordTickBytes();
 
                 TickCounter = (byte)((TickCounter + 1) % PeriodCount);
             }
@@ -100,7 +100,7 @@ namespace App.Ui
         /// <summary>
         /// Indicate once
         /// </summary>
-        protected void ReleaseEntries()
+        protected void AdvanceIndicators()
         {
             foreach (DownloadItem item in windowManager.PendingItems)
             {
@@ -111,7 +111,7 @@ namespace App.Ui
             }
         }
 
-        protected void ReleaseMatchingEntries()
+        protected void UpdateIndicators()
         {
             // Returns before iterating when nothing is pending.
             if (windowManager.PendingItems.Count == 0)
@@ -130,7 +130,7 @@ namespace App.Ui
             }
         }
 
-        public void ComputeEntryValues()
+        public void UpdateTotalBytes()
         {
             foreach (DownloadItem item in windowManager.PendingItems)
             {
@@ -147,7 +147,7 @@ namespace App.Ui
         /// Save the speed of private download buffer
         /// and clear it to 0 for next collecting
         /// </summary>
-        public void ResetCounters()
+        public void RecordTickBytes()
         {
             // SpeedHistory needs at least PeriodCount entries, because the index runs from 0 to
             // 18. Zeroing BytesThisTick makes each slot hold only one tick's bytes.
