@@ -7,7 +7,7 @@ namespace App.Ui
 {
 	public class DownloadProgress
 	{
-		public HttpSegmentDownloader Info;
+		public HttpSegmentDownloader Worker;
 
 		public long BytesDone = 0L;
 

@@ -75,11 +75,11 @@ namespace App.Ui
       // whole span received; an unfinished one adds its progress to the span before it.
       first.Reserved = second.IsFinished() ? second.Size - first.BytesDone + 1L : second.BytesDone - first.BytesDone + second.Reserved;
       first.Size = second.Size;
-      if (first.Info != null && second.Info != null)
+      if (first.Worker != null && second.Worker != null)
       {
-        first.Info.totalBytesWritten += second.Info.totalBytesWritten;
+        first.Worker.totalBytesWritten += second.Worker.totalBytesWritten;
       }
-      second.Info = null;
+      second.Worker = null;
       this.item.RemoveSegment(second);
     }
     
@@ -323,8 +323,8 @@ namespace App.Ui
           {
             continue;
           }
-          segment.Info = this.CreateWorker(segment);
-          segment.Info.StartThread();
+          segment.Worker = this.CreateWorker(segment);
+          segment.Worker.StartThread();
         }
       }
       GC.Collect();

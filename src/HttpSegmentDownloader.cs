@@ -50,7 +50,7 @@ namespace App.Ui
     public void SetSegment(DownloadProgress segment)
     {
       this.segment = segment;
-      segment.Info = this;
+      segment.Worker = this;
       this.isActive = false;
     }
 
