@@ -1006,7 +1006,7 @@ namespace App.Ui
       }
       // The multiplier is 1/1024: the byte total over the 19 counters plus ByteCount gives the
       // speed, rounded to 3 places. For example, 2048 bytes gives 2.
-      this.Speed = Math.Round(0.0009765625 * (double)total, 3);
+      this.Speed = Math.Round(0.0009765625 * total, 3);
       return this.Speed.ToString() + AppStrings.GetText(1202915204, 6);
     }
   }

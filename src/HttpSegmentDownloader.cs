@@ -218,7 +218,7 @@ namespace App.Ui
               {
                 return false;
               }
-              int offset = (int)Math.Min(skip, (long)read);
+              int offset = (int)Math.Min(skip, read);
               skip -= offset;
               int count = read - offset;
               // The part's end is read again on every chunk: a split may have moved it.
@@ -227,7 +227,7 @@ namespace App.Ui
                 position = this.segment.BytesDone + this.segment.Reserved;
                 if (known)
                 {
-                  count = (int)Math.Min((long)count, this.segment.Size - position + 1L);
+                  count = (int)Math.Min(count, this.segment.Size - position + 1L);
                 }
               }
               if (count > 0)
