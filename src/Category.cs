@@ -17,9 +17,9 @@ namespace App.Ui
 		public string Folder;
 		public ToolBarBehavior.EntryKind Kind = ToolBarBehavior.EntryKind.Default;
 		/// <summary>
-		/// 255 equals Unassigned, so a new category starts without an index.
+		/// A new category starts Unassigned, without an index.
 		/// </summary>
-		public byte Index = 255;
+		public byte Index = Unassigned;
 
 		public Category()
 		{
