@@ -31,9 +31,9 @@ namespace App.Ui
 	            for (int i = 0; i < Items.Count; i++)
 		            if (entry.Index < ((Category)Items[i]).Index)
 		            {
-			            // 0xFF means the entry has no position yet, so it takes the slot it lands
-			            // in as its Index.
-			            if (entry.Index == 0xFF) entry.Index = (byte)i;
+			            // Unassigned means the entry has no position yet, so it takes the slot it
+			            // lands in as its Index.
+			            if (entry.Index == Category.Unassigned) entry.Index = (byte)i;
 			            Items.Insert(i, entry);
 			            return;
 		            }
@@ -41,7 +41,7 @@ namespace App.Ui
 	            // This is reached when no existing entry has a larger Index, and the entry goes at
 	            // the end. An unassigned entry then gets the current count, so with three entries
 	            // already present it becomes Index 3.
-	            if (entry.Index == 0xFF)
+	            if (entry.Index == Category.Unassigned)
 		            entry.Index = (byte)Items.Count;
 
 	            Items.Add(entry);
