@@ -37,7 +37,7 @@ public class WindowManager
 	public System.Collections.ArrayList GetAllItems()
 	{
 		System.Collections.ArrayList items = new System.Collections.ArrayList();
-		this.CollectFlagged(items, (System.Collections.ICollection)this.ShownItems);
+		this.CollectFlagged(items, this.ShownItems);
 		// When no visible item is flagged, all visible items are returned, so an empty result
 		// means ShownItems is empty.
 		if (CollectionTools.GetCount(items, 602, 536) == 0)
@@ -54,13 +54,11 @@ public class WindowManager
 //-----------------------------------------------------------
 	public static bool ContainsState(DownloadItem[] items, DownloadItem.ItemState state)
 	{
-		bool found;
 		foreach (DownloadItem item in items)
 		{
 			if (item.State == state)
 			{
-				found = true;
-				return found;
+				return true;
 			}
 		}
 		return false;
@@ -306,7 +304,7 @@ public class WindowManager
 		// its old place.
 		if (item.State == DownloadItem.ItemState.Hidden)
 		{
-			this.HiddenItems.Remove((object)item);
+			this.HiddenItems.Remove(item);
 			item.State = state;
 			this.ChangeState(state, item);
 		}
