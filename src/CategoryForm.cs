@@ -202,7 +202,7 @@ namespace App.Ui
 		/// <returns>true when folder exists or was created successful; otherwise false</returns>
 		public static bool EnsureFolderExists(Form owner, string folder)
 		{
-			string msg = null;
+			string caption = null;
 			
 			// An existing folder returns at once without asking.
 			if (Directory.Exists(folder))
@@ -210,11 +210,11 @@ namespace App.Ui
 				
 			// The caption comes from MainForm when it owns the box, otherwise from a fixed string.
 			if (owner is MainForm)
-				msg = ((MainForm)owner).AppVersion;
+				caption = ((MainForm)owner).AppVersion;
 			else
-				msg = ConnectionSettings2.DecodeString(1663504364, 6);
+				caption = ConnectionSettings2.DecodeString(1663504364, 6);
 			
-			if (MessageBox.Show(owner, LabelText.DecodeString(966356977, 5), msg, MessageBoxButtons.OKCancel, MessageBoxIcon.Question) == DialogResult.OK)
+			if (MessageBox.Show(owner, LabelText.DecodeString(966356977, 5), caption, MessageBoxButtons.OKCancel, MessageBoxIcon.Question) == DialogResult.OK)
 			{
 				try 
 				{
@@ -224,7 +224,7 @@ namespace App.Ui
 				} 
 				catch (Exception e)
 				{
-					MessageBox.Show(owner, e.Message, msg, MessageBoxButtons.OK, MessageBoxIcon.Information);
+					MessageBox.Show(owner, e.Message, caption, MessageBoxButtons.OK, MessageBoxIcon.Information);
 					return false;
 				}
 			}
@@ -327,7 +327,7 @@ namespace App.Ui
 			request.ProtocolVersion = version;
 		}
 
-		internal static void ListStrings(ListView listView, View view, int key1, int key2)
+		internal static void SetListView(ListView listView, View view, int key1, int key2)
 		{
 			listView.View = view;
 		}
