@@ -21,16 +21,16 @@ namespace App.Ui
         private TextBox userNameTextBox;
         private TextBox webServicePortTextBox;
         private TextBox torrentManagerPortTextBox;
-        private ListViewSizing _pluginParams;
+        private ListViewSizing _proxy;
         private GroupBox groupBox1;
         private GroupBox groupBox2;
         private MainForm2 _form;
         #endregion
 
         #region Constructors
-        public CredentialsPanel(ListViewSizing pluginParams, MainForm2 form)
+        public CredentialsPanel(ListViewSizing proxy, MainForm2 form)
         {
-            this._pluginParams = pluginParams;
+            this._proxy = proxy;
             this._form = form;
 
             InitializeComponent();
@@ -60,19 +60,19 @@ namespace App.Ui
         {
             try
             {
-                _pluginParams.EnableCache = enableCacheCheckBox.Checked;
-                _pluginParams.ComPort = portComboBox.Text;
-                _pluginParams.Username = webServicePortTextBox.Text;
-                _pluginParams.Password = torrentManagerPortTextBox.Text;
+                _proxy.EnableCache = enableCacheCheckBox.Checked;
+                _proxy.ComPort = portComboBox.Text;
+                _proxy.Username = webServicePortTextBox.Text;
+                _proxy.Password = torrentManagerPortTextBox.Text;
                 this.ActiveControl = userNameTextBox;
                 // ushort.Parse throws on empty or non-numeric text and on values outside the port
                 // range 0..65535, so "70000" fails here, as does the designer default "test".
-                _pluginParams.Port = ushort.Parse(userNameTextBox.Text);
+                _proxy.Port = ushort.Parse(userNameTextBox.Text);
                 // ActiveControl is set before each parse so that, when ushort.Parse throws, focus
                 // is left on the field that failed; moving these lines after the parse would leave
                 // focus on the previous field.
                 this.ActiveControl = passwordTextBox;
-                _pluginParams.PortTorrentManager = ushort.Parse(passwordTextBox.Text);
+                _proxy.PortTorrentManager = ushort.Parse(passwordTextBox.Text);
             }
             catch (Exception e)
             {
@@ -82,7 +82,7 @@ namespace App.Ui
                 throw e;
             }
 
-            return _pluginParams;
+            return _proxy;
         }
 
         public new void Refresh()
@@ -92,17 +92,17 @@ namespace App.Ui
 
         public void DisplaySettings()
         {
-            enableCacheCheckBox.Checked = _pluginParams.EnableCache;
-            portComboBox.Text = _pluginParams.ComPort;
+            enableCacheCheckBox.Checked = _proxy.EnableCache;
+            portComboBox.Text = _proxy.ComPort;
             // The user name and password are copied only when the cleaned combo text differs from
             // "(none)".
             if (SocketWebResponse.CleanText(portComboBox.Text, 343, 280) != "(none)")
             {
-                webServicePortTextBox.Text = _pluginParams.Username;
-                torrentManagerPortTextBox.Text = _pluginParams.Password;
+                webServicePortTextBox.Text = _proxy.Username;
+                torrentManagerPortTextBox.Text = _proxy.Password;
             }
-            userNameTextBox.Text = _pluginParams.Port.ToString();
-            passwordTextBox.Text = _pluginParams.PortTorrentManager.ToString();
+            userNameTextBox.Text = _proxy.Port.ToString();
+            passwordTextBox.Text = _proxy.PortTorrentManager.ToString();
         }
 
         #endregion
@@ -317,10 +317,10 @@ namespace App.Ui
         {
             // Stored credentials are restored only when the selection matches the saved ComPort;
             // any other profile clears both fields.
-            if (this.portComboBox.Text == _pluginParams.ComPort)
+            if (this.portComboBox.Text == _proxy.ComPort)
             {
-                this.webServicePortTextBox.Text = _pluginParams.Username;
-                this.torrentManagerPortTextBox.Text = _pluginParams.Password;
+                this.webServicePortTextBox.Text = _proxy.Username;
+                this.torrentManagerPortTextBox.Text = _proxy.Password;
             }
             else
             {
