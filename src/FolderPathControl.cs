@@ -24,11 +24,11 @@ namespace App.Ui {
 		private System.ComponentModel.Container components = null;
         private System.Windows.Forms.CheckBox chkLogFlv;
         private System.Windows.Forms.RadioButton rdLogOutput;
-        private MainForm2 mf;
+        private MainForm2 ownerForm;
 
         public FolderPathControl(AppConfig cfg, MainForm2 form) {
             cfgInfo = cfg;
-            mf = form;
+            ownerForm = form;
             InitializeComponent();
 			InitializeValues(); 
 			
@@ -56,13 +56,13 @@ namespace App.Ui {
 		/// the error, focuses the given control and rethrows so the caller stops before any setting
 		/// is saved.
 		/// </summary>
-		protected void ValidatePath(string folder,Control ctrForLogFolder) {
+		protected void ValidatePath(string folder,Control focusControl) {
 			try {
 				Directory.CreateDirectory(folder);
 			}
 			catch (Exception ex) {
-				this.ActiveControl = ctrForLogFolder;
-				MessageBox.Show(mf,folder + ex.Message,mf.Text,MessageBoxButtons.OK,MessageBoxIcon.Information);
+				this.ActiveControl = focusControl;
+				MessageBox.Show(ownerForm,folder + ex.Message,ownerForm.Text,MessageBoxButtons.OK,MessageBoxIcon.Information);
 				throw ex;
 			}
 		}
@@ -101,13 +101,13 @@ namespace App.Ui {
             if (rdLogOutput.Checked && !File.Exists(textBoxInputURL.Text.Trim())) {
                 FileNotFoundException missing = new FileNotFoundException("The input file does not exist: " + textBoxInputURL.Text, textBoxInputURL.Text);
                 this.ActiveControl = textBoxInputURL;
-                MessageBox.Show(mf,missing.Message,mf.Text,MessageBoxButtons.OK,MessageBoxIcon.Information);
+                MessageBox.Show(ownerForm,missing.Message,ownerForm.Text,MessageBoxButtons.OK,MessageBoxIcon.Information);
                 throw missing;
             }
             // Compares the stored folder with the new one before it is overwritten; a change of
             // drive letter restarts the services.
             if (DriveOf(cfgInfo.LogOutputFolder) != DriveOf(txtLogOutputFolder.Text.Trim())) {
-                mf.GetServices().Restart();
+                ownerForm.GetServices().Restart();
             }
 			cfgInfo.LogOutputFolder = txtLogOutputFolder.Text.Trim();
 			cfgInfo.OptionFLVLog=chkLogFlv.Checked;
