@@ -95,9 +95,9 @@ namespace App.Ui
             this.cancelButton.TabIndex = 9;
             this.cancelButton.Text = CollectionTools.DecodeString(2003251128, 5);
             this.cancelButton.Click += new EventHandler(this.OnCancelButtonClick);
-            this.AcceptButton = (IButtonControl)this.okButton;
+            this.AcceptButton = this.okButton;
             this.AutoScaleBaseSize = new Size(5, 13);
-            this.CancelButton = (IButtonControl)this.cancelButton;
+            this.CancelButton = this.cancelButton;
             this.ClientSize = new Size(431, 135);
             this.Controls.AddRange(new Control[8]
             {
