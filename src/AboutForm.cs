@@ -30,7 +30,7 @@ namespace App.Ui
             // An Unspecified state gets a fixed text here instead of going through DescribeKind.
             RegexFilter.SetControlLabel(editionLabel, EntryList.Entry.JoinStrings(ConnectionSettings2.DecodeString(1663503870, 7), mainForm.CurrentState == MainForm.PlatformKind.Unspecified ? DownloadItem.DecodeText(1853194585, 4) : MainForm.DescribeKind(mainForm.CurrentState), 782, 874), 33, 24);
             RegexFilter.SetControlLabel(versionLabel, EntryList.Entry.JoinStrings(DialogHelper.DecodeText(1789269838, 5), PageRecord.GetAppIdentity(753, 650), 707, 679), 396, 437);
-            ((System.Windows.Forms.Control)runtimeLabel).Text = TextFormatter.DecodeText(612961542, 6) + System.Environment.Version;
+            runtimeLabel.Text = TextFormatter.DecodeText(612961542, 6) + System.Environment.Version;
             // Only the Registered state hides the button; every other state, including
             // Unspecified, keeps it.
             if (mainForm.CurrentState == MainForm.PlatformKind.Registered)
@@ -141,30 +141,29 @@ namespace App.Ui
             TabOrderHelper.SetTabIndex(versionGroup, 6, 139, 250);
             ShellHelpers.UiHelpers.SetTabStop(versionGroup, false, 532, 588);
             RegexFilter.SetControlLabel(versionGroup, AppStrings.DecodeText(1202915219, 1), 190, 135);
-            ((System.Windows.Forms.Control)runtimeLabel).Location = new System.Drawing.Point(10, 48);
-            ((System.Windows.Forms.Control)runtimeLabel).Name = AppStrings.DecodeText(1202915237, 4);
-            ((System.Windows.Forms.Control)runtimeLabel).Size = new System.Drawing.Size(324, 23);
-            ((System.Windows.Forms.Control)runtimeLabel).TabIndex = 3;
+            runtimeLabel.Location = new System.Drawing.Point(10, 48);
+            runtimeLabel.Name = AppStrings.DecodeText(1202915237, 4);
+            runtimeLabel.Size = new System.Drawing.Size(324, 23);
+            runtimeLabel.TabIndex = 3;
             this.closeButton.DialogResult = System.Windows.Forms.DialogResult.Cancel;
-            ((System.Windows.Forms.Control)this.closeButton).Location = new System.Drawing.Point(138, 315);
-            ((System.Windows.Forms.Control)this.closeButton).Name = StringTable.DecodeText(1456255477, 5);
-            ((System.Windows.Forms.Control)this.closeButton).TabIndex = 7;
-            ((System.Windows.Forms.Control)this.closeButton).Text = ConnectionSettings2.DecodeString(1663503572, 7);
-            ((System.Windows.Forms.Control)this.closeButton).Click += new System.EventHandler(this.OnCloseClick);
-            ((System.Windows.Forms.Control)titleLabel).Font = new System.Drawing.Font(ConnectionSettings2.DecodeString(1663502428, 6), 12f, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, (byte)0);
-            ((System.Windows.Forms.Control)titleLabel).Location = new System.Drawing.Point(8, 8);
-            ((System.Windows.Forms.Control)titleLabel).Name = ResourceLookup.DecodeText(1731759888, 6);
-            ((System.Windows.Forms.Control)titleLabel).Size = new System.Drawing.Size(328, 24);
-            ((System.Windows.Forms.Control)titleLabel).TabIndex = 8;
-            ((System.Windows.Forms.Control)titleLabel).Text = DownloadItem.DecodeText(1853194629, 5);
+            this.closeButton.Location = new System.Drawing.Point(138, 315);
+            this.closeButton.Name = StringTable.DecodeText(1456255477, 5);
+            this.closeButton.TabIndex = 7;
+            this.closeButton.Text = ConnectionSettings2.DecodeString(1663503572, 7);
+            this.closeButton.Click += new System.EventHandler(this.OnCloseClick);
+            titleLabel.Font = new System.Drawing.Font(ConnectionSettings2.DecodeString(1663502428, 6), 12f, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, (byte)0);
+            titleLabel.Location = new System.Drawing.Point(8, 8);
+            titleLabel.Name = ResourceLookup.DecodeText(1731759888, 6);
+            titleLabel.Size = new System.Drawing.Size(328, 24);
+            titleLabel.TabIndex = 8;
+            titleLabel.Text = DownloadItem.DecodeText(1853194629, 5);
             titleLabel.TextAlign = System.Drawing.ContentAlignment.TopCenter;
             base.AcceptButton = this.closeButton;
             AutoScaleBaseSize = new System.Drawing.Size(5, 13);
             this.BackColor = System.Drawing.Color.White;
             base.CancelButton = this.closeButton;
             base.ClientSize = new System.Drawing.Size(344, 339);
-            System.Windows.Forms.Control.ControlCollection controls = base.Controls;
-            controls.AddRange(new System.Windows.Forms.Control[]
+            base.Controls.AddRange(new System.Windows.Forms.Control[]
             {
                 titleLabel, this.closeButton, versionGroup, licenseGroup, logoPicture, homepageLink
             });
@@ -175,8 +174,8 @@ namespace App.Ui
             base.ShowInTaskbar = false;
             base.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Text = CollectionTools.DecodeText(2003250414, 0);
-            ((System.Windows.Forms.Control)licenseGroup).ResumeLayout(false);
-            ((System.Windows.Forms.Control)versionGroup).ResumeLayout(false);
+            licenseGroup.ResumeLayout(false);
+            versionGroup.ResumeLayout(false);
             base.ResumeLayout(false);
         }
         private void OnHomepageLinkClicked(object sender, System.Windows.Forms.LinkLabelLinkClickedEventArgs e)
