@@ -32,12 +32,12 @@ namespace App.Ui
 		}
 		public void Start() {
 			try {
-				Thread thr;
+				Thread thread;
 				if(CheckBoxReader.IsChecked()) {
-					thr = new Thread(new ThreadStart(this.DownloadUpdate));
-					thr.IsBackground = true;
-					thr.SetApartmentState(ApartmentState.STA);
-					thr.Start();
+					thread = new Thread(new ThreadStart(this.DownloadUpdate));
+					thread.IsBackground = true;
+					thread.SetApartmentState(ApartmentState.STA);
+					thread.Start();
 				}
 			}catch(Exception e) {
 				if(!silent) {
@@ -50,43 +50,42 @@ namespace App.Ui
 			try {
 				WebClient client = new WebClient();
 				byte[] data = client.DownloadData(url);
-				string str = System.Text.Encoding.ASCII.GetString(data);
-				PageRecord xml = PageRecord.Parse(str);
-				if(xml != null) {
+				PageRecord record = PageRecord.Parse(System.Text.Encoding.ASCII.GetString(data));
+				if(record != null) {
 
-					if(xml.Kind == PageRecord.PageKind.Standard) {
+					if(record.Kind == PageRecord.PageKind.Standard) {
 						if(!silent) {
-							ShowUpdatePrompt(xml);
+							ShowUpdatePrompt(record);
 						}
-					}else if(xml.Kind == PageRecord.PageKind.Template){
-						string text = "A new version of " + xml.Path + " is available.\n" + xml.Path + " " + xml.Title + "\n" + xml.Summary + "\nDownload now?";
-						DialogResult result = MessageBox.Show(owner, text, xml.Path + " - " + version + " - " + productName, MessageBoxButtons.YesNo, MessageBoxIcon.Information);
+					}else if(record.Kind == PageRecord.PageKind.Template){
+						string text = "A new version of " + record.Path + " is available.\n" + record.Path + " " + record.Title + "\n" + record.Summary + "\nDownload now?";
+						DialogResult result = MessageBox.Show(owner, text, record.Path + " - " + version + " - " + productName, MessageBoxButtons.YesNo, MessageBoxIcon.Information);
 						if(result == DialogResult.Yes) {
-							LaunchInstaller(xml);
+							LaunchInstaller(record);
 						}
-					}else if(xml.Kind == PageRecord.PageKind.Redirect) {
+					}else if(record.Kind == PageRecord.PageKind.Redirect) {
 						if(!silent) {
-							ShowUpdatePrompt(xml);
+							ShowUpdatePrompt(record);
 						}
-						DialogResult result = MessageBox.Show(owner, xml.Path + ": version - " + xml.Author + " " + xml.Summary + " \n Install " + xml.Author + " ?", xml.Author + " Update Status", MessageBoxButtons.YesNo, MessageBoxIcon.Information);
+						DialogResult result = MessageBox.Show(owner, record.Path + ": version - " + record.Author + " " + record.Summary + " \n Install " + record.Author + " ?", record.Author + " Update Status", MessageBoxButtons.YesNo, MessageBoxIcon.Information);
 						if(result == DialogResult.Yes) {
-							LaunchInstaller(xml);
+							LaunchInstaller(record);
 						}
-					}else if(xml.Kind == PageRecord.PageKind.Draft) {
+					}else if(record.Kind == PageRecord.PageKind.Draft) {
 						if(!silent) {
-							ShowUpdatePrompt(xml);
-							string newVersion = xml.Path + " " + xml.Author;
-							DialogResult result = MessageBox.Show(owner, newVersion + " version is available. " + xml.Summary + " \n Install " + newVersion + " ?", "Update Status - " + newVersion, MessageBoxButtons.YesNo, MessageBoxIcon.Information);
+							ShowUpdatePrompt(record);
+							string newVersion = record.Path + " " + record.Author;
+							DialogResult result = MessageBox.Show(owner, newVersion + " version is available. " + record.Summary + " \n Install " + newVersion + " ?", "Update Status - " + newVersion, MessageBoxButtons.YesNo, MessageBoxIcon.Information);
 							if(result == DialogResult.Yes) {
-								LaunchInstaller(xml);
+								LaunchInstaller(record);
 							}
 						}
 					}else{
-						throw new Exception("XML Error: " + xml.Kind);
+						throw new Exception("XML Error: " + record.Kind);
 					}
 				}else{
 					if(!silent) {
-						ShowUpdatePrompt(xml);
+						ShowUpdatePrompt(record);
 					}
 				}
 			}catch(Exception e) {
@@ -95,27 +94,27 @@ namespace App.Ui
 				}
 			}
 		}
-		protected void LaunchInstaller(PageRecord xml) {
+		protected void LaunchInstaller(PageRecord record) {
 			if(updateMode == DialogIcon.Default) {
-				OpenFile(xml);
+				OpenFile(record);
 			}else{
 				throw new Exception("Unsupported update mode");
 			}
 		}
-		public static void OpenFile(PageRecord xml) {
+		public static void OpenFile(PageRecord record) {
 			// Only a web address is handed to the shell: the reply is not signed, so a program or
 			// command named in it is refused.
 			Uri link;
-			if(!Uri.TryCreate(xml.Slug, UriKind.Absolute, out link) || (link.Scheme != Uri.UriSchemeHttp && link.Scheme != Uri.UriSchemeHttps)) {
-				throw new Exception("The download address is not a web address: " + xml.Slug);
+			if(!Uri.TryCreate(record.Slug, UriKind.Absolute, out link) || (link.Scheme != Uri.UriSchemeHttp && link.Scheme != Uri.UriSchemeHttps)) {
+				throw new Exception("The download address is not a web address: " + record.Slug);
 			}
-			Process.Start(xml.Slug);
+			Process.Start(record.Slug);
 		}
-		public void ShowUpdatePrompt(PageRecord xml) {
-			MessageBox.Show(owner, "Your Application has the latest Version", (xml == null ? "" : xml.Path + " - ") + version + " " + productName, MessageBoxButtons.OK, MessageBoxIcon.Information);
+		public void ShowUpdatePrompt(PageRecord record) {
+			MessageBox.Show(owner, "Your Application has the latest Version", (record == null ? "" : record.Path + " - ") + version + " " + productName, MessageBoxButtons.OK, MessageBoxIcon.Information);
 		}
-		public void ShowError(string xxx) {
-			MessageBox.Show(owner, "Error: Sorry, Cannot connect to Update Server :( Please try later. \n Error:\n" + xxx, "Update Error", MessageBoxButtons.OK, MessageBoxIcon.Information);
+		public void ShowError(string message) {
+			MessageBox.Show(owner, "Error: Sorry, Cannot connect to Update Server :( Please try later. \n Error:\n" + message, "Update Error", MessageBoxButtons.OK, MessageBoxIcon.Information);
 		}
 
 		internal static void ActivateForm(Form form, int key1, int key2) {
