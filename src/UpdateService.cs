@@ -31,10 +31,10 @@ namespace App.Ui
 
 		public static void Run(object mode, DownloadItem item, MainForm form) {
 			UpdateService service = new UpdateService((Mode)mode, form);
-			Thread thr = new Thread(new ThreadStart(service.Check));
-			thr.IsBackground = true;
-			thr.SetApartmentState(ApartmentState.STA);
-			thr.Start();
+			Thread thread = new Thread(new ThreadStart(service.Check));
+			thread.IsBackground = true;
+			thread.SetApartmentState(ApartmentState.STA);
+			thread.Start();
 		}
 
 		private void Check() {
