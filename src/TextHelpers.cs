@@ -68,8 +68,7 @@ namespace App.Ui
             {
                 stream = CountMath.OpenRead(new WebClient(), url, 403, 412);
                 reader = new StreamReader(stream, ListCountHelper.GetEncoding(763, 760), false);
-                string result = ListViewSizing.ReadToEnd(reader, 755, 706);
-                return result;
+                return ListViewSizing.ReadToEnd(reader, 755, 706);
             }
             catch (Exception)
             {
