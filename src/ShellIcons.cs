@@ -13,7 +13,7 @@ namespace App.Ui
             int size = ViewHelpers.GetMarshalSize(info, 963, 911);
             ShellIcons.ShellIconFlags flags = ShellIcons.ShellIconFlags.TypeName | ShellIcons.ShellIconFlags.UseFileAttributes;
             // When the call fails the struct stays default, so TypeName comes back null.
-            SHGetFileInfo(path, ((uint)(128)), out info, ((uint)(size)), flags);
+            SHGetFileInfo(path, (uint)System.IO.FileAttributes.Normal, out info, ((uint)(size)), flags);
             return info.TypeName;
         }
         public static System.IntPtr GetIconHandle(string path, bool smallIcon)
@@ -33,7 +33,7 @@ namespace App.Ui
 
             // With UseFileAttributes the shell answers from the path's extension and the given
             // attributes, so the file does not have to exist.
-            SHGetFileInfo(path, ((uint)(256)), out info, ((uint)(size)), flags);
+            SHGetFileInfo(path, 256, out info, ((uint)(size)), flags);
             return info.IconHandle;
         }
         public static System.Drawing.Bitmap GetFileIconBitmap(string path, bool smallIcon)
