@@ -20,11 +20,11 @@ namespace App.Ui
             bmp.Dispose();
             // Clone copies the icon so the returned Icon stays valid after hIcon is destroyed on
             // the next line.
-            Icon source = (Icon) Icon.FromHandle(hIcon).Clone();
+            Icon rotated = (Icon) Icon.FromHandle(hIcon).Clone();
             // Icon.FromHandle does not take ownership of the handle, so it has to be released here
             // or each rotation leaks a GDI icon handle.
             DestroyIcon(hIcon);
-            return source;
+            return rotated;
         }
 
         internal static void AttachHandler(Control control, EventHandler handler, int key1, int key2)
