@@ -44,9 +44,9 @@ namespace App.Ui
             {
                 return;
             }
-            foreach (DownloadProgress Item in item.Parts)
+            foreach (DownloadProgress part in item.Parts)
             {
-                ComputeBarHeight(Item, item);
+                ComputeBarHeight(part, item);
             }
         }
 
