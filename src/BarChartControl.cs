@@ -70,10 +70,10 @@ namespace App.Ui
                 }
                 else
                 {
-                    e.Graphics.FillRectangle(Brushes.Blue, 0, 0, (int)base.Width - 1, (int)base.Height - 1);
+                    e.Graphics.FillRectangle(Brushes.Blue, 0, 0, base.Width - 1, base.Height - 1);
                 }
                 // The minus one keeps the right and bottom border edges inside the client area.
-                e.Graphics.DrawRectangle(Pens.Gray, 0, 0, (int)base.Width - 1, (int)base.Height - 1);
+                e.Graphics.DrawRectangle(Pens.Gray, 0, 0, base.Width - 1, base.Height - 1);
             }
             catch
             {
