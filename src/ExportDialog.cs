@@ -60,14 +60,14 @@ namespace App.Ui
 			{
 				this.StartPosition = FormStartPosition.CenterScreen;
 			}
-			this.LoadOptions(item);
+			this.LoadItem(item);
 			this.Icon = MainForm.AppIcon;
 			// Focus starts on the accept button, so Enter confirms at once.
 			base.ActiveControl = (Control)this.AcceptButton;
 			GC.Collect();
 		}
 
-		public void LoadOptions(DownloadItem item)
+		public void LoadItem(DownloadItem item)
 		{
 			int oldTop = default(int), newTop = default(int);
 
@@ -139,7 +139,7 @@ namespace App.Ui
 				}
 		}
 
-		public DownloadItem GetOptions()
+		public DownloadItem GetItem()
 		{
 			return item;
 		}
