@@ -32,7 +32,7 @@ namespace App.Ui
 
 		public MenuItem MenuOpen;
 
-		internal MainForm context;
+		internal MainForm mainForm;
 
 		private RefreshScheduler refreshScheduler;
 		
@@ -48,7 +48,7 @@ namespace App.Ui
 		
 		public ItemListControl(MainForm owner)
 		{
-			context = owner;
+			mainForm = owner;
 			// The scheduler is created with the owner's network state before its timer starts, so
 			// the first tick already has that state.
 			refreshScheduler = new RefreshScheduler(this, owner.GetNetworkState());
@@ -218,7 +218,7 @@ namespace App.Ui
 		/// </summary>
 		public void ResetList()
 		{
-			ArrayList items = context.GetSettingsStore().GetItems();
+			ArrayList items = mainForm.GetSettingsStore().GetItems();
 			bool same = items.Count == listView.Items.Count;
 			for (int i = 0; same && i < items.Count; i++)
 			{
@@ -324,7 +324,7 @@ namespace App.Ui
 			listView.SmallImageList = new ImageList(components);
 			listView.SmallImageList.ColorDepth = ColorDepth.Depth32Bit;
 			listView.SmallImageList.ImageSize = new Size(16, 16);
-			ContextMenuHandler handler = new ContextMenuHandler(context, this);
+			ContextMenuHandler handler = new ContextMenuHandler(mainForm, this);
 			MenuCut = new MenuItem("&Resume", handler.OnEvent);
 			MenuCopy = new MenuItem("&Pause", handler.OnEvent);
 			MenuPaste = new MenuItem("&Open file", handler.OnEvent);
@@ -339,9 +339,9 @@ namespace App.Ui
 			listView.ContextMenu = new ContextMenu(new MenuItem[] { MenuCut, MenuCopy, MenuPaste, MenuDelete, MenuExport, MenuSave, MenuRename, MenuSelectAll, MenuProperties, MenuRefresh, MenuOpen });
 			listView.ContextMenu.Popup += handler.OnEvent;
 			listView.DoubleClick += handler.OnEvent;
-			listView.SelectedIndexChanged += delegate { context.RefreshMenus(); };
+			listView.SelectedIndexChanged += delegate { mainForm.RefreshMenus(); };
 			// A column click sorts by that column through the sort menu, so the menu's check follows.
-			listView.ColumnClick += delegate(object sender, ColumnClickEventArgs e) { context.SlotMenuItems.MenuItems[e.Column].PerformClick(); };
+			listView.ColumnClick += delegate(object sender, ColumnClickEventArgs e) { mainForm.SlotMenuItems.MenuItems[e.Column].PerformClick(); };
 			Controls.Add(listView);
 		}
 		
