@@ -194,13 +194,13 @@ namespace App.Ui
 		
 		public void RefreshList()
 		{
-			OnRefreshing(true);
+			RefreshRows(true);
 		}
 		
 		/// <summary>
 		/// Rewrites the rows; without force only the rows of running downloads.
 		/// </summary>
-		protected void OnRefreshing(bool force)
+		protected void RefreshRows(bool force)
 		{
 			foreach (ListViewItem row in listView.Items)
 			{
@@ -226,7 +226,7 @@ namespace App.Ui
 			}
 			if (same)
 			{
-				OnRefreshing(true);
+				RefreshRows(true);
 				return;
 			}
 			DownloadItem[] selected = GetSelectedItems();
