@@ -152,7 +152,7 @@ namespace App.Ui
 			ListViewColumns.Sort(listView, 188, 237);
 		}
 		
-		public MainForm.MenuSlot ToViewMode(int value)
+		public MainForm.MenuSlot ToMenuSlot(int value)
 		{
 			return (MainForm.MenuSlot)(byte)value;
 		}
