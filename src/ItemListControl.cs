@@ -119,13 +119,13 @@ namespace App.Ui
 		{
 			// One entry per column, in display order, which is the order ApplyImageIndices expects
 			// back.
-			short[] array = new short[PageRecord.GetColumns(listView, 627, 609).Count];
-			for (int i = 0; i < array.Length; i++)
+			short[] widths = new short[PageRecord.GetColumns(listView, 627, 609).Count];
+			for (int i = 0; i < widths.Length; i++)
 			{
 				// Widths are narrowed to short, so a width above 32767 would wrap.
-				array[i] = (short)CookieEditForm.ColumnWidth(PageRecord.GetColumns(listView, 726, 708)[i], 700, 717);
+				widths[i] = (short)CookieEditForm.ColumnWidth(PageRecord.GetColumns(listView, 726, 708)[i], 700, 717);
 			}
-			return array;
+			return widths;
 		}
 
 		public short GetFirstSelectedIndex()
@@ -174,12 +174,12 @@ namespace App.Ui
 				// for null.
 				return null;
 			}
-			DownloadItem[] array = new DownloadItem[ListCountHelper.GetSelectedItems(listView, 762, 703).Count];
+			DownloadItem[] items = new DownloadItem[ListCountHelper.GetSelectedItems(listView, 762, 703).Count];
 			for (int i = 0; i < listView.SelectedItems.Count; i++)
 			{
-				array[i] = (DownloadItem)ToolbarStateUpdater.GetItemTag(ListCountHelper.GetSelectedItems(listView, 720, 661)[i], 858, 871);
+				items[i] = (DownloadItem)ToolbarStateUpdater.GetItemTag(ListCountHelper.GetSelectedItems(listView, 720, 661)[i], 858, 871);
 			}
-			return array;
+			return items;
 		}
 		
 		public ListView.SelectedIndexCollection GetSelectedIndices()
