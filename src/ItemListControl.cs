@@ -469,118 +469,118 @@ namespace App.Ui
 			
 			public int Compare(object x, object y)
 			{
-				ListViewItem listViewItem = (ListViewItem)x;
-				ListViewItem listViewItem2 = (ListViewItem)y;
+				ListViewItem rowX = (ListViewItem)x;
+				ListViewItem rowY = (ListViewItem)y;
 				// A row without an item compares as equal to anything, so such rows keep no fixed
 				// place.
-				if (ToolbarStateUpdater.GetItemTag(listViewItem, 569, 516) == null)
+				if (ToolbarStateUpdater.GetItemTag(rowX, 569, 516) == null)
 				{
 					return 0;
 				}
-				if (ToolbarStateUpdater.GetItemTag(listViewItem2, 748, 721) == null)
+				if (ToolbarStateUpdater.GetItemTag(rowY, 748, 721) == null)
 				{
 					return 0;
 				}
-				int num = 0;
+				int result = 0;
 				switch (SortColumn)
 				{
 				case 1:
-					// Equal values leave num at 0.
-					if (((DownloadItem)ToolbarStateUpdater.GetItemTag(listViewItem, 724, 745)).TotalSize > ((DownloadItem)ToolbarStateUpdater.GetItemTag(listViewItem2, 4, 57)).TotalSize)
+					// Equal values leave result at 0.
+					if (((DownloadItem)ToolbarStateUpdater.GetItemTag(rowX, 724, 745)).TotalSize > ((DownloadItem)ToolbarStateUpdater.GetItemTag(rowY, 4, 57)).TotalSize)
 					{
-						num = 1;
+						result = 1;
 					}
-					else if (((DownloadItem)listViewItem.Tag).TotalSize < ((DownloadItem)listViewItem2.Tag).TotalSize)
+					else if (((DownloadItem)rowX.Tag).TotalSize < ((DownloadItem)rowY.Tag).TotalSize)
 					{
-						num = -1;
+						result = -1;
 					}
 					break;
 				case 2:
-					if (GetRank((DownloadItem)ToolbarStateUpdater.GetItemTag(listViewItem, 492, 465)) > GetRank((DownloadItem)ToolbarStateUpdater.GetItemTag(listViewItem2, 965, 1016)))
+					if (GetRank((DownloadItem)ToolbarStateUpdater.GetItemTag(rowX, 492, 465)) > GetRank((DownloadItem)ToolbarStateUpdater.GetItemTag(rowY, 965, 1016)))
 					{
-						num = 1;
+						result = 1;
 					}
-					else if (GetRank((DownloadItem)listViewItem.Tag) < GetRank((DownloadItem)listViewItem2.Tag))
+					else if (GetRank((DownloadItem)rowX.Tag) < GetRank((DownloadItem)rowY.Tag))
 					{
-						num = -1;
+						result = -1;
 					}
 					break;
 				case 3:
 					{
-						long num2 = ((DownloadItem)ToolbarStateUpdater.GetItemTag(listViewItem, 736, 733)).DownloadedSize;
-						long num3 = ((DownloadItem)ToolbarStateUpdater.GetItemTag(listViewItem, 504, 453)).TotalSize;
-						long num4 = ((DownloadItem)ToolbarStateUpdater.GetItemTag(listViewItem2, 682, 663)).DownloadedSize;
-						long num5 = ((DownloadItem)ToolbarStateUpdater.GetItemTag(listViewItem2, 869, 856)).TotalSize;
+						long doneX = ((DownloadItem)ToolbarStateUpdater.GetItemTag(rowX, 736, 733)).DownloadedSize;
+						long totalX = ((DownloadItem)ToolbarStateUpdater.GetItemTag(rowX, 504, 453)).TotalSize;
+						long doneY = ((DownloadItem)ToolbarStateUpdater.GetItemTag(rowY, 682, 663)).DownloadedSize;
+						long totalY = ((DownloadItem)ToolbarStateUpdater.GetItemTag(rowY, 869, 856)).TotalSize;
 						// A total of zero is replaced by one to avoid division by zero; for
 						// example, 50 of 200 bytes is 50 * 100 / 200 = 25 percent.
-						if (num3 == 0L)
+						if (totalX == 0L)
 						{
-							num3 = 1L;
+							totalX = 1L;
 						}
-						if (num5 == 0L)
+						if (totalY == 0L)
 						{
-							num5 = 1L;
+							totalY = 1L;
 						}
 						// Percentages use integer division, so 1 of 3 and 2 of 6 both become 33.
-						if (num2 * 100 / num3 > num4 * 100 / num5)
+						if (doneX * 100 / totalX > doneY * 100 / totalY)
 						{
-							num = 1;
+							result = 1;
 						}
-						else if (num2 * 100 / num3 < num4 * 100 / num5)
+						else if (doneX * 100 / totalX < doneY * 100 / totalY)
 						{
-							num = -1;
+							result = -1;
 						}
 						break;
 					}
 				case 5:
 					{
-						DownloadTask task = ((DownloadItem)ToolbarStateUpdater.GetItemTag(listViewItem, 273, 300)).Task;
-						DownloadTask task2 = ((DownloadItem)ToolbarStateUpdater.GetItemTag(listViewItem2, 79, 114)).Task;
-						double a;
+						DownloadTask taskX = ((DownloadItem)ToolbarStateUpdater.GetItemTag(rowX, 273, 300)).Task;
+						DownloadTask taskY = ((DownloadItem)ToolbarStateUpdater.GetItemTag(rowY, 79, 114)).Task;
+						double speedX;
 						// An item with no task sorts as speed zero.
-						if (task == null)
+						if (taskX == null)
 						{
-							a = 0.0;
+							speedX = 0.0;
 						}
 						else
 						{
-							a = task.Speed;
+							speedX = taskX.Speed;
 						}
-						double b;
-						if (task2 == null)
+						double speedY;
+						if (taskY == null)
 						{
-							b = 0.0;
+							speedY = 0.0;
 						}
 						else
 						{
-							b = task2.Speed;
+							speedY = taskY.Speed;
 						}
-						if (a > b)
+						if (speedX > speedY)
 						{
-							num = 1;
+							result = 1;
 						}
-						else if (a < b)
+						else if (speedX < speedY)
 						{
-							num = -1;
+							result = -1;
 						}
 						break;
 					}
 				case 6:
 					// The date column compares real dates, not the shown text.
-					num = ((DownloadItem)listViewItem.Tag).AddedDate.CompareTo(((DownloadItem)listViewItem2.Tag).AddedDate);
+					result = ((DownloadItem)rowX.Tag).AddedDate.CompareTo(((DownloadItem)rowY.Tag).AddedDate);
 					break;
 				default:
 					// Other columns, including name, remaining time and address, compare their
 					// shown text as strings.
-					num = string.Compare(listViewItem.SubItems[SortColumn].Text, listViewItem2.SubItems[SortColumn].Text);
+					result = string.Compare(rowX.SubItems[SortColumn].Text, rowY.SubItems[SortColumn].Text);
 					break;
 				}
 				// Descending order just negates the ascending result.
 				if (SortOrder != System.Windows.Forms.SortOrder.Ascending)
 				{
-					num *= -1;
+					result *= -1;
 				}
-				return num;
+				return result;
 			}
 		}
 		
