@@ -484,7 +484,7 @@ namespace App.Ui
 				int result = 0;
 				switch (SortColumn)
 				{
-				case 1:
+				case (int)MainForm.MenuSlot.Size:
 					// Equal values leave result at 0.
 					if (((DownloadItem)ToolbarStateUpdater.GetItemTag(rowX, 724, 745)).TotalSize > ((DownloadItem)ToolbarStateUpdater.GetItemTag(rowY, 4, 57)).TotalSize)
 					{
@@ -495,7 +495,7 @@ namespace App.Ui
 						result = -1;
 					}
 					break;
-				case 2:
+				case (int)MainForm.MenuSlot.State:
 					if (GetRank((DownloadItem)ToolbarStateUpdater.GetItemTag(rowX, 492, 465)) > GetRank((DownloadItem)ToolbarStateUpdater.GetItemTag(rowY, 965, 1016)))
 					{
 						result = 1;
@@ -505,7 +505,7 @@ namespace App.Ui
 						result = -1;
 					}
 					break;
-				case 3:
+				case (int)MainForm.MenuSlot.Progress:
 					{
 						long doneX = ((DownloadItem)ToolbarStateUpdater.GetItemTag(rowX, 736, 733)).DownloadedSize;
 						long totalX = ((DownloadItem)ToolbarStateUpdater.GetItemTag(rowX, 504, 453)).TotalSize;
@@ -532,7 +532,7 @@ namespace App.Ui
 						}
 						break;
 					}
-				case 5:
+				case (int)MainForm.MenuSlot.Speed:
 					{
 						DownloadTask taskX = ((DownloadItem)ToolbarStateUpdater.GetItemTag(rowX, 273, 300)).Task;
 						DownloadTask taskY = ((DownloadItem)ToolbarStateUpdater.GetItemTag(rowY, 79, 114)).Task;
@@ -565,7 +565,7 @@ namespace App.Ui
 						}
 						break;
 					}
-				case 6:
+				case (int)MainForm.MenuSlot.Added:
 					// The date column compares real dates, not the shown text.
 					result = ((DownloadItem)rowX.Tag).AddedDate.CompareTo(((DownloadItem)rowY.Tag).AddedDate);
 					break;
