@@ -68,8 +68,7 @@ namespace App.Ui
 		/// </summary>
 		public static string PickCookies(string url, CookieBundle jar, bool showDialog, IWin32Window owner)
 		{
-			Uri uri = new Uri(url);
-			CookiePicker picker = new CookiePicker(uri, jar);
+			CookiePicker picker = new CookiePicker(new Uri(url), jar);
 			if (showDialog && picker.ShowDialog(owner) == DialogResult.OK)
 			{
 				return picker.GetHeader(true);
