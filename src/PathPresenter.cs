@@ -8,15 +8,15 @@ namespace App.Ui {
     /// </summary>
     public class PathPresenter:IEventListener{
 
-        private MainForm form;
+        private MainForm mainForm;
 
         private ControlSizeHelper view;
 
         private DownloadItem item;
 
-        public PathPresenter(MainForm mfm, ControlSizeHelper dlg) {
-            form = mfm;
-            view = dlg;
+        public PathPresenter(MainForm mainForm, ControlSizeHelper view) {
+            this.mainForm = mainForm;
+            this.view = view;
             // The item is captured once here; ConfirmExit reads it again from the view.
             item = view.GetItem();
         }
@@ -27,11 +27,11 @@ namespace App.Ui {
             if (sender == view.cancelButton) {
                 Cancel();
             } else if (sender == view.openFileButton) {
-                ShowFormResult();
+                OpenFile();
             } else if (sender == view.openFolderButton) {
-                ShowFolderBrowser();
+                OpenFolder();
             } else if (sender == view.actionButton) {
-                ApplyModel();
+                PauseOrResume();
             } else if (sender == view.exitButton) {
                 ConfirmExit();
             }
@@ -42,32 +42,31 @@ namespace App.Ui {
             view.CloseView();
         }
 
-        public void ShowFormResult() {
+        public void OpenFile() {
             FileCommands.OpenFile(view, item.FilePath);
         }
 
-        public void ShowFolderBrowser() {
+        public void OpenFolder() {
             FileCommands.OpenContainingFolder(view, item.FilePath);
         }
 
-        public void ApplyModel() {
+        public void PauseOrResume() {
             // Paused or stopped items are resumed, completed ones go to the exit prompt, and
             // anything else is paused.
             if (item.State == DownloadItem.ItemState.Paused || item.State == DownloadItem.ItemState.Stopped) {
-                FileCommands.StartItemDownload(item, form);
+                FileCommands.StartItemDownload(item, mainForm);
                 view.statusUpdater.Start();
             } else if (item.State == DownloadItem.ItemState.Completed) {
                 ConfirmExit();
             } else {
-                FileCommands.ProcessItem(item, form);
+                FileCommands.ProcessItem(item, mainForm);
             }
             // Runs after every branch, including after an exit was confirmed.
-            form.OnItemRemoved(item);
+            mainForm.OnItemRemoved(item);
         }
 
         public void HandleFormClosing(object sender, CancelEventArgs e) {
-            bool ok = ConfirmExit();
-            if (!ok) {
+            if (!ConfirmExit()) {
                 e.Cancel = true;
             }
         }
