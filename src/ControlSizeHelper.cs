@@ -31,7 +31,7 @@ namespace App.Ui
 		public Timer statusUpdater;
 		private DownloadItem item;
 		private DownloadPresenter presenter;
-		private PathPresenter paths;
+		private PathPresenter buttonHandler;
 
 		public ControlSizeHelper(MainForm owner, DownloadItem item)
 		{
@@ -39,8 +39,8 @@ namespace App.Ui
 			InitializeComponent();
 			this.Icon = MainForm.AppIcon;
 			presenter = new DownloadPresenter(this);
-			paths = new PathPresenter(owner, this);
-			EventHandler click = new EventHandler(paths.OnEvent);
+			buttonHandler = new PathPresenter(owner, this);
+			EventHandler click = new EventHandler(buttonHandler.OnEvent);
 			foreach (Button button in new Button[] { actionButton, openButton, openFolderButton, cancelButton, exitButton })
 			{
 				button.Click += click;
@@ -89,7 +89,7 @@ namespace App.Ui
 			{
 				return;
 			}
-			paths.HandleFormClosing(sender, e);
+			buttonHandler.HandleFormClosing(sender, e);
 			// A confirmed close has hidden the window already; it is kept for the next ShowDetails.
 			e.Cancel = true;
 		}
