@@ -62,7 +62,7 @@ namespace App.Ui
             try
             {
                 this.UpdateDetails();
-                this.TransferFile();
+                this.UpdateProgress();
                 this.RefreshView();
             }
             catch (Exception)
@@ -164,13 +164,13 @@ namespace App.Ui
             // The row count minus the segment count is how many rows to change. For example, 5
             // rows and 3 segments gives 2, so two rows are removed, while 2 rows and 4 segments
             // gives -2, so two rows are added.
-            int icnt = Entry.GetListViewItems(this.view.segmentsListView, 165, 193).Count - CollectionTools.GetCount(this.item.Downloader.Segments, 918, 980);        
+            int rowDifference = Entry.GetListViewItems(this.view.segmentsListView, 165, 193).Count - CollectionTools.GetCount(this.item.Downloader.Segments, 918, 980);        
 
             ListViewTools.BeginUpdate(this.view.segmentsListView, 457, 388);
 
-            if (icnt > 0)
+            if (rowDifference > 0)
             {
-                for (int i = 0; i < icnt; ++i)
+                for (int i = 0; i < rowDifference; ++i)
                 {
                     // Rows are removed from the end, so the rows that stay keep their index j for
                     // the fill loop below.
@@ -178,11 +178,11 @@ namespace App.Ui
                 }
             }
 
-            if (icnt < 0)
+            if (rowDifference < 0)
             {
-                icnt *= -1;
+                rowDifference *= -1;
 
-                for (int i = 0; i < icnt; ++i)
+                for (int i = 0; i < rowDifference; ++i)
                 {
                     Entry.GetListViewItems(this.view.segmentsListView, 364, 264).Add(new ListViewItem(new string[] { DownloadItem.GetString(1853195563, 6), DownloadItem.GetString(1853195562, 7), DownloadItem.GetString(1853195564, 1) }));
                 }
@@ -194,16 +194,15 @@ namespace App.Ui
             {
                 for (int j = 0; j < this.item.Downloader.Segments.Count; j++)
                 {
-                    HttpSegmentDownloader range = (HttpSegmentDownloader)ContextMenuHandler.GetItemAt(this.item.Downloader.Segments, j, 730, 649);
+                    HttpSegmentDownloader segment = (HttpSegmentDownloader)ContextMenuHandler.GetItemAt(this.item.Downloader.Segments, j, 730, 649);
 
                     ListViewItem listItem = Entry.GetListViewItems(this.view.segmentsListView, 172, 200)[j];
-                    int number = j + 1;
-                    ShellIcons.SetItemText(listItem, number.ToString(), 408, 467);
+                    ShellIcons.SetItemText(listItem, (j + 1).ToString(), 408, 467);
 
-                    UiHelpers.GetSubItems(Entry.GetListViewItems(this.view.segmentsListView, 196, 160)[j], 949, 898)[1].Text = range.totalBytesWritten.ToString();
+                    UiHelpers.GetSubItems(Entry.GetListViewItems(this.view.segmentsListView, 196, 160)[j], 949, 898)[1].Text = segment.totalBytesWritten.ToString();
                     // The third column shows a per-segment state only while the item is
                     // downloading. Otherwise every row shows the item's overall status text.
-                    UiHelpers.GetSubItems(Entry.GetListViewItems(this.view.segmentsListView, 823, 851)[j], 6, 49)[2].Text = this.item.State == DownloadItem.ItemState.Downloading ? (range.isActive ? ConnectionSettings2.DecodeString(1663504191, 6) : (range.HasNoStream() ? ConnectionSettings2.DecodeString(1663502580, 8) : ResourceLookup.GetString(1731759061, 2))) : this.item.GetStatusText();
+                    UiHelpers.GetSubItems(Entry.GetListViewItems(this.view.segmentsListView, 823, 851)[j], 6, 49)[2].Text = this.item.State == DownloadItem.ItemState.Downloading ? (segment.isActive ? ConnectionSettings2.DecodeString(1663504191, 6) : (segment.HasNoStream() ? ConnectionSettings2.DecodeString(1663502580, 8) : ResourceLookup.GetString(1731759061, 2))) : this.item.GetStatusText();
                 }
             }
             catch
@@ -225,17 +224,17 @@ namespace App.Ui
         /// <summary>
         /// Updates file system interaction-related UI
         /// </summary>
-        public void TransferFile()
+        public void UpdateProgress()
         {          
             // The file name is shown only for an active download with a downloader. In all other
             // cases a fixed text is shown.
             RegexFilter.SetControlLabel(this.view.fileNameLabel, this.item.Downloader != null && this.item.State == DownloadItem.ItemState.Downloading ? this.item.Downloader.GetFileName() : DownloadItem.GetString(1853195562, 7), 59, 2);
                       
-            string str = this.item.GetName();
+            string name = this.item.GetName();
             // The queue label joins the queue count with a name part. A name equal to one fixed
             // text gets a fixed replacement, and any other name is wrapped with a prefix and a
             // suffix.
-            RegexFilter.SetControlLabel(this.view.queueLabel, Entry.JoinStrings(this.item.GetQueueCount(), CharValidator.AreEqual(str, DownloadItem.GetString(1853195567, 2), 997, 931) ? DownloadItem.GetString(1853195560, 5) : TextFormatter.Concat(AppStrings.GetString(1202913653, 5), str, LabelText.GetString(966355649, 7), 402, 396), 832, 804), 574, 519);
+            RegexFilter.SetControlLabel(this.view.queueLabel, Entry.JoinStrings(this.item.GetQueueCount(), CharValidator.AreEqual(name, DownloadItem.GetString(1853195567, 2), 997, 931) ? DownloadItem.GetString(1853195560, 5) : TextFormatter.Concat(AppStrings.GetString(1202913653, 5), name, LabelText.GetString(966355649, 7), 402, 396), 832, 804), 574, 519);
 
             try
             {                
