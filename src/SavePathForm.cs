@@ -84,7 +84,7 @@ namespace App.Ui
             ShellIcons.SetControlLocation(this.iconPictureBox, new System.Drawing.Point(20, 43), 663, 655);
             RegexFilter.SetControlLabel(this.iconPictureBox, DialogHelper.DecodeString(1789268223, 1), 743, 733);
             ControlSizeHelper.SetSize(this.iconPictureBox, new System.Drawing.Size(16, 16), 301, 277);
-            ListViewSizing.SetPictureStyle(this.iconPictureBox, 1, 1000, 991);
+            ListViewSizing.SetPictureStyle(this.iconPictureBox, (int)PictureBoxSizeMode.StretchImage, 1000, 991);
             ButtonIndexer.SetTabStop(this.iconPictureBox, false, 45, 82);
             ShellIcons.SetControlLocation(this.fileNameLabel, new System.Drawing.Point(46, 43), 531, 523);
             RegexFilter.SetControlLabel(this.fileNameLabel, StringTable.DecodeString(1456256914, 2), 89, 99);
