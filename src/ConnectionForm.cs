@@ -27,18 +27,18 @@ namespace App.Ui
 		private ItemList categories;
 		private System.Windows.Forms.Button queueButton;
 		private System.ComponentModel.Container components = null;
-		private ConnectionForm.ProxySettings proxySettings = null;
+		private ConnectionForm.ProxySettings loadResult = null;
 		private bool downloadRequired = true;
 		private bool confirmed = false;
 		private bool isNewItem = true;
 		private bool stateApplied = false;
 
-		public ConnectionForm(MainForm mainForm, DownloadItem item, ConnectionForm.ProxySettings proxySettings)
+		public ConnectionForm(MainForm mainForm, DownloadItem item, ConnectionForm.ProxySettings loadResult)
 		{
 			ToolBarBehavior.Apply(this, null, 760, 704);
 			this.item = item;
 			this.mainForm = mainForm;
-			this.proxySettings = proxySettings;
+			this.loadResult = loadResult;
 			this.categories = mainForm.GetStorageInfo();
 			InitializeComponent();
 			// Index 0 is the "no category" entry, then one entry per category in list order.
@@ -70,9 +70,9 @@ namespace App.Ui
 			queueButton.Enabled = false;
 			startButton.Enabled = false;
 			LoadAndEdit();
-			// At this point UseSystemProxy holds the result of TryEditProfile, which LoadAndEdit
+			// At this point Proceed holds the result of PrepareItem, which LoadAndEdit
 			// stored there.
-			if (proxySettings.UseSystemProxy)
+			if (loadResult.Proceed)
 			{
 				// With confirmations on, the dialog is filled and shown on a separate STA
 				// background thread. Otherwise the item is registered and started with no user
@@ -164,7 +164,7 @@ namespace App.Ui
 			string folder = category != null ? category.Folder : mainForm.GetSessionState().Paths.DownloadFolder;
 			return folder + AppStrings.DecodeString(1202914384, 4) + fileName;
 		}
-		public static bool TryLoadProfile(MainForm mainForm, ref DownloadItem item, ref bool isNew)
+		public static bool CheckExistingItem(MainForm mainForm, ref DownloadItem item, ref bool isNew)
 		{
 			// Lookup order: an existing item with the same URL is reused. Next, a match from the
 			// second lookup (final argument true) is checked against the disk. Last, the file name
@@ -232,7 +232,7 @@ namespace App.Ui
 			}
 			return ConnectionForm.PathMode.Local;
 		}
-		public static string FormatPath(DownloadItem item, ConnectionForm.PathMode mode)
+		public static string BuildFileName(DownloadItem item, ConnectionForm.PathMode mode)
 		{
 			string name = null;
 			if (mode == ConnectionForm.PathMode.Remote)
@@ -245,7 +245,7 @@ namespace App.Ui
 			}
 			return LabelText.AfterLast(item.Url, '/');
 		}
-		public static bool TryEditProfile(MainForm mainForm, ref DownloadItem item, ref bool downloadRequired, ref bool isNew, ref bool confirmed)
+		public static bool PrepareItem(MainForm mainForm, ref DownloadItem item, ref bool downloadRequired, ref bool isNew, ref bool confirmed)
 		{
 			bool probed = false;
 			string resolvedName = null;
@@ -257,7 +257,7 @@ namespace App.Ui
 			while (true)
 			{
 				loaded = true;
-				item.FileName = FormatPath(item, mode);
+				item.FileName = BuildFileName(item, mode);
 				if (firstName == null)
 				{
 					firstName = item.FileName;
@@ -278,7 +278,7 @@ namespace App.Ui
 				}
 				// On a later pass, if the formatted name equals the one from the first pass, the
 				// name resolved then is reused. The resolve step and the duplicate checks in
-				// TryLoadProfile are not run again.
+				// CheckExistingItem are not run again.
 				if (resolvedName != null && firstName == item.FileName)
 				{
 					item.FileName = resolvedName;
@@ -286,10 +286,10 @@ namespace App.Ui
 				else
 				{
 					HttpSegmentDownloader.ResolveFileName(item, mainForm);
-					loaded = TryLoadProfile(mainForm, ref item, ref isNew);
+					loaded = CheckExistingItem(mainForm, ref item, ref isNew);
 					resolvedName = item.FileName;
 				}
-				// A false result from TryLoadProfile means the user aborted the overwrite prompt.
+				// A false result from CheckExistingItem means the user aborted the overwrite prompt.
 				// Editing stops and false is returned.
 				if (!loaded)
 				{
@@ -351,7 +351,7 @@ namespace App.Ui
 		private void LoadAndEdit()
 		{
 			ShowItem();
-			proxySettings.UseSystemProxy = TryEditProfile(mainForm, ref item, ref downloadRequired, ref isNewItem, ref confirmed);
+			loadResult.Proceed = PrepareItem(mainForm, ref item, ref downloadRequired, ref isNewItem, ref confirmed);
 		}
 		protected void PopulateFields()
 		{
@@ -385,7 +385,7 @@ namespace App.Ui
 		{
 			item.Reset();
 		}
-		protected Category GetSelectedItem()
+		protected Category GetSelectedCategory()
 		{
 			if (categoryComboBox.SelectedIndex != 0)
 			{
@@ -633,7 +633,7 @@ namespace App.Ui
 			}
 			item.AddedTime = DateTime.Now;
 		}
-		protected void ApplyMode(ItemState state)
+		protected void ApplyState(ItemState state)
 		{
 			if (isNewItem)
 			{
@@ -657,7 +657,7 @@ namespace App.Ui
 			CaptureFields();
 			// Later and Queue both add the item as Stopped. Queue differs only in setting Queued
 			// first.
-			ApplyMode(ItemState.Stopped);
+			ApplyState(ItemState.Stopped);
 			item.Commit();
 			if (item.Task != null && item.Task.HasRemainingSegments())
 			{
@@ -669,14 +669,14 @@ namespace App.Ui
 		}
 		private void OnStart(object sender, System.EventArgs e)
 		{
-			// Read before ApplyMode, which changes item.State.
+			// Read before ApplyState, which changes item.State.
 			bool wasPending = IsPendingState();
 			bool wasPaused = item.State == ItemState.Paused;
 			CaptureFields();
 			item.StartTimestamp = ShellIcons.GetCurrentTimestamp(225, 238);
 			// A completed item stays Completed. Otherwise the item goes to Downloading while a
 			// download slot is free, or Waiting when DownloadTask.CanStart finds them all taken.
-			ApplyMode(item.State != ItemState.Completed ? (DownloadTask.CanStart(item, mainForm) ? ItemState.Waiting : ItemState.Downloading) : ItemState.Completed);
+			ApplyState(item.State != ItemState.Completed ? (DownloadTask.CanStart(item, mainForm) ? ItemState.Waiting : ItemState.Downloading) : ItemState.Completed);
 			item.Commit();
 			// When the probe found no download is needed, the item is completed at once and none
 			// of the start logic below runs.
@@ -736,7 +736,7 @@ namespace App.Ui
 			{
 				return;
 			}
-			Category category = GetSelectedItem();
+			Category category = GetSelectedCategory();
 			string folder = LabelText.BeforeLast(dialog.FileName, System.IO.Path.DirectorySeparatorChar);
 			if (category != null)
 			{
@@ -755,7 +755,7 @@ namespace App.Ui
 
 		public class ProxySettings
 		{
-			public bool UseSystemProxy = true;
+			public bool Proceed = true;
 			public ProxySettings()
 			{
 			}

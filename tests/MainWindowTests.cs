@@ -139,7 +139,7 @@ namespace App.Ui.Tests
 			item.SavePath = path;
 			bool isNew = false;
 			bool goesOn = false;
-			Answering(box => box.Close(), () => goesOn = ConnectionForm.TryLoadProfile(form, ref item, ref isNew));
+			Answering(box => box.Close(), () => goesOn = ConnectionForm.CheckExistingItem(form, ref item, ref isNew));
 			Assert.True(goesOn);
 			File.Delete(path);
 		}
