@@ -61,15 +61,15 @@ namespace App.Ui
 		/// </summary>
 		public string[] GetUrls()
 		{
-			ArrayList names = new ArrayList();
+			ArrayList urls = new ArrayList();
 			foreach (string line in urlsTextBox.Lines)
 			{
 				if (line.Trim().Length > 0)
 				{
-					names.Add(line.Trim());
+					urls.Add(line.Trim());
 				}
 			}
-			return (string[])names.ToArray(typeof(string));
+			return (string[])urls.ToArray(typeof(string));
 		}
 	}
 }
