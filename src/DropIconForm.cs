@@ -168,7 +168,7 @@ namespace App.Ui
 			imageList = new System.Windows.Forms.ImageList (this.components);
 			
 			// 
-			// imageList1
+			// imageList
 			// 
 			imageList.ColorDepth = ColorDepth.Depth32Bit;
 
