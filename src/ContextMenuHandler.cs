@@ -97,17 +97,17 @@ namespace App.Ui
         public void BindMenuStates()
         {
             listControl.MenuCut.Enabled = mainForm.ResumeMenuItem.Enabled;
-            listControl.MenuCopy.Enabled = mainForm.StopMenuItem.Enabled;
-            listControl.MenuPaste.Enabled = mainForm.StartQueueMenuItem.Enabled;
-            listControl.MenuDelete.Enabled = mainForm.RetryMenuItem.Enabled;
-            listControl.MenuExport.Enabled = mainForm.TrayResumeMenuItem.Enabled;
-            listControl.MenuSave.Enabled = mainForm.TrayPauseMenuItem.Enabled;
-            listControl.MenuRename.Enabled = mainForm.CopyUrlMenuItem.Enabled;
-            listControl.MenuSelectAll.Enabled = mainForm.OpenFolderMenuItem.Enabled;
-            listControl.MenuProperties.Enabled = mainForm.DeleteMenuItem.Enabled;
-            listControl.MenuRefresh.Enabled = mainForm.PropertiesMenuItem.Enabled;
-            listControl.MenuRefresh.Checked = mainForm.PropertiesMenuItem.Checked;
-            listControl.MenuOpen.Enabled = mainForm.SelectAllMenuItem.Enabled;
+            listControl.MenuCopy.Enabled = mainForm.PauseMenuItem.Enabled;
+            listControl.MenuPaste.Enabled = mainForm.OpenFileMenuItem.Enabled;
+            listControl.MenuDelete.Enabled = mainForm.OpenFolderMenuItem.Enabled;
+            listControl.MenuExport.Enabled = mainForm.MoveToTopMenuItem.Enabled;
+            listControl.MenuSave.Enabled = mainForm.MoveToBottomMenuItem.Enabled;
+            listControl.MenuRename.Enabled = mainForm.RemoveMenuItem.Enabled;
+            listControl.MenuSelectAll.Enabled = mainForm.RestartMenuItem.Enabled;
+            listControl.MenuProperties.Enabled = mainForm.ExternalToolMenuItem.Enabled;
+            listControl.MenuRefresh.Enabled = mainForm.HideMenuItem.Enabled;
+            listControl.MenuRefresh.Checked = mainForm.HideMenuItem.Checked;
+            listControl.MenuOpen.Enabled = mainForm.PropertiesMenuItem.Enabled;
         }
 
         /// <summary>

@@ -33,17 +33,17 @@ namespace App.Ui
 		/// </summary>
 		public void OnEvent(object sender, EventArgs e)
 		{
-			if (sender == mainForm.RefreshMenuItem)
+			if (sender == mainForm.StopRunningMenuItem)
 			{
 				RemoveCompleted();
 				return;
 			}
-			if (sender == mainForm.ImportMenuItem)
+			if (sender == mainForm.ResumeStoppedMenuItem)
 			{
 				ClearFinished();
 				return;
 			}
-			if (sender == mainForm.ExportMenuItem)
+			if (sender == mainForm.RemoveCompletedMenuItem)
 			{
 				RemoveAll(false);
 				return;
@@ -53,17 +53,17 @@ namespace App.Ui
 				OpenDetailsView();
 				return;
 			}
-			if (sender == mainForm.UpdateCheckMenuItem)
+			if (sender == mainForm.StartAllMenuItem)
 			{
 				RefreshSelection();
 				return;
 			}
-			if (sender == mainForm.PreferencesMenuItem)
+			if (sender == mainForm.StopAllMenuItem)
 			{
 				RefreshList();
 				return;
 			}
-			if (sender == mainForm.LogMenuItem)
+			if (sender == mainForm.FolderOptionsMenuItem)
 			{
 				ResetDetails();
 			}

@@ -18,16 +18,16 @@ namespace App.Ui {
             // own branch, whatever that method's name; to change which action a menu item
             // performs, change the pairing here rather than renaming methods.
             if (sender == mainForm.ResumeMenuItem) CopySelected();
-            else if (sender == mainForm.StopMenuItem) RemoveSelected();
-            else if (sender == mainForm.StartQueueMenuItem) ShowInfo();
-            else if (sender == mainForm.RetryMenuItem) ShowOwnerInfo();
-            else if (sender == mainForm.TrayResumeMenuItem) SelectAll();
-            else if (sender == mainForm.TrayPauseMenuItem) DeselectAll();
-            else if (sender == mainForm.CopyUrlMenuItem) MoveSelected();
-            else if (sender == mainForm.OpenFolderMenuItem) DeleteSelected();
-            else if (sender == mainForm.DeleteMenuItem) RefreshList();
-            else if (sender == mainForm.PropertiesMenuItem) ToggleHidden();
-            else if (sender == mainForm.SelectAllMenuItem) OpenNewWindow();
+            else if (sender == mainForm.PauseMenuItem) RemoveSelected();
+            else if (sender == mainForm.OpenFileMenuItem) ShowInfo();
+            else if (sender == mainForm.OpenFolderMenuItem) ShowOwnerInfo();
+            else if (sender == mainForm.MoveToTopMenuItem) SelectAll();
+            else if (sender == mainForm.MoveToBottomMenuItem) DeselectAll();
+            else if (sender == mainForm.RemoveMenuItem) MoveSelected();
+            else if (sender == mainForm.RestartMenuItem) DeleteSelected();
+            else if (sender == mainForm.ExternalToolMenuItem) RefreshList();
+            else if (sender == mainForm.HideMenuItem) ToggleHidden();
+            else if (sender == mainForm.PropertiesMenuItem) OpenNewWindow();
         }
 
         protected DownloadItem GetCurrentItem() { return mainForm.GetCurrentItem(); }

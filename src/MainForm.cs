@@ -58,35 +58,35 @@ namespace App.Ui
 		private static MainForm instance;
 
 		// File menu (MainForm3)
-		public MenuItem OptionsMenuItem;
+		public MenuItem AddUrlMenuItem;
 		public MenuItem AddListMenuItem;
-		public MenuItem ShowWindowMenuItem;
-		public MenuItem ClearHistoryMenuItem;
-		public MenuItem ExitMenuItem;
-		public MenuItem HideWindowMenuItem;
-		// Download menu: the eleven item commands (FileCommands)
-		public MenuItem ResumeMenuItem;
-		public MenuItem StopMenuItem;
-		public MenuItem StartQueueMenuItem;
-		public MenuItem RetryMenuItem;
-		public MenuItem TrayResumeMenuItem;
-		public MenuItem TrayPauseMenuItem;
-		public MenuItem CopyUrlMenuItem;
-		public MenuItem OpenFolderMenuItem;
-		public MenuItem DeleteMenuItem;
-		public MenuItem PropertiesMenuItem;
-		public MenuItem SelectAllMenuItem;
-		// Queue menu: the seven all-downloads commands (DownloadMenuController)
-		public MenuItem RefreshMenuItem;
 		public MenuItem ImportMenuItem;
 		public MenuItem ExportMenuItem;
-		public MenuItem UpdateCheckMenuItem;
-		public MenuItem PreferencesMenuItem;
+		public MenuItem DropWindowMenuItem;
+		public MenuItem ExitMenuItem;
+		// Download menu: the eleven item commands (FileCommands)
+		public MenuItem ResumeMenuItem;
+		public MenuItem PauseMenuItem;
+		public MenuItem OpenFileMenuItem;
+		public MenuItem OpenFolderMenuItem;
+		public MenuItem MoveToTopMenuItem;
+		public MenuItem MoveToBottomMenuItem;
+		public MenuItem RemoveMenuItem;
+		public MenuItem RestartMenuItem;
+		public MenuItem ExternalToolMenuItem;
+		public MenuItem HideMenuItem;
+		public MenuItem PropertiesMenuItem;
+		// Queue menu: the seven all-downloads commands (DownloadMenuController)
+		public MenuItem StopRunningMenuItem;
+		public MenuItem ResumeStoppedMenuItem;
+		public MenuItem RemoveCompletedMenuItem;
+		public MenuItem StartAllMenuItem;
+		public MenuItem StopAllMenuItem;
 		public MenuItem OptionsPageMenuItem;
-		public MenuItem LogMenuItem;
+		public MenuItem FolderOptionsMenuItem;
 		// View menu (MenuController)
-		public MenuItem AutoStartOptionItem;
-		public MenuItem MinimizeToTrayOptionItem;
+		public MenuItem CategoriesMenuItem;
+		public MenuItem StatusBarMenuItem;
 		public MenuItem SlotMenuItems;
 		// Help menu (FormActions)
 		public MenuItem HelpMenuItem;
@@ -255,9 +255,9 @@ namespace App.Ui
 
 		public DownloadItem[] GetAllItems() { return itemList.GetSelectedItems(); }
 
-		public bool IsOptionEnabled() { return AutoStartOptionItem.Checked; }
+		public bool IsOptionEnabled() { return CategoriesMenuItem.Checked; }
 
-		public bool IsOptionOn() { return MinimizeToTrayOptionItem.Checked; }
+		public bool IsOptionOn() { return StatusBarMenuItem.Checked; }
 
 		/// <summary>
 		/// True on a first start, when no window settings were saved yet.
@@ -346,7 +346,7 @@ namespace App.Ui
 		{
 			menuState.Refresh2();
 			DownloadItem current = GetCurrentItem();
-			PropertiesMenuItem.Checked = current != null && current.Hidden;
+			HideMenuItem.Checked = current != null && current.Hidden;
 			for (int i = 0; i < toolBarItems.Length; i++)
 			{
 				if (toolBarItems[i] != null && toolBar.Buttons[i].Enabled != toolBarItems[i].Enabled)
@@ -395,40 +395,40 @@ namespace App.Ui
 			mainMenu = new MainMenu();
 
 			MenuItem file = mainMenu.MenuItems.Add("&File");
-			OptionsMenuItem = AddItem(file, "&Add URL...", mainActions);
+			AddUrlMenuItem = AddItem(file, "&Add URL...", mainActions);
 			AddListMenuItem = AddItem(file, "Add &several URLs...", mainActions);
-			ShowWindowMenuItem = AddItem(file, "&Import URL list...", mainActions);
-			ClearHistoryMenuItem = AddItem(file, "&Export URL list...", mainActions);
+			ImportMenuItem = AddItem(file, "&Import URL list...", mainActions);
+			ExportMenuItem = AddItem(file, "&Export URL list...", mainActions);
 			file.MenuItems.Add("-");
-			ExitMenuItem = AddItem(file, "&Drop window", mainActions);
+			DropWindowMenuItem = AddItem(file, "&Drop window", mainActions);
 			file.MenuItems.Add("-");
-			HideWindowMenuItem = AddItem(file, "E&xit", mainActions);
+			ExitMenuItem = AddItem(file, "E&xit", mainActions);
 
 			MenuItem download = mainMenu.MenuItems.Add("&Download");
 			ResumeMenuItem = AddItem(download, "&Resume", NetworkClient);
-			StopMenuItem = AddItem(download, "&Pause", NetworkClient);
-			StartQueueMenuItem = AddItem(download, "&Open file", NetworkClient);
-			RetryMenuItem = AddItem(download, "Open &folder", NetworkClient);
-			TrayResumeMenuItem = AddItem(download, "Move to &top", NetworkClient);
-			TrayPauseMenuItem = AddItem(download, "Move to &bottom", NetworkClient);
-			CopyUrlMenuItem = AddItem(download, "Re&move...", NetworkClient);
-			OpenFolderMenuItem = AddItem(download, "Re&start from zero", NetworkClient);
-			DeleteMenuItem = AddItem(download, "Run e&xternal tool", NetworkClient);
-			PropertiesMenuItem = AddItem(download, "&Hide", NetworkClient);
-			SelectAllMenuItem = AddItem(download, "Propert&ies...", NetworkClient);
+			PauseMenuItem = AddItem(download, "&Pause", NetworkClient);
+			OpenFileMenuItem = AddItem(download, "&Open file", NetworkClient);
+			OpenFolderMenuItem = AddItem(download, "Open &folder", NetworkClient);
+			MoveToTopMenuItem = AddItem(download, "Move to &top", NetworkClient);
+			MoveToBottomMenuItem = AddItem(download, "Move to &bottom", NetworkClient);
+			RemoveMenuItem = AddItem(download, "Re&move...", NetworkClient);
+			RestartMenuItem = AddItem(download, "Re&start from zero", NetworkClient);
+			ExternalToolMenuItem = AddItem(download, "Run e&xternal tool", NetworkClient);
+			HideMenuItem = AddItem(download, "&Hide", NetworkClient);
+			PropertiesMenuItem = AddItem(download, "Propert&ies...", NetworkClient);
 
 			MenuItem queue = mainMenu.MenuItems.Add("&Queue");
-			RefreshMenuItem = AddItem(queue, "Stop &running", downloadMenu);
-			ImportMenuItem = AddItem(queue, "&Resume stopped", downloadMenu);
-			ExportMenuItem = AddItem(queue, "Remove &completed...", downloadMenu);
-			UpdateCheckMenuItem = AddItem(queue, "&Start all", downloadMenu);
-			PreferencesMenuItem = AddItem(queue, "S&top all", downloadMenu);
+			StopRunningMenuItem = AddItem(queue, "Stop &running", downloadMenu);
+			ResumeStoppedMenuItem = AddItem(queue, "&Resume stopped", downloadMenu);
+			RemoveCompletedMenuItem = AddItem(queue, "Remove &completed...", downloadMenu);
+			StartAllMenuItem = AddItem(queue, "&Start all", downloadMenu);
+			StopAllMenuItem = AddItem(queue, "S&top all", downloadMenu);
 			OptionsPageMenuItem = AddItem(queue, "&Options...", downloadMenu);
-			LogMenuItem = AddItem(queue, "&Folder options...", downloadMenu);
+			FolderOptionsMenuItem = AddItem(queue, "&Folder options...", downloadMenu);
 
 			MenuItem view = mainMenu.MenuItems.Add("&View");
-			AutoStartOptionItem = AddItem(view, "&Categories", viewMenu);
-			MinimizeToTrayOptionItem = AddItem(view, "&Status bar", viewMenu);
+			CategoriesMenuItem = AddItem(view, "&Categories", viewMenu);
+			StatusBarMenuItem = AddItem(view, "&Status bar", viewMenu);
 			SlotMenuItems = view.MenuItems.Add("Sort &by");
 			foreach (string name in new string[] { "&Name", "&Size", "S&tate", "&Progress", "Time &left", "S&peed", "&Added", "Add&ress" })
 			{
@@ -449,13 +449,13 @@ namespace App.Ui
 
 			TrayMenu = new ContextMenu();
 			TrayMenu.MenuItems.Add("&Show window", new EventHandler(OnShowFromTray));
-			TrayMenu.MenuItems.Add(Relay("&Add URL...", OptionsMenuItem));
-			TrayMenu.MenuItems.Add(trayDropItem = Relay("&Drop window", ExitMenuItem));
-			TrayMenu.MenuItems.Add(Relay("&Start all", UpdateCheckMenuItem));
-			TrayMenu.MenuItems.Add(Relay("S&top all", PreferencesMenuItem));
+			TrayMenu.MenuItems.Add(Relay("&Add URL...", AddUrlMenuItem));
+			TrayMenu.MenuItems.Add(trayDropItem = Relay("&Drop window", DropWindowMenuItem));
+			TrayMenu.MenuItems.Add(Relay("&Start all", StartAllMenuItem));
+			TrayMenu.MenuItems.Add(Relay("S&top all", StopAllMenuItem));
 			TrayMenu.MenuItems.Add("-");
-			TrayMenu.MenuItems.Add(Relay("E&xit", HideWindowMenuItem));
-			TrayMenu.Popup += delegate { trayDropItem.Checked = ExitMenuItem.Checked; };
+			TrayMenu.MenuItems.Add(Relay("E&xit", ExitMenuItem));
+			TrayMenu.Popup += delegate { trayDropItem.Checked = DropWindowMenuItem.Checked; };
 		}
 
 		private void BuildWindow()
@@ -472,7 +472,7 @@ namespace App.Ui
 			toolBar.ButtonClick += new ToolBarButtonClickEventHandler(OnToolBarClick);
 			// The menu item each button index runs (and takes its enabled state from); null for the
 			// buttons handled in OnToolBarClick.
-			toolBarItems = new MenuItem[] { OptionsMenuItem, AddListMenuItem, null, null, OptionsPageMenuItem, ResumeMenuItem, StopMenuItem, ExitMenuItem, ShowWindowMenuItem, ClearHistoryMenuItem, UpdateMenuItem, null, AboutMenuItem };
+			toolBarItems = new MenuItem[] { AddUrlMenuItem, AddListMenuItem, null, null, OptionsPageMenuItem, ResumeMenuItem, PauseMenuItem, DropWindowMenuItem, ImportMenuItem, ExportMenuItem, UpdateMenuItem, null, AboutMenuItem };
 
 			statusBar = new StatusBar();
 			statusBar.Dock = DockStyle.Bottom;
@@ -521,8 +521,8 @@ namespace App.Ui
 			}
 			Size = s.Size;
 			WindowState = s.WindowState == FormWindowState.Minimized ? FormWindowState.Normal : s.WindowState;
-			AutoStartOptionItem.Checked = s.TreeVisible;
-			MinimizeToTrayOptionItem.Checked = s.StatusBarVisible;
+			CategoriesMenuItem.Checked = s.TreeVisible;
+			StatusBarMenuItem.Checked = s.StatusBarVisible;
 			SettingsView.Visible = s.TreeVisible;
 			statusBar.Visible = s.StatusBarVisible;
 			itemList.ApplyImageIndices(s.ColumnWidths);
@@ -535,7 +535,7 @@ namespace App.Ui
 			filter.Select(s.Filter, s.Category < categories.Items.Count ? s.Category : -1);
 			if (s.DropVisible)
 			{
-				ExitMenuItem.Checked = true;
+				DropWindowMenuItem.Checked = true;
 				mainActions.SetStatusPanelVisible(false);
 			}
 		}

@@ -24,7 +24,7 @@ public class MainForm3 : IEventListener
     /// </summary>
     public void OnEvent( object sender, EventArgs e )
     {
-        if ( sender == ( object )application.OptionsMenuItem )
+        if ( sender == ( object )application.AddUrlMenuItem )
         {
             this.EditSettings(); return;
         }
@@ -32,22 +32,20 @@ public class MainForm3 : IEventListener
         {
             this.ShowFileListWindow(); return;
         }
-        else if ( sender == ( object )application.ExitMenuItem )
+        else if ( sender == ( object )application.DropWindowMenuItem )
         {
-            // The exit menu item toggles the drop window. It does not quit the program.
             this.SetStatusPanelVisible( true ); return;
         }
-        else if ( sender == ( object )application.ClearHistoryMenuItem )
+        else if ( sender == ( object )application.ExportMenuItem )
         {
             this.SaveFile(); return;
         }
-        else if ( sender == ( object )application.ShowWindowMenuItem )
+        else if ( sender == ( object )application.ImportMenuItem )
         {
             this.OpenFile(); return;
         }
-        else if ( sender == ( object )application.HideWindowMenuItem )
+        else if ( sender == ( object )application.ExitMenuItem )
         {
-            // The hide-window item is the one that runs the exit sequence.
             this.ExitIfConfirmed(); return;
         }
     }
@@ -87,7 +85,7 @@ public class MainForm3 : IEventListener
     /// </summary>
     public void SetStatusPanelVisible( bool toggle )
     {
-        MenuItem mi = application.ExitMenuItem;
+        MenuItem mi = application.DropWindowMenuItem;
         if ( toggle )
         {
             AppStrings.SetMenuItemChecked( mi, !mi.Checked, 545, 576 );

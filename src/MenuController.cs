@@ -20,11 +20,11 @@ namespace App.Ui
 
 		public void OnEvent(object sender, EventArgs e)
 		{
-			if (sender == this.MainForm.AutoStartOptionItem)
+			if (sender == this.MainForm.CategoriesMenuItem)
 			{
 				this.SetFirstItemVisible(true);
 			}
-			else if (sender == this.MainForm.MinimizeToTrayOptionItem)
+			else if (sender == this.MainForm.StatusBarMenuItem)
 			{
 				this.SetSecondItemVisible(true);
 			}
@@ -60,7 +60,7 @@ namespace App.Ui
 		/// </summary>
 		public void SetFirstItemVisible(bool toggle)
 		{
-			MenuItem item = this.MainForm.AutoStartOptionItem;
+			MenuItem item = this.MainForm.CategoriesMenuItem;
 			if (toggle)
 			{
 				AppStrings.SetMenuItemChecked(item, !ViewHelpers.IsMenuItemChecked(item, 1012, 999), 43, 74);
@@ -71,7 +71,7 @@ namespace App.Ui
 
 		public void SetSecondItemVisible(bool toggle)
 		{
-			MenuItem item = this.MainForm.MinimizeToTrayOptionItem;
+			MenuItem item = this.MainForm.StatusBarMenuItem;
 			if (toggle)
 			{
 				AppStrings.SetMenuItemChecked(item, !ViewHelpers.IsMenuItemChecked(item, 729, 714), 315, 346);

@@ -322,7 +322,7 @@ namespace App.Ui.Tests
 					Start(first);
 					Start(second);
 					WaitFor(() => first.Downloaded > 0);
-					App().Invoke(new MethodInvoker(App().PreferencesMenuItem.PerformClick));
+					App().Invoke(new MethodInvoker(App().StopAllMenuItem.PerformClick));
 					Thread.Sleep(2000);
 				}
 				finally

@@ -65,7 +65,7 @@ namespace App.Ui.Tests
 		{
 			DownloadItem item = Add("h1.zip", DownloadItem.ItemState.Completed, 10);
 			Select(item);
-			form.PropertiesMenuItem.PerformClick();
+			form.HideMenuItem.PerformClick();
 			Assert.True(item.Hidden);
 			Assert.False(Listed(item));
 			form.GetSettingsStore().Select(ToolBarBehavior.FilterMode.Hidden, -1);
@@ -86,8 +86,8 @@ namespace App.Ui.Tests
 					row.Selected = true;
 			}
 			form.RefreshCounters();
-			Assert.True(form.TrayPauseMenuItem.Enabled);
-			form.TrayPauseMenuItem.PerformClick();
+			Assert.True(form.MoveToBottomMenuItem.Enabled);
+			form.MoveToBottomMenuItem.PerformClick();
 			Assert.Equal(new object[] { second, fourth, third, first }, form.GetNetworkState().ShownItems.ToArray());
 			Assert.Equal(new object[] { third, first }, form.GetItemManager().GetSelectedItems());
 		}
@@ -124,7 +124,7 @@ namespace App.Ui.Tests
 						control.Text = path;
 				}
 				((Button)box.AcceptButton).PerformClick();
-			}, () => form.ClearHistoryMenuItem.PerformClick());
+			}, () => form.ExportMenuItem.PerformClick());
 			Assert.Equal("", File.ReadAllText(path));
 			File.Delete(path);
 		}
@@ -181,18 +181,18 @@ namespace App.Ui.Tests
 			DownloadItem running = Add("e3.zip", DownloadItem.ItemState.Downloading, 10);
 			form.GetItemManager().GetListView().SelectedItems.Clear();
 			form.RefreshCounters();
-			Assert.False(form.SelectAllMenuItem.Enabled);
+			Assert.False(form.PropertiesMenuItem.Enabled);
 			Select(done);
-			Assert.True(form.StartQueueMenuItem.Enabled);
-			Assert.True(form.PropertiesMenuItem.Enabled);
+			Assert.True(form.OpenFileMenuItem.Enabled);
+			Assert.True(form.HideMenuItem.Enabled);
 			Assert.False(form.ResumeMenuItem.Enabled);
 			Select(paused);
 			Assert.True(form.ResumeMenuItem.Enabled);
-			Assert.False(form.StopMenuItem.Enabled);
+			Assert.False(form.PauseMenuItem.Enabled);
 			Select(running);
-			Assert.True(form.StopMenuItem.Enabled);
+			Assert.True(form.PauseMenuItem.Enabled);
 			Assert.False(form.ResumeMenuItem.Enabled);
-			Assert.False(form.PropertiesMenuItem.Enabled);
+			Assert.False(form.HideMenuItem.Enabled);
 		}
 
 		[Fact]
@@ -215,8 +215,8 @@ namespace App.Ui.Tests
 			form.GetSessionState().Prompts.ConfirmRemoveAll = false;
 			DownloadItem done = Add("q1.zip", DownloadItem.ItemState.Completed, 10);
 			DownloadItem stopped = Add("q2.zip", DownloadItem.ItemState.Stopped, 10);
-			Assert.True(form.ExportMenuItem.Enabled);
-			form.ExportMenuItem.PerformClick();
+			Assert.True(form.RemoveCompletedMenuItem.Enabled);
+			form.RemoveCompletedMenuItem.PerformClick();
 			Assert.False(form.GetNetworkState().ShownItems.Contains(done));
 			Assert.False(Listed(done));
 			Assert.True(Listed(stopped));
@@ -237,7 +237,7 @@ namespace App.Ui.Tests
 			}
 			Assert.False(form.GetSettingsStore().IsTrayEnabled());
 			bool shown = form.SettingsView.Visible;
-			form.AutoStartOptionItem.PerformClick();
+			form.CategoriesMenuItem.PerformClick();
 			Assert.Equal(!shown, form.SettingsView.Visible);
 		}
 
@@ -267,10 +267,10 @@ namespace App.Ui.Tests
 		[Fact]
 		public void FileMenu_DropWindowToggles()
 		{
-			bool before = form.ExitMenuItem.Checked;
-			form.ExitMenuItem.PerformClick();
+			bool before = form.DropWindowMenuItem.Checked;
+			form.DropWindowMenuItem.PerformClick();
 			Assert.Equal(!before, form.DownloadHost.Visible);
-			form.ExitMenuItem.PerformClick();
+			form.DropWindowMenuItem.PerformClick();
 			Assert.Equal(before, form.DownloadHost.Visible);
 		}
 
@@ -286,7 +286,7 @@ namespace App.Ui.Tests
 		[Fact]
 		public void Exit_SavesWindowForNextStart()
 		{
-			form.MinimizeToTrayOptionItem.Checked = false;
+			form.StatusBarMenuItem.Checked = false;
 			Assert.True(new MainForm3(form).ConfirmExit());
 			ImageListSetup loaded = ImageListSetup.Load();
 			Assert.True(loaded.Loaded);
