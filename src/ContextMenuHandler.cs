@@ -29,57 +29,57 @@ namespace App.Ui
             {
                 if (sender == listControl.MenuCut)
                 {
-                    mainForm.NetworkClient.CopySelected();
+                    mainForm.DownloadCommands.CopySelected();
                     return;
                 }
                 if (sender == listControl.MenuCopy)
                 {
-                    mainForm.NetworkClient.RemoveSelected();
+                    mainForm.DownloadCommands.RemoveSelected();
                     return;
                 }
                 if (sender == listControl.MenuPaste)
                 {
-                    mainForm.NetworkClient.ShowInfo();
+                    mainForm.DownloadCommands.ShowInfo();
                     return;
                 }
                 if (sender == listControl.MenuDelete)
                 {
-                    mainForm.NetworkClient.ShowOwnerInfo();
+                    mainForm.DownloadCommands.ShowOwnerInfo();
                     return;
                 }
                 if (sender == listControl.MenuExport)
                 {
-                    mainForm.NetworkClient.SelectAll();
+                    mainForm.DownloadCommands.SelectAll();
                     return;
                 }
                 if (sender == listControl.MenuSave)
                 {
-                    mainForm.NetworkClient.DeselectAll();
+                    mainForm.DownloadCommands.DeselectAll();
                     return;
                 }
                 if (sender == listControl.MenuRename)
                 {
-                    mainForm.NetworkClient.MoveSelected();
+                    mainForm.DownloadCommands.MoveSelected();
                     return;
                 }
                 if (sender == listControl.MenuSelectAll)
                 {
-                    mainForm.NetworkClient.DeleteSelected();
+                    mainForm.DownloadCommands.DeleteSelected();
                     return;
                 }
                 if (sender == listControl.MenuProperties)
                 {
-                    mainForm.NetworkClient.RefreshList();
+                    mainForm.DownloadCommands.RefreshList();
                     return;
                 }
                 if (sender == listControl.MenuRefresh)
                 {
-                    mainForm.NetworkClient.ToggleHidden();
+                    mainForm.DownloadCommands.ToggleHidden();
                     return;
                 }
                 if (sender == listControl.MenuOpen)
                 {
-                    mainForm.NetworkClient.OpenNewWindow();
+                    mainForm.DownloadCommands.OpenNewWindow();
                     return;
                 }
             }

@@ -33,10 +33,10 @@ namespace App.Ui {
         protected DownloadItem GetCurrentItem() { return mainForm.GetCurrentItem(); }
         
         /// <summary>
-        /// Returns the rows selected in the list (MainForm.GetAllItems is the list's selection),
+        /// Returns the rows selected in the list (MainForm.GetSelectedItems is the list's selection),
         /// and every bulk command below loops over this array.
         /// </summary>
-        protected DownloadItem[] GetSelectedItems() { return mainForm.GetAllItems(); }
+        protected DownloadItem[] GetSelectedItems() { return mainForm.GetSelectedItems(); }
 
         public static bool ProcessItem(DownloadItem item, MainForm form) { 
             bool result = true;

@@ -60,7 +60,7 @@ namespace App.Ui
             {
                 // The help path is built from the install path read at click time, so it follows
                 // the current installation.
-                ListInserter.Launch(EntryList.Entry.JoinStrings(MainForm.ReadInstallPath(), ResourceLookup.DecodeString(1731758482, 1), 682, 718), 697, 694);
+                ListInserter.Launch(EntryList.Entry.JoinStrings(MainForm.GetProgramFolder(), ResourceLookup.DecodeString(1731758482, 1), 682, 718), 697, 694);
             }
             catch (Exception) { }
         }

@@ -100,15 +100,15 @@ namespace App.Ui
 		public ContextMenu TrayMenu;
 		public NotifyIcon TrayIcon;
 		public ImageList StatusImages;
-		public TreeView SettingsView;
-		public DropIconForm DownloadHost;
-		public FileCommands NetworkClient;
+		public TreeView CategoryTree;
+		public DropIconForm DropWindow;
+		public FileCommands DownloadCommands;
 		public ProgressMonitor ProgressTracker;
 		public SessionShutdown ShutdownService;
 
 		private MainMenu mainMenu;
-		private MainForm3 mainActions;
-		private DownloadMenuController downloadMenu;
+		private MainForm3 fileMenu;
+		private DownloadMenuController queueMenu;
 		private MenuController viewMenu;
 		private FormActions helpMenu;
 		private MenuStateController menuState;
@@ -139,7 +139,7 @@ namespace App.Ui
 			BuildMenus();
 			BuildWindow();
 			ProgressTracker = new ProgressMonitor(this);
-			ShutdownService = new SessionShutdown(this, mainActions);
+			ShutdownService = new SessionShutdown(this, fileMenu);
 			ApplyWindowSettings();
 			refreshTimer = new Timer();
 			refreshTimer.Interval = 1000;
@@ -201,7 +201,7 @@ namespace App.Ui
 		/// <summary>
 		/// The program to start with the system.
 		/// </summary>
-		public static string GetInstallPath()
+		public static string GetExecutablePath()
 		{
 			return Application.ExecutablePath;
 		}
@@ -209,7 +209,7 @@ namespace App.Ui
 		/// <summary>
 		/// The folder the program runs from, with a trailing separator.
 		/// </summary>
-		public static string ReadInstallPath()
+		public static string GetProgramFolder()
 		{
 			return AppDomain.CurrentDomain.BaseDirectory;
 		}
@@ -243,26 +243,26 @@ namespace App.Ui
 
 		public ItemList GetStorageInfo() { return categories; }
 
-		public ImageListSetup GetQueueManager() { return windowSettings; }
+		public ImageListSetup GetWindowSettings() { return windowSettings; }
 
 		public ListFilter GetSettingsStore() { return filter; }
 
 		public Menu GetMainMenu() { return mainMenu; }
 
-		public Control GetContentPanel() { return statusBar; }
+		public Control GetStatusBar() { return statusBar; }
 
 		public DownloadItem GetCurrentItem() { return itemList.GetSelectedItem(); }
 
-		public DownloadItem[] GetAllItems() { return itemList.GetSelectedItems(); }
+		public DownloadItem[] GetSelectedItems() { return itemList.GetSelectedItems(); }
 
-		public bool IsOptionEnabled() { return CategoriesMenuItem.Checked; }
+		public bool IsTreeVisible() { return CategoriesMenuItem.Checked; }
 
-		public bool IsOptionOn() { return StatusBarMenuItem.Checked; }
+		public bool IsStatusBarVisible() { return StatusBarMenuItem.Checked; }
 
 		/// <summary>
 		/// True on a first start, when no window settings were saved yet.
 		/// </summary>
-		public bool IsQueueEmpty() { return !windowSettings.Loaded; }
+		public bool IsFirstStart() { return !windowSettings.Loaded; }
 
 		public MenuSlot GetSelectedSlot()
 		{
@@ -386,45 +386,45 @@ namespace App.Ui
 
 		private void BuildMenus()
 		{
-			mainActions = new MainForm3(this);
-			downloadMenu = new DownloadMenuController(this);
-			NetworkClient = new FileCommands(this);
+			fileMenu = new MainForm3(this);
+			queueMenu = new DownloadMenuController(this);
+			DownloadCommands = new FileCommands(this);
 			viewMenu = new MenuController(this);
 			helpMenu = new FormActions(this);
 			menuState = new MenuStateController(this);
 			mainMenu = new MainMenu();
 
 			MenuItem file = mainMenu.MenuItems.Add("&File");
-			AddUrlMenuItem = AddItem(file, "&Add URL...", mainActions);
-			AddListMenuItem = AddItem(file, "Add &several URLs...", mainActions);
-			ImportMenuItem = AddItem(file, "&Import URL list...", mainActions);
-			ExportMenuItem = AddItem(file, "&Export URL list...", mainActions);
+			AddUrlMenuItem = AddItem(file, "&Add URL...", fileMenu);
+			AddListMenuItem = AddItem(file, "Add &several URLs...", fileMenu);
+			ImportMenuItem = AddItem(file, "&Import URL list...", fileMenu);
+			ExportMenuItem = AddItem(file, "&Export URL list...", fileMenu);
 			file.MenuItems.Add("-");
-			DropWindowMenuItem = AddItem(file, "&Drop window", mainActions);
+			DropWindowMenuItem = AddItem(file, "&Drop window", fileMenu);
 			file.MenuItems.Add("-");
-			ExitMenuItem = AddItem(file, "E&xit", mainActions);
+			ExitMenuItem = AddItem(file, "E&xit", fileMenu);
 
 			MenuItem download = mainMenu.MenuItems.Add("&Download");
-			ResumeMenuItem = AddItem(download, "&Resume", NetworkClient);
-			PauseMenuItem = AddItem(download, "&Pause", NetworkClient);
-			OpenFileMenuItem = AddItem(download, "&Open file", NetworkClient);
-			OpenFolderMenuItem = AddItem(download, "Open &folder", NetworkClient);
-			MoveToTopMenuItem = AddItem(download, "Move to &top", NetworkClient);
-			MoveToBottomMenuItem = AddItem(download, "Move to &bottom", NetworkClient);
-			RemoveMenuItem = AddItem(download, "Re&move...", NetworkClient);
-			RestartMenuItem = AddItem(download, "Re&start from zero", NetworkClient);
-			ExternalToolMenuItem = AddItem(download, "Run e&xternal tool", NetworkClient);
-			HideMenuItem = AddItem(download, "&Hide", NetworkClient);
-			PropertiesMenuItem = AddItem(download, "Propert&ies...", NetworkClient);
+			ResumeMenuItem = AddItem(download, "&Resume", DownloadCommands);
+			PauseMenuItem = AddItem(download, "&Pause", DownloadCommands);
+			OpenFileMenuItem = AddItem(download, "&Open file", DownloadCommands);
+			OpenFolderMenuItem = AddItem(download, "Open &folder", DownloadCommands);
+			MoveToTopMenuItem = AddItem(download, "Move to &top", DownloadCommands);
+			MoveToBottomMenuItem = AddItem(download, "Move to &bottom", DownloadCommands);
+			RemoveMenuItem = AddItem(download, "Re&move...", DownloadCommands);
+			RestartMenuItem = AddItem(download, "Re&start from zero", DownloadCommands);
+			ExternalToolMenuItem = AddItem(download, "Run e&xternal tool", DownloadCommands);
+			HideMenuItem = AddItem(download, "&Hide", DownloadCommands);
+			PropertiesMenuItem = AddItem(download, "Propert&ies...", DownloadCommands);
 
 			MenuItem queue = mainMenu.MenuItems.Add("&Queue");
-			StopRunningMenuItem = AddItem(queue, "Stop &running", downloadMenu);
-			ResumeStoppedMenuItem = AddItem(queue, "&Resume stopped", downloadMenu);
-			RemoveCompletedMenuItem = AddItem(queue, "Remove &completed...", downloadMenu);
-			StartAllMenuItem = AddItem(queue, "&Start all", downloadMenu);
-			StopAllMenuItem = AddItem(queue, "S&top all", downloadMenu);
-			OptionsPageMenuItem = AddItem(queue, "&Options...", downloadMenu);
-			FolderOptionsMenuItem = AddItem(queue, "&Folder options...", downloadMenu);
+			StopRunningMenuItem = AddItem(queue, "Stop &running", queueMenu);
+			ResumeStoppedMenuItem = AddItem(queue, "&Resume stopped", queueMenu);
+			RemoveCompletedMenuItem = AddItem(queue, "Remove &completed...", queueMenu);
+			StartAllMenuItem = AddItem(queue, "&Start all", queueMenu);
+			StopAllMenuItem = AddItem(queue, "S&top all", queueMenu);
+			OptionsPageMenuItem = AddItem(queue, "&Options...", queueMenu);
+			FolderOptionsMenuItem = AddItem(queue, "&Folder options...", queueMenu);
 
 			MenuItem view = mainMenu.MenuItems.Add("&View");
 			CategoriesMenuItem = AddItem(view, "&Categories", viewMenu);
@@ -477,13 +477,13 @@ namespace App.Ui
 			statusBar = new StatusBar();
 			statusBar.Dock = DockStyle.Bottom;
 
-			SettingsView = new TreeView();
-			SettingsView.Dock = DockStyle.Left;
-			SettingsView.Width = 170;
-			SettingsView.HideSelection = false;
-			SettingsView.AfterSelect += new TreeViewEventHandler(OnTreeSelect);
-			SettingsView.DoubleClick += delegate { EditCategory(); };
-			SettingsView.ContextMenu = new ContextMenu(new MenuItem[]
+			CategoryTree = new TreeView();
+			CategoryTree.Dock = DockStyle.Left;
+			CategoryTree.Width = 170;
+			CategoryTree.HideSelection = false;
+			CategoryTree.AfterSelect += new TreeViewEventHandler(OnTreeSelect);
+			CategoryTree.DoubleClick += delegate { EditCategory(); };
+			CategoryTree.ContextMenu = new ContextMenu(new MenuItem[]
 			{
 				new MenuItem("&Add category...", delegate { AddCategory(); }),
 				new MenuItem("&Edit category...", delegate { EditCategory(); })
@@ -496,7 +496,7 @@ namespace App.Ui
 
 			Controls.Add(itemList);
 			Controls.Add(splitter);
-			Controls.Add(SettingsView);
+			Controls.Add(CategoryTree);
 			Controls.Add(toolBar);
 			Controls.Add(statusBar);
 
@@ -513,48 +513,48 @@ namespace App.Ui
 		/// </summary>
 		private void ApplyWindowSettings()
 		{
-			ImageListSetup s = windowSettings;
-			if (s.Loaded)
+			ImageListSetup settings = windowSettings;
+			if (settings.Loaded)
 			{
 				StartPosition = FormStartPosition.Manual;
-				Location = s.Location;
+				Location = settings.Location;
 			}
-			Size = s.Size;
-			WindowState = s.WindowState == FormWindowState.Minimized ? FormWindowState.Normal : s.WindowState;
-			CategoriesMenuItem.Checked = s.TreeVisible;
-			StatusBarMenuItem.Checked = s.StatusBarVisible;
-			SettingsView.Visible = s.TreeVisible;
-			statusBar.Visible = s.StatusBarVisible;
-			itemList.ApplyImageIndices(s.ColumnWidths);
-			SlotMenuItems.MenuItems[(int)s.SortSlot].Checked = true;
+			Size = settings.Size;
+			WindowState = settings.WindowState == FormWindowState.Minimized ? FormWindowState.Normal : settings.WindowState;
+			CategoriesMenuItem.Checked = settings.TreeVisible;
+			StatusBarMenuItem.Checked = settings.StatusBarVisible;
+			CategoryTree.Visible = settings.TreeVisible;
+			statusBar.Visible = settings.StatusBarVisible;
+			itemList.ApplyImageIndices(settings.ColumnWidths);
+			SlotMenuItems.MenuItems[(int)settings.SortSlot].Checked = true;
 			// A saved column other than Name sorts the list from the start; Name leaves the queue order.
-			if (s.Loaded && s.SortSlot != MenuSlot.Name)
-				itemList.SetViewMode(s.SortSlot);
+			if (settings.Loaded && settings.SortSlot != MenuSlot.Name)
+				itemList.SetViewMode(settings.SortSlot);
 			toolBar.SetLabelsVisible(session.Options.ShowLabels);
 			BuildTree();
-			filter.Select(s.Filter, s.Category < categories.Items.Count ? s.Category : -1);
-			if (s.DropVisible)
+			filter.Select(settings.Filter, settings.Category < categories.Items.Count ? settings.Category : -1);
+			if (settings.DropVisible)
 			{
 				DropWindowMenuItem.Checked = true;
-				mainActions.SetStatusPanelVisible(false);
+				fileMenu.SetStatusPanelVisible(false);
 			}
 		}
 
 		private void BuildTree()
 		{
-			ItemList.BeginTreeUpdate(SettingsView, 0, 99);
-			SettingsView.SelectedNode = null;
-			SettingsView.Nodes.Clear();
-			TreeNode queue = SettingsView.Nodes.Add("Downloads");
+			ItemList.BeginTreeUpdate(CategoryTree, 0, 99);
+			CategoryTree.SelectedNode = null;
+			CategoryTree.Nodes.Clear();
+			TreeNode queue = CategoryTree.Nodes.Add("Downloads");
 			queue.Tag = ToolBarBehavior.FilterMode.Visible;
 			foreach (Category category in categories.Items)
 			{
 				queue.Nodes.Add(category.Name).Tag = ToolBarBehavior.FilterMode.Visible;
 			}
-			SettingsView.Nodes.Add("Hidden").Tag = ToolBarBehavior.FilterMode.Hidden;
-			SettingsView.Nodes.Add("All").Tag = ToolBarBehavior.FilterMode.All;
+			CategoryTree.Nodes.Add("Hidden").Tag = ToolBarBehavior.FilterMode.Hidden;
+			CategoryTree.Nodes.Add("All").Tag = ToolBarBehavior.FilterMode.All;
 			queue.Expand();
-			SettingsView.EndUpdate();
+			CategoryTree.EndUpdate();
 		}
 
 		/// <summary>
@@ -562,16 +562,16 @@ namespace App.Ui
 		/// </summary>
 		internal void SelectFilterNode()
 		{
-			foreach (TreeNode node in SettingsView.Nodes)
+			foreach (TreeNode node in CategoryTree.Nodes)
 			{
 				if ((ToolBarBehavior.FilterMode)node.Tag != filter.GetMode())
 				{
 					continue;
 				}
 				TreeNode target = filter.GetCategory() >= 0 && filter.GetCategory() < node.Nodes.Count ? node.Nodes[filter.GetCategory()] : node;
-				if (SettingsView.SelectedNode != target)
+				if (CategoryTree.SelectedNode != target)
 				{
-					SettingsView.SelectedNode = target;
+					CategoryTree.SelectedNode = target;
 				}
 				return;
 			}
@@ -621,7 +621,7 @@ namespace App.Ui
 
 		private void EditCategory()
 		{
-			TreeNode node = SettingsView.SelectedNode;
+			TreeNode node = CategoryTree.SelectedNode;
 			if (node == null || node.Parent == null || filter.GetCategory() < 0)
 			{
 				return;
@@ -646,11 +646,11 @@ namespace App.Ui
 			int index = toolBar.Buttons.IndexOf(e.Button);
 			if (index == 2)
 			{
-				downloadMenu.OnSelectionChanged(sender, e);
+				queueMenu.OnSelectionChanged(sender, e);
 			}
 			else if (index == 3)
 			{
-				downloadMenu.OnDownloadsChanged(sender, e);
+				queueMenu.OnDownloadsChanged(sender, e);
 			}
 			else if (e.Button == toolBar.TwelfthButton)
 			{
@@ -700,7 +700,7 @@ namespace App.Ui
 			base.OnFormClosing(e);
 			if (e.CloseReason == CloseReason.UserClosing && !e.Cancel)
 			{
-				e.Cancel = !mainActions.ConfirmExit();
+				e.Cancel = !fileMenu.ConfirmExit();
 			}
 		}
 
@@ -710,9 +710,9 @@ namespace App.Ui
 			{
 				refreshTimer.Dispose();
 				TrayIcon.Dispose();
-				if (DownloadHost != null)
+				if (DropWindow != null)
 				{
-					DownloadHost.Dispose();
+					DropWindow.Dispose();
 				}
 			}
 			base.Dispose(disposing);
@@ -764,7 +764,7 @@ namespace App.Ui
 			/// <summary>
 			/// Moving items to the top or bottom needs the list to show the plain queue, row for row.
 			/// </summary>
-			public bool IsTrayEnabled()
+			public bool CanMoveItems()
 			{
 				ListView list = form.itemList.GetListView();
 				return mode == ToolBarBehavior.FilterMode.Visible && category < 0 && list.ListViewItemSorter == null && list.Items.Count == form.downloads.ShownItems.Count;
@@ -798,12 +798,12 @@ namespace App.Ui
 			/// </summary>
 			public void Save()
 			{
-				ImageListSetup s = form.windowSettings;
-				s.TreeVisible = form.IsOptionEnabled();
-				s.StatusBarVisible = form.IsOptionOn();
-				s.Filter = mode;
-				s.Category = category;
-				s.Save();
+				ImageListSetup settings = form.windowSettings;
+				settings.TreeVisible = form.IsTreeVisible();
+				settings.StatusBarVisible = form.IsStatusBarVisible();
+				settings.Filter = mode;
+				settings.Category = category;
+				settings.Save();
 			}
 		}
 

@@ -95,17 +95,17 @@ public class MainForm3 : IEventListener
             // The drop window is created only once and reused afterwards. Its first position is
             // computed when the queue is empty; otherwise it uses the position saved in the queue
             // settings.
-            if ( application.DownloadHost == null )
+            if ( application.DropWindow == null )
             {
-                application.DownloadHost = new DropIconForm( application );
-                DropIconForm p = application.DownloadHost;
-                p.Location = application.IsQueueEmpty() ? DropWindowPlacement.GetStartLocation( p ) : application.GetQueueManager().DropLocation;
+                application.DropWindow = new DropIconForm( application );
+                DropIconForm p = application.DropWindow;
+                p.Location = application.IsFirstStart() ? DropWindowPlacement.GetStartLocation( p ) : application.GetWindowSettings().DropLocation;
             }
-            ((Control)application.DownloadHost).Show();
+            ((Control)application.DropWindow).Show();
         }
         else
         {
-            ((Control)application.DownloadHost).Hide();
+            ((Control)application.DropWindow).Hide();
         }
     }
     public void SaveFile()
@@ -126,7 +126,7 @@ public class MainForm3 : IEventListener
         StreamWriter streamWriter = new StreamWriter( GetFileName( saveFileDialog1, 771, 827 ), false );
         try
         {
-            DownloadItem[] selected = this.application.GetAllItems();
+            DownloadItem[] selected = this.application.GetSelectedItems();
             // A null result means there is no selection, so every combined item is exported, one URL
             // per line.
             if ( selected == null )
@@ -242,11 +242,11 @@ public class MainForm3 : IEventListener
     internal void SaveLayoutState()
     {
         bool enabled = application.GetSessionState().abg.ge;
-        AutoStart.SetEntry( application.AppVersion, enabled ? MainForm.GetInstallPath() : DownloadItem.DecodeString( 1853195565, 0 ), enabled );
+        AutoStart.SetEntry( application.AppVersion, enabled ? MainForm.GetExecutablePath() : DownloadItem.DecodeString( 1853195565, 0 ), enabled );
     }
     internal void CaptureWindowSettings()
     {
-        ImageListSetup settings = application.GetQueueManager();
+        ImageListSetup settings = application.GetWindowSettings();
         // Bounds are not captured while minimized, so the previously saved normal size and
         // position are kept.
         if ( application.WindowState != FormWindowState.Minimized )
@@ -255,23 +255,23 @@ public class MainForm3 : IEventListener
             settings.Size = ListCountHelper.GetSize( application, 159, 207 );
         }
         settings.WindowState = application.WindowState;
-        settings.TreeVisible = application.IsOptionEnabled();
-        settings.StatusBarVisible = application.IsOptionOn();
+        settings.TreeVisible = application.IsTreeVisible();
+        settings.StatusBarVisible = application.IsStatusBarVisible();
         settings.ColumnWidths = application.GetItemManager().GetImageIndices();
         settings.SortSlot = application.GetSelectedSlot();
         // The drop window's position and visibility are stored only if the window was ever
         // created.
-        if ( application.DownloadHost != null )
+        if ( application.DropWindow != null )
         {
-            settings.DropLocation = CharValidator.GetLocation( application.DownloadHost, 716, 675 );
-            settings.DropVisible = application.DownloadHost.Visible;
+            settings.DropLocation = CharValidator.GetLocation( application.DropWindow, 716, 675 );
+            settings.DropVisible = application.DropWindow.Visible;
         }
         settings.Filter = application.GetSettingsStore().GetMode();
         settings.Category = application.GetSettingsStore().GetCategory();
     }
     public void SaveTextSettings()
     {
-        application.GetQueueManager().Save();
+        application.GetWindowSettings().Save();
         application.GetStorageInfo().Save();
         application.GetSessionState().Save();
         // The combined list may be null. In that case the flagged-item value is not written at

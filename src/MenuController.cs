@@ -66,7 +66,7 @@ namespace App.Ui
 				AppStrings.SetMenuItemChecked(item, !ViewHelpers.IsMenuItemChecked(item, 1012, 999), 43, 74);
 			}
 
-			((Control)this.MainForm.SettingsView).Visible = item.Checked;
+			((Control)this.MainForm.CategoryTree).Visible = item.Checked;
 		}
 
 		public void SetSecondItemVisible(bool toggle)
@@ -77,7 +77,7 @@ namespace App.Ui
 				AppStrings.SetMenuItemChecked(item, !ViewHelpers.IsMenuItemChecked(item, 729, 714), 315, 346);
 			}
 
-			((Control)this.MainForm.GetContentPanel()).Visible = ViewHelpers.IsMenuItemChecked(item, 642, 657);
+			((Control)this.MainForm.GetStatusBar()).Visible = ViewHelpers.IsMenuItemChecked(item, 642, 657);
 			// The settings are saved on every call, even one that only resyncs visibility without
 			// toggling.
 			this.MainForm.GetSettingsStore().Save();

@@ -43,7 +43,7 @@ namespace App.Ui
             CollectionTools.SetEnabled(this.mainForm.HideMenuItem, current.State == DownloadItem.ItemState.Completed || current.State == DownloadItem.ItemState.Stopped, 335, 269);
             // Move to top and Move to bottom are only turned on when the list filter allows moving
             // items, whatever the item's state.
-            if (this.mainForm.GetSettingsStore().IsTrayEnabled())
+            if (this.mainForm.GetSettingsStore().CanMoveItems())
             {
                 CollectionTools.SetEnabled(this.mainForm.MoveToTopMenuItem, true, 755, 689);
                 CollectionTools.SetEnabled(this.mainForm.MoveToBottomMenuItem, true, 211, 145);

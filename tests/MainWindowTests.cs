@@ -235,10 +235,10 @@ namespace App.Ui.Tests
 			{
 				Assert.True(((DownloadItem)list.Items[i - 1].Tag).TotalSize <= ((DownloadItem)list.Items[i].Tag).TotalSize);
 			}
-			Assert.False(form.GetSettingsStore().IsTrayEnabled());
-			bool shown = form.SettingsView.Visible;
+			Assert.False(form.GetSettingsStore().CanMoveItems());
+			bool shown = form.CategoryTree.Visible;
 			form.CategoriesMenuItem.PerformClick();
-			Assert.Equal(!shown, form.SettingsView.Visible);
+			Assert.Equal(!shown, form.CategoryTree.Visible);
 		}
 
 		[Fact]
@@ -269,9 +269,9 @@ namespace App.Ui.Tests
 		{
 			bool before = form.DropWindowMenuItem.Checked;
 			form.DropWindowMenuItem.PerformClick();
-			Assert.Equal(!before, form.DownloadHost.Visible);
+			Assert.Equal(!before, form.DropWindow.Visible);
 			form.DropWindowMenuItem.PerformClick();
-			Assert.Equal(before, form.DownloadHost.Visible);
+			Assert.Equal(before, form.DropWindow.Visible);
 		}
 
 		[Fact]
