@@ -6,7 +6,7 @@ using Microsoft.Win32;
 namespace App.Ui
 {
 	/// <summary>
-	/// Window settings of the main window (MainForm.GetQueueManager): bounds, view toggles, column
+	/// Window settings of the main window (MainForm.GetWindowSettings): bounds, view toggles, column
 	/// widths, sort slot, drop window place and list filter, kept in the registry.
 	/// </summary>
 	public class ImageListSetup
@@ -42,36 +42,36 @@ namespace App.Ui
 
 		public static ImageListSetup Load()
 		{
-			ImageListSetup s = new ImageListSetup();
+			ImageListSetup settings = new ImageListSetup();
 			using (RegistryKey key = MainForm.AppSettingsKey.OpenSubKey(KeyName))
 			{
 				if (key == null)
 				{
-					return s;
+					return settings;
 				}
-				s.Location = new Point((int)key.GetValue("X", s.Location.X), (int)key.GetValue("Y", s.Location.Y));
-				s.Size = new Size((int)key.GetValue("Width", s.Size.Width), (int)key.GetValue("Height", s.Size.Height));
-				s.WindowState = (FormWindowState)(int)key.GetValue("State", 0);
-				s.TreeVisible = (int)key.GetValue("Tree", 1) != 0;
-				s.StatusBarVisible = (int)key.GetValue("StatusBar", 1) != 0;
+				settings.Location = new Point((int)key.GetValue("X", settings.Location.X), (int)key.GetValue("Y", settings.Location.Y));
+				settings.Size = new Size((int)key.GetValue("Width", settings.Size.Width), (int)key.GetValue("Height", settings.Size.Height));
+				settings.WindowState = (FormWindowState)(int)key.GetValue("State", 0);
+				settings.TreeVisible = (int)key.GetValue("Tree", 1) != 0;
+				settings.StatusBarVisible = (int)key.GetValue("StatusBar", 1) != 0;
 				string widths = (string)key.GetValue("Columns", "");
 				if (widths.Length > 0)
 				{
 					string[] parts = widths.Split(' ');
-					s.ColumnWidths = new short[parts.Length];
+					settings.ColumnWidths = new short[parts.Length];
 					for (int i = 0; i < parts.Length; i++)
 					{
-						s.ColumnWidths[i] = short.Parse(parts[i]);
+						settings.ColumnWidths[i] = short.Parse(parts[i]);
 					}
 				}
-				s.SortSlot = (MainForm.MenuSlot)(int)key.GetValue("Sort", 0);
-				s.DropLocation = new Point((int)key.GetValue("DropX", 0), (int)key.GetValue("DropY", 0));
-				s.DropVisible = (int)key.GetValue("DropVisible", 0) != 0;
-				s.Filter = (ToolBarBehavior.FilterMode)(int)key.GetValue("Filter", (int)s.Filter);
-				s.Category = (int)key.GetValue("Category", -1);
-				s.Loaded = true;
+				settings.SortSlot = (MainForm.MenuSlot)(int)key.GetValue("Sort", 0);
+				settings.DropLocation = new Point((int)key.GetValue("DropX", 0), (int)key.GetValue("DropY", 0));
+				settings.DropVisible = (int)key.GetValue("DropVisible", 0) != 0;
+				settings.Filter = (ToolBarBehavior.FilterMode)(int)key.GetValue("Filter", (int)settings.Filter);
+				settings.Category = (int)key.GetValue("Category", -1);
+				settings.Loaded = true;
 			}
-			return s;
+			return settings;
 		}
 
 		public void Save()
