@@ -536,7 +536,7 @@ namespace App.Ui
 			if (settings.DropVisible)
 			{
 				DropWindowMenuItem.Checked = true;
-				fileMenu.SetStatusPanelVisible(false);
+				fileMenu.SetDropWindowVisible(false);
 			}
 		}
 
@@ -863,7 +863,7 @@ namespace App.Ui
 				}
 				actions.CaptureWindowSettings();
 				actions.SaveTextSettings();
-				actions.SaveLayoutState();
+				actions.SaveAutoStart();
 				form.TrayIcon.Visible = false;
 				CloseRegistry();
 			}

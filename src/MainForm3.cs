@@ -24,33 +24,33 @@ public class MainForm3 : IEventListener
     /// </summary>
     public void OnEvent( object sender, EventArgs e )
     {
-        if ( sender == ( object )application.AddUrlMenuItem )
+        if ( sender == application.AddUrlMenuItem )
         {
-            this.EditSettings(); return;
+            this.AddUrl(); return;
         }
-        else if ( sender == ( object )application.AddListMenuItem )
+        else if ( sender == application.AddListMenuItem )
         {
             this.ShowFileListWindow(); return;
         }
-        else if ( sender == ( object )application.DropWindowMenuItem )
+        else if ( sender == application.DropWindowMenuItem )
         {
-            this.SetStatusPanelVisible( true ); return;
+            this.SetDropWindowVisible( true ); return;
         }
-        else if ( sender == ( object )application.ExportMenuItem )
+        else if ( sender == application.ExportMenuItem )
         {
-            this.SaveFile(); return;
+            this.ExportUrls(); return;
         }
-        else if ( sender == ( object )application.ImportMenuItem )
+        else if ( sender == application.ImportMenuItem )
         {
-            this.OpenFile(); return;
+            this.ImportUrls(); return;
         }
-        else if ( sender == ( object )application.ExitMenuItem )
+        else if ( sender == application.ExitMenuItem )
         {
             this.ExitIfConfirmed(); return;
         }
     }
     
-    public void EditSettings()
+    public void AddUrl()
     {
         SettingsDialog dialog = new SettingsDialog( application );
         if ( DialogResult.OK == dialog.ShowDialog( application ) )
@@ -83,47 +83,47 @@ public class MainForm3 : IEventListener
     /// With toggle true, the item's check mark flips first. Either way, the drop window is then
     /// shown or hidden to match the check mark.
     /// </summary>
-    public void SetStatusPanelVisible( bool toggle )
+    public void SetDropWindowVisible( bool toggle )
     {
-        MenuItem mi = application.DropWindowMenuItem;
+        MenuItem item = application.DropWindowMenuItem;
         if ( toggle )
         {
-            AppStrings.SetMenuItemChecked( mi, !mi.Checked, 545, 576 );
+            AppStrings.SetMenuItemChecked( item, !item.Checked, 545, 576 );
         }
-        if ( mi.Checked )
+        if ( item.Checked )
         {
             // The drop window is created only once and reused afterwards. Its first position is
-            // computed when the queue is empty; otherwise it uses the position saved in the queue
+            // computed on a first start; otherwise it uses the position saved in the window
             // settings.
             if ( application.DropWindow == null )
             {
                 application.DropWindow = new DropIconForm( application );
-                DropIconForm p = application.DropWindow;
-                p.Location = application.IsFirstStart() ? DropWindowPlacement.GetStartLocation( p ) : application.GetWindowSettings().DropLocation;
+                DropIconForm dropWindow = application.DropWindow;
+                dropWindow.Location = application.IsFirstStart() ? DropWindowPlacement.GetStartLocation( dropWindow ) : application.GetWindowSettings().DropLocation;
             }
-            ((Control)application.DropWindow).Show();
+            application.DropWindow.Show();
         }
         else
         {
-            ((Control)application.DropWindow).Hide();
+            application.DropWindow.Hide();
         }
     }
-    public void SaveFile()
+    public void ExportUrls()
     {
-        SaveFileDialog saveFileDialog1 = new SaveFileDialog();
-        DialogHelper.SetAddExtension( saveFileDialog1, true, 955, 903 );
-        saveFileDialog1.CreatePrompt = false;
-        saveFileDialog1.DefaultExt = CollectionTools.DecodeString( 2003248944, 0 );
-        ConnectionSettings2.ConfigureDialog( saveFileDialog1, AppStrings.DecodeString( 1202916904, 6 ), 578, 588 );
-        ListAppender.SetFilterIndex( saveFileDialog1, 0, 401, 400 );
-        DownloadPresenter.SetDialogPath( saveFileDialog1, EntryList.Entry.JoinStrings( AppStrings.DecodeString( 1202916954, 7 ), saveFileDialog1.DefaultExt, 155, 255 ), 718, 732 );
-        ConnectionSettings2.ConfigureDialog( saveFileDialog1, TextFormatter.DecodeString( 612958459, 3 ), 175, 162 );
-        if ( DialogResult.OK != saveFileDialog1.ShowDialog() )
+        SaveFileDialog dialog = new SaveFileDialog();
+        DialogHelper.SetAddExtension( dialog, true, 955, 903 );
+        dialog.CreatePrompt = false;
+        dialog.DefaultExt = CollectionTools.DecodeString( 2003248944, 0 );
+        ConnectionSettings2.ConfigureDialog( dialog, AppStrings.DecodeString( 1202916904, 6 ), 578, 588 );
+        ListAppender.SetFilterIndex( dialog, 0, 401, 400 );
+        DownloadPresenter.SetDialogPath( dialog, EntryList.Entry.JoinStrings( AppStrings.DecodeString( 1202916954, 7 ), dialog.DefaultExt, 155, 255 ), 718, 732 );
+        ConnectionSettings2.ConfigureDialog( dialog, TextFormatter.DecodeString( 612958459, 3 ), 175, 162 );
+        if ( DialogResult.OK != dialog.ShowDialog() )
         {
             return;
         }
         // The second argument is false, so an existing file is overwritten, not appended to.
-        StreamWriter streamWriter = new StreamWriter( GetFileName( saveFileDialog1, 771, 827 ), false );
+        StreamWriter streamWriter = new StreamWriter( GetFileName( dialog, 771, 827 ), false );
         try
         {
             DownloadItem[] selected = this.application.GetSelectedItems();
@@ -149,22 +149,22 @@ public class MainForm3 : IEventListener
             streamWriter.Close();
         }
     }
-    public void OpenFile()
+    public void ImportUrls()
     {
-        OpenFileDialog ofd = new OpenFileDialog();
-        DialogHelper.SetAddExtension( ofd, true, 318, 258 );
-        ofd.CheckFileExists = true;
-        ofd.CheckPathExists = true;
-        ofd.DefaultExt = CollectionTools.DecodeString( 2003248948, 4 );
-        ConnectionSettings2.ConfigureDialog( ofd, AppStrings.DecodeString( 1202916910, 0 ), 212, 218 );
-        ListAppender.SetFilterIndex( ofd, 0, 319, 318 );
-        ConnectionSettings2.ConfigureDialog( ofd, ResourceLookup.DecodeString( 1731757963, 3 ), 851, 862 );
-        if ( DialogResult.OK != ofd.ShowDialog() )
+        OpenFileDialog dialog = new OpenFileDialog();
+        DialogHelper.SetAddExtension( dialog, true, 318, 258 );
+        dialog.CheckFileExists = true;
+        dialog.CheckPathExists = true;
+        dialog.DefaultExt = CollectionTools.DecodeString( 2003248948, 4 );
+        ConnectionSettings2.ConfigureDialog( dialog, AppStrings.DecodeString( 1202916910, 0 ), 212, 218 );
+        ListAppender.SetFilterIndex( dialog, 0, 319, 318 );
+        ConnectionSettings2.ConfigureDialog( dialog, ResourceLookup.DecodeString( 1731757963, 3 ), 851, 862 );
+        if ( DialogResult.OK != dialog.ShowDialog() )
         {
             return;
         }
-        WindowManager url_manager = application.GetNetworkState();
-        StreamReader streamReader = new StreamReader( GetFileName( ofd, 806, 798 ) );
+        WindowManager downloads = application.GetNetworkState();
+        StreamReader streamReader = new StreamReader( GetFileName( dialog, 806, 798 ) );
         try
         {
             string line = null;
@@ -190,16 +190,16 @@ public class MainForm3 : IEventListener
                     }
                     continue;
                 }
-                DownloadItem fi = new DownloadItem();
-                fi.Url = line;
+                DownloadItem item = new DownloadItem();
+                item.Url = line;
                 // Valid lines start in one of two states, chosen by whether the item can be resumed.
-                if ( HttpSegmentDownloader.CanResume( fi, application ) )
+                if ( HttpSegmentDownloader.CanResume( item, application ) )
                 {
-                    url_manager.ChangeState( DownloadItem.ItemState.Paused, fi );
+                    downloads.ChangeState( DownloadItem.ItemState.Paused, item );
                 }
                 else
                 {
-                    url_manager.ChangeState( DownloadItem.ItemState.Stopped, fi );
+                    downloads.ChangeState( DownloadItem.ItemState.Stopped, item );
                 }
             }
         }
@@ -227,7 +227,7 @@ public class MainForm3 : IEventListener
         // through MainForm.AppSettingsKey.
         CaptureWindowSettings();
         SaveTextSettings();
-        SaveLayoutState();
+        SaveAutoStart();
         TrayIconHelper.SetVisible( application.TrayIcon, false, 270, 373 );
         MainForm.CloseRegistry();
         return true;
@@ -239,7 +239,7 @@ public class MainForm3 : IEventListener
             ExitApplication( 179, 139 );
         }
     }
-    internal void SaveLayoutState()
+    internal void SaveAutoStart()
     {
         bool enabled = application.GetSessionState().abg.ge;
         AutoStart.SetEntry( application.AppVersion, enabled ? MainForm.GetExecutablePath() : DownloadItem.DecodeString( 1853195565, 0 ), enabled );
@@ -277,31 +277,31 @@ public class MainForm3 : IEventListener
         // The combined list may be null. In that case the flagged-item value is not written at
         // all.
         System.Collections.ArrayList urls = application.GetNetworkState().GetCombinedItems();
-        StringBuilder landau = new StringBuilder();
+        StringBuilder hiddenIds = new StringBuilder();
         if ( urls != null )
         {
-            foreach ( DownloadItem lin in urls )
+            foreach ( DownloadItem item in urls )
             {
                 // Save() is called on every item before its InHiddenList flag is read.
-                lin.Save();
+                item.Save();
                 // Only items with InHiddenList set are joined, each followed by a space.
-                if ( lin.InHiddenList )
+                if ( item.InHiddenList )
                 {
-                    EntryList.Entry.AppendText( landau, lin.Id, 226, 183 );
-                    TextFormatter.AppendChar( landau, ' ', 627, 518 );
+                    EntryList.Entry.AppendText( hiddenIds, item.Id, 226, 183 );
+                    TextFormatter.AppendChar( hiddenIds, ' ', 627, 518 );
                 }
             }
-            ToolBarStyler.SetRegistryValue( MainForm.AppSettingsKey, ConnectionSettings2.DecodeString( 1663501601, 6 ), TextTrimmer.TrimEnd( landau.ToString(), new char[0], 727, 656 ), 118, 118 );
+            ToolBarStyler.SetRegistryValue( MainForm.AppSettingsKey, ConnectionSettings2.DecodeString( 1663501601, 6 ), TextTrimmer.TrimEnd( hiddenIds.ToString(), new char[0], 727, 656 ), 118, 118 );
         }
-        StringBuilder aggregator = new StringBuilder();
+        StringBuilder shownIds = new StringBuilder();
         // Shown items are joined with spaces. The trailing space is trimmed before the value is
         // stored.
-        foreach ( DownloadItem lin in application.GetNetworkState().ShownItems )
+        foreach ( DownloadItem item in application.GetNetworkState().ShownItems )
         {
-            EntryList.Entry.AppendText( aggregator, lin.Id, 555, 638 );
-            TextFormatter.AppendChar( aggregator, ' ', 425, 476 );
+            EntryList.Entry.AppendText( shownIds, item.Id, 555, 638 );
+            TextFormatter.AppendChar( shownIds, ' ', 425, 476 );
         }
-        MainForm.AppSettingsKey.SetValue( CollectionTools.DecodeString( 2003248907, 2 ), aggregator.ToString().TrimEnd() );
+        MainForm.AppSettingsKey.SetValue( CollectionTools.DecodeString( 2003248907, 2 ), shownIds.ToString().TrimEnd() );
     }
     /// <summary>
     /// Each of these static helpers acts only when key1 XOR key2 equals its fixed constant. For any
