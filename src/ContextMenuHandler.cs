@@ -29,47 +29,47 @@ namespace App.Ui
             {
                 if (sender == listControl.MenuCut)
                 {
-                    mainForm.DownloadCommands.CopySelected();
+                    mainForm.DownloadCommands.ResumeSelected();
                     return;
                 }
                 if (sender == listControl.MenuCopy)
                 {
-                    mainForm.DownloadCommands.RemoveSelected();
+                    mainForm.DownloadCommands.PauseSelected();
                     return;
                 }
                 if (sender == listControl.MenuPaste)
                 {
-                    mainForm.DownloadCommands.ShowInfo();
+                    mainForm.DownloadCommands.OpenSelectedFile();
                     return;
                 }
                 if (sender == listControl.MenuDelete)
                 {
-                    mainForm.DownloadCommands.ShowOwnerInfo();
+                    mainForm.DownloadCommands.OpenSelectedFolder();
                     return;
                 }
                 if (sender == listControl.MenuExport)
                 {
-                    mainForm.DownloadCommands.SelectAll();
+                    mainForm.DownloadCommands.MoveSelectedToTop();
                     return;
                 }
                 if (sender == listControl.MenuSave)
                 {
-                    mainForm.DownloadCommands.DeselectAll();
+                    mainForm.DownloadCommands.MoveSelectedToBottom();
                     return;
                 }
                 if (sender == listControl.MenuRename)
                 {
-                    mainForm.DownloadCommands.MoveSelected();
+                    mainForm.DownloadCommands.RemoveSelected();
                     return;
                 }
                 if (sender == listControl.MenuSelectAll)
                 {
-                    mainForm.DownloadCommands.DeleteSelected();
+                    mainForm.DownloadCommands.RestartSelected();
                     return;
                 }
                 if (sender == listControl.MenuProperties)
                 {
-                    mainForm.DownloadCommands.RefreshList();
+                    mainForm.DownloadCommands.RunExternalTool();
                     return;
                 }
                 if (sender == listControl.MenuRefresh)
@@ -79,7 +79,7 @@ namespace App.Ui
                 }
                 if (sender == listControl.MenuOpen)
                 {
-                    mainForm.DownloadCommands.OpenNewWindow();
+                    mainForm.DownloadCommands.ShowProperties();
                     return;
                 }
             }

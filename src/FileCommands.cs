@@ -14,20 +14,18 @@ namespace App.Ui {
         }
 
         public void OnEvent(object sender, EventArgs e) {
-            // Routing is by sender identity, so each menu item invokes whatever method sits on its
-            // own branch, whatever that method's name; to change which action a menu item
-            // performs, change the pairing here rather than renaming methods.
-            if (sender == mainForm.ResumeMenuItem) CopySelected();
-            else if (sender == mainForm.PauseMenuItem) RemoveSelected();
-            else if (sender == mainForm.OpenFileMenuItem) ShowInfo();
-            else if (sender == mainForm.OpenFolderMenuItem) ShowOwnerInfo();
-            else if (sender == mainForm.MoveToTopMenuItem) SelectAll();
-            else if (sender == mainForm.MoveToBottomMenuItem) DeselectAll();
-            else if (sender == mainForm.RemoveMenuItem) MoveSelected();
-            else if (sender == mainForm.RestartMenuItem) DeleteSelected();
-            else if (sender == mainForm.ExternalToolMenuItem) RefreshList();
+            // Routing is by sender identity: each menu item runs the method on its own branch.
+            if (sender == mainForm.ResumeMenuItem) ResumeSelected();
+            else if (sender == mainForm.PauseMenuItem) PauseSelected();
+            else if (sender == mainForm.OpenFileMenuItem) OpenSelectedFile();
+            else if (sender == mainForm.OpenFolderMenuItem) OpenSelectedFolder();
+            else if (sender == mainForm.MoveToTopMenuItem) MoveSelectedToTop();
+            else if (sender == mainForm.MoveToBottomMenuItem) MoveSelectedToBottom();
+            else if (sender == mainForm.RemoveMenuItem) RemoveSelected();
+            else if (sender == mainForm.RestartMenuItem) RestartSelected();
+            else if (sender == mainForm.ExternalToolMenuItem) RunExternalTool();
             else if (sender == mainForm.HideMenuItem) ToggleHidden();
-            else if (sender == mainForm.PropertiesMenuItem) OpenNewWindow();
+            else if (sender == mainForm.PropertiesMenuItem) ShowProperties();
         }
 
         protected DownloadItem GetCurrentItem() { return mainForm.GetCurrentItem(); }
@@ -56,7 +54,7 @@ namespace App.Ui {
             return result;
         }
 
-        public void RemoveSelected() {
+        public void PauseSelected() {
             DownloadItem[] items = GetSelectedItems();
          
             for(int i = 0; i < items.Length; ++i)
@@ -127,7 +125,7 @@ namespace App.Ui {
             return false;
         }
 
-        public void CopySelected() {
+        public void ResumeSelected() {
             DownloadItem[] items = GetSelectedItems(); DownloadItem item;
 
             for (int i = 0; i < items.Length; ++i) {
@@ -146,7 +144,7 @@ namespace App.Ui {
             mainForm.RefreshCounters();
         }
 
-        public void MoveSelected() {
+        public void RemoveSelected() {
             DownloadItem[] items = GetSelectedItems();
 
             // An empty array still reaches the confirmation prompt, since only null returns early.
@@ -171,7 +169,7 @@ namespace App.Ui {
             form.GetNetworkState().RemoveItem(item);
         }
 
-        public void DeleteSelected() { 
+        public void RestartSelected() { 
             DownloadItem[] items;
             DownloadItem item;
 
@@ -214,20 +212,20 @@ namespace App.Ui {
             return true;
         }
 
-        public static string JoinPath(string template, string url) {
-            url = url.Trim();
+        public static string BuildArguments(string template, string path) {
+            path = path.Trim();
 
             // Prefixes and suffixes are added only when the trimmed text does not already start
             // with the tested string, so calling this twice does not wrap the value twice.
-            if (!CategoryForm.StartsWithText(url, DownloadItem.GetString(1853195714, 2), 575, 616))
-                url = TextFormatter.Concat(DownloadItem.GetString(1853195713, 1), url, DownloadItem.GetString(1853195720, 8), 262, 280);
+            if (!CategoryForm.StartsWithText(path, DownloadItem.GetString(1853195714, 2), 575, 616))
+                path = TextFormatter.Concat(DownloadItem.GetString(1853195713, 1), path, DownloadItem.GetString(1853195720, 8), 262, 280);
 
             // A null template leaves the wrapped path as the whole argument string; otherwise the
             // placeholder in the template is replaced by it.
             if (template != null && !CharValidator.Matches(template, DownloadItem.GetString(1853195565, 0), 829, 891))
-                url = template.Replace(ResourceLookup.GetString(1731758596, 3), url);
+                path = template.Replace(ResourceLookup.GetString(1731758596, 3), path);
 
-            return url;
+            return path;
         }
      
         public static void RunCommand(string program, string template, string path) {
@@ -236,20 +234,19 @@ namespace App.Ui {
                 // name.
                 string directory = LabelText.GetBeforeLast(program, System.IO.Path.DirectorySeparatorChar);
                 string fileName = LabelText.GetAfterLast(program, System.IO.Path.DirectorySeparatorChar);
-                string arguments = FileCommands.JoinPath(template, path);
+                string arguments = FileCommands.BuildArguments(template, path);
 
                 // The tool is launched without waiting, so exitCode stays 0 and is not inspected.
-                bool waitForExit = false;
                 int exitCode = 0;
 
-                MainForm.RunProcess(directory, fileName, arguments, waitForExit, out exitCode);
+                MainForm.RunProcess(directory, fileName, arguments, false, out exitCode);
 
             } catch (Exception ex) {
                 MessageBox.Show(string.Concat("Failed to generate command line.\n\n", ex.ToString()));
             }
         }
 
-        public void RefreshList() {
+        public void RunExternalTool() {
             DownloadItem[] items;
 
             items = GetSelectedItems();
@@ -259,11 +256,11 @@ namespace App.Ui {
             }
         }
 
-        public void ShowInfo() {
+        public void OpenSelectedFile() {
             OpenFile(GetCurrentItem().FilePath);
         }
 
-        public void ShowOwnerInfo() {
+        public void OpenSelectedFolder() {
             OpenContainingFolder(mainForm, GetCurrentItem().FilePath);
         }
 
@@ -304,11 +301,11 @@ namespace App.Ui {
             } catch (Exception) {}
         }
 
-        public void SetSelectedVisible(bool toEnd) { ApplySelection(true, toEnd); }
+        public void MoveSelectedUp(bool toEnd) { MoveSelected(true, toEnd); }
         
-        public void SetSelectedHidden(bool toEnd){ ApplySelection(false, toEnd); }
+        public void MoveSelectedDown(bool toEnd){ MoveSelected(false, toEnd); }
 
-        public void ApplySelection(bool up, bool toEnd) {
+        public void MoveSelected(bool up, bool toEnd) {
             
             int count = 0;
             int newIndex = 0;
@@ -391,9 +388,9 @@ namespace App.Ui {
             list.Items.Insert(second, firstItem);
         }
 
-        public void SelectAll() { SetSelectedVisible(true); }
+        public void MoveSelectedToTop() { MoveSelectedUp(true); }
 
-        public void DeselectAll() { SetSelectedHidden(true); }
+        public void MoveSelectedToBottom() { MoveSelectedDown(true); }
 
         public void ToggleHidden() {
             DownloadItem[] items = GetSelectedItems();
@@ -412,7 +409,7 @@ namespace App.Ui {
             mainForm.RefreshCounters();
         }
 
-        public void OpenNewWindow() { 
+        public void ShowProperties() { 
             DialogWindow.ShowModal(new ExportDialog(mainForm.GetCurrentItem(), mainForm), mainForm, 986, 902);
         }
     }
