@@ -20,7 +20,7 @@ namespace App.Ui
 
 		private MainForm mainForm;
 
-		private MainForm2 detailsForm = null;
+		private MainForm2 optionsForm = null;
 
 		public DownloadMenuController(MainForm owner)
 		{
@@ -35,37 +35,37 @@ namespace App.Ui
 		{
 			if (sender == mainForm.StopRunningMenuItem)
 			{
-				RemoveCompleted();
+				StopRunning();
 				return;
 			}
 			if (sender == mainForm.ResumeStoppedMenuItem)
 			{
-				ClearFinished();
+				ResumeStopped();
 				return;
 			}
 			if (sender == mainForm.RemoveCompletedMenuItem)
 			{
-				RemoveAll(false);
+				RemoveCompleted(false);
 				return;
 			}
 			if (sender == mainForm.OptionsPageMenuItem)
 			{
-				OpenDetailsView();
+				ShowOptions();
 				return;
 			}
 			if (sender == mainForm.StartAllMenuItem)
 			{
-				RefreshSelection();
+				StartAll();
 				return;
 			}
 			if (sender == mainForm.StopAllMenuItem)
 			{
-				RefreshList();
+				StopAll();
 				return;
 			}
 			if (sender == mainForm.FolderOptionsMenuItem)
 			{
-				ResetDetails();
+				ShowFolderOptions();
 			}
 		}
 
@@ -73,7 +73,7 @@ namespace App.Ui
 		/// Processes every item even after one fails and returns false if any failed. A null
 		/// collection counts as success, and the counters are refreshed after a full pass.
 		/// </summary>
-		protected bool TryRemoveItems(ICollection items)
+		protected bool PauseItems(ICollection items)
 		{
 			if (items == null)
 			{
@@ -105,13 +105,13 @@ namespace App.Ui
 			return result;
 		}
 
-		public bool RemoveCompleted()
+		public bool StopRunning()
 		{
 			ArrayList items = mainForm.GetNetworkState().GetItemsByState(DownloadItem.ItemState.Downloading);
-			bool result = TryRemoveItems(items);
+			bool result = PauseItems(items);
 			items = mainForm.GetNetworkState().GetItemsByState(DownloadItem.ItemState.Connecting);
 			// Both lists are processed; the result is false when either had a failure.
-			result = TryRemoveItems(items) && result;
+			result = PauseItems(items) && result;
 			return result;
 		}
 
@@ -119,7 +119,7 @@ namespace App.Ui
 		/// Resumes each item, then refreshes the counters once. A null collection returns without
 		/// refreshing.
 		/// </summary>
-		protected void ApplyToItems(ICollection items)
+		protected void StartItems(ICollection items)
 		{
 			if (items == null)
 			{
@@ -145,7 +145,7 @@ namespace App.Ui
 			mainForm.RefreshCounters();
 		}
 
-		public void ClearFinished()
+		public void ResumeStopped()
 		{
 			ArrayList items = mainForm.GetNetworkState().GetItemsByState(DownloadItem.ItemState.Stopped);
 			ArrayList pending = new ArrayList();
@@ -170,10 +170,10 @@ namespace App.Ui
 					disposable.Dispose();
 				}
 			}
-			ApplyToItems(pending);
+			StartItems(pending);
 		}
 
-		public void RemoveAll(bool force)
+		public void RemoveCompleted(bool force)
 		{
 			// Passing true skips the confirmation even when the session asks for it.
 			if (!force && mainForm.GetSessionState().Prompts.ConfirmRemoveAll)
@@ -207,17 +207,17 @@ namespace App.Ui
 			mainForm.RefreshCounters();
 		}
 
-		public void OpenDetailsView()
+		public void ShowOptions()
 		{
-			ShowDetailsForm(MainForm2.PageKind.About);
+			ShowOptionsForm(MainForm2.PageKind.About);
 		}
 
-		public void OnSelectionChanged(object sender, EventArgs e)
+		public void OnStartAllClick(object sender, EventArgs e)
 		{
-			RefreshSelection();
+			StartAll();
 		}
 
-		public void RefreshSelection()
+		public void StartAll()
 		{
 			// The start sound plays only when one is configured and enabled; the items are started
 			// either way.
@@ -225,10 +225,10 @@ namespace App.Ui
 			{
 				UiHelpers.PlayFile(mainForm.GetSessionState().Sounds.StartSound.Path);
 			}
-			ApplyToItems(mainForm.GetNetworkState().GetStartableItems());
+			StartItems(mainForm.GetNetworkState().GetStartableItems());
 		}
 
-		public void OnDownloadsChanged(object sender, EventArgs e)
+		public void OnStopAllClick(object sender, EventArgs e)
 		{
 			// The stop sound plays only when one is configured and enabled; the list is processed
 			// either way.
@@ -236,46 +236,46 @@ namespace App.Ui
 			{
 				UiHelpers.PlayFile(mainForm.GetSessionState().Sounds.StopSound.Path);
 			}
-			RefreshList();
+			StopAll();
 		}
 
-		public void RefreshList()
+		public void StopAll()
 		{
-			TryRemoveItems(mainForm.GetNetworkState().GetStoppableItems());
+			PauseItems(mainForm.GetNetworkState().GetStoppableItems());
 		}
 
-		public void ResetDetails()
+		public void ShowFolderOptions()
 		{
-			ShowDetailsForm(MainForm2.PageKind.Log);
+			ShowOptionsForm(MainForm2.PageKind.Log);
 		}
 
-		public void ShowDetailsForm(MainForm2.PageKind page)
+		public void ShowOptionsForm(MainForm2.PageKind page)
 		{
 			bool created = false;
-			// One details window is reused across calls, so later calls only switch its page.
-			if (detailsForm == null)
+			// One options window is reused across calls, so later calls only switch its page.
+			if (optionsForm == null)
 			{
-				detailsForm = new MainForm2(mainForm.GetSessionState(), mainForm);
+				optionsForm = new MainForm2(mainForm.GetSessionState(), mainForm);
 				created = true;
 			}
 			// Pages are shut down before the requested one is shown, so each call starts from that
 			// page.
-			detailsForm.ShutdownPages();
-			detailsForm.ShowPage(page);
+			optionsForm.ShutdownPages();
+			optionsForm.ShowPage(page);
 			// Only a newly created window opens modally over a visible, non-minimized main form;
 			// an existing window, or a hidden or minimized owner, gets a modeless centered window
 			// instead.
 			if (created && ControlHelpers2.IsVisible(mainForm, 762, 731) && ContactListControl.GetWindowState(mainForm, 978, 988) != FormWindowState.Minimized)
 			{
-				DialogHelper.ShowModal(detailsForm, mainForm, 566, 618);
+				DialogHelper.ShowModal(optionsForm, mainForm, 566, 618);
 				UpdateChecker.ActivateForm(mainForm, 579, 549);
 				ProfileStore.FocusForm(mainForm, 635, 517);
 				return;
 			}
-			detailsForm.StartPosition = FormStartPosition.CenterScreen;
-			detailsForm.Show();
-			detailsForm.Activate();
-			detailsForm.BringToFront();
+			optionsForm.StartPosition = FormStartPosition.CenterScreen;
+			optionsForm.Show();
+			optionsForm.Activate();
+			optionsForm.BringToFront();
 		}
 
 		internal static ushort ParseUShort(string text, int key1, int key2)

@@ -646,11 +646,11 @@ namespace App.Ui
 			int index = toolBar.Buttons.IndexOf(e.Button);
 			if (index == 2)
 			{
-				queueMenu.OnSelectionChanged(sender, e);
+				queueMenu.OnStartAllClick(sender, e);
 			}
 			else if (index == 3)
 			{
-				queueMenu.OnDownloadsChanged(sender, e);
+				queueMenu.OnStopAllClick(sender, e);
 			}
 			else if (e.Button == toolBar.TwelfthButton)
 			{
