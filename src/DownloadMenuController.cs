@@ -258,9 +258,9 @@ namespace App.Ui
 				optionsForm = new MainForm2(mainForm.GetSessionState(), mainForm);
 				created = true;
 			}
-			// Pages are shut down before the requested one is shown, so each call starts from that
+			// Pages are reloaded before the requested one is shown, so each call starts from that
 			// page.
-			optionsForm.ShutdownPages();
+			optionsForm.ReloadPages();
 			optionsForm.ShowPage(page);
 			// Only a newly created window opens modally over a visible, non-minimized main form;
 			// an existing window, or a hidden or minimized owner, gets a modeless centered window

@@ -7,7 +7,7 @@ namespace App.Ui
 {
 	/// <summary>
 	/// The options window: one tab per settings page. OK stores every page's GetValue() and
-	/// saves the session; Cancel and ShutdownPages drop unsaved edits.
+	/// saves the session; Cancel and ReloadPages drop unsaved edits.
 	/// </summary>
 	public class MainForm2 : Form
 	{
@@ -88,7 +88,7 @@ namespace App.Ui
 		/// Reloads every page from the settings, dropping edits not stored with OK, and keeps the
 		/// settings as they are now for Cancel to put back.
 		/// </summary>
-		public void ShutdownPages()
+		public void ReloadPages()
 		{
 			ConnectionContext.CopyFields(session, opened);
 			foreach (IValueHolder page in pages)
@@ -119,7 +119,7 @@ namespace App.Ui
 		{
 			// An OK that a later page refused has already written the earlier pages' edits.
 			ConnectionContext.CopyFields(opened, session);
-			ShutdownPages();
+			ReloadPages();
 			Finish(DialogResult.Cancel);
 		}
 
@@ -141,7 +141,7 @@ namespace App.Ui
 			if (!Modal && Visible && e.CloseReason == CloseReason.UserClosing)
 			{
 				e.Cancel = true;
-				ShutdownPages();
+				ReloadPages();
 				Hide();
 			}
 		}
