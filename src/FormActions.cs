@@ -20,15 +20,15 @@ namespace App.Ui
         {
             // Senders that match no item are ignored.
             if (sender == this.owner.HelpMenuItem)
-                this.ReportFailure();
+                this.ShowHelp();
             else if (sender == this.owner.HomePageMenuItem)
                 ReportWarning();
             else if (sender == this.owner.UpdateMenuItem)
-                this.SendMessageDefault();
+                this.CheckForUpdates();
             else if (sender == this.owner.AboutMenuItem)
-                this.ShowDialog();
+                this.ShowAbout();
             else if (sender == this.owner.VersionPageMenuItem)
-                this.ReportRestart();
+                this.OpenVersionPage();
             else if (sender == this.owner.PurchaseMenuItem)
                 ShowErrorMessage();
             else if (sender == this.owner.DebugMenuItem)
@@ -54,7 +54,7 @@ namespace App.Ui
             DialogHelper.ShowForm(form, this.owner, 182, 234);
         }
 
-        public void ReportFailure()
+        public void ShowHelp()
         {
             try
             {
@@ -74,25 +74,24 @@ namespace App.Ui
             catch (Exception) { }
         }
 
-        public void SendMessage(bool flag)
+        public void StartUpdateCheck(bool flag)
         {
             // The flag is passed to UpdateChecker unchanged; the menu path always sends false.
-            UpdateChecker checker = new UpdateChecker(UpdateChecker.DialogIcon.Information, ResourceLookup.DecodeString(1731758732, 0), ListViewSizing.GetValue(this.owner, 786, 818), MainForm.DescribeKind(this.owner.CurrentState), flag);
-            checker.Start();
+            new UpdateChecker(UpdateChecker.DialogIcon.Information, ResourceLookup.DecodeString(1731758732, 0), ListViewSizing.GetValue(this.owner, 786, 818), MainForm.DescribeKind(this.owner.CurrentState), flag).Start();
         }
 
-        public void SendMessageDefault()
+        public void CheckForUpdates()
         {
-            this.SendMessage(false);
+            this.StartUpdateCheck(false);
         }
 
-        public void ShowDialog()
+        public void ShowAbout()
         {
             // Shown modally with the owner as parent, so it blocks the main window until closed.
             new AboutForm(this.owner).ShowDialog(this.owner);
         }
 
-        public void ReportRestart()
+        public void OpenVersionPage()
         {
             try
             {
