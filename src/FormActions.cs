@@ -31,8 +31,8 @@ namespace App.Ui
                 this.OpenVersionPage();
             else if (sender == this.owner.PurchaseMenuItem)
                 ShowErrorMessage();
-            else if (sender == this.owner.DebugMenuItem)
-                this.ShowSettings();
+            else if (sender == this.owner.RegisterMenuItem)
+                this.ShowRegistration();
         }
 
         /// <summary>
@@ -48,7 +48,7 @@ namespace App.Ui
             catch (Exception) { }
         }
 
-        public void ShowSettings()
+        public void ShowRegistration()
         {
             SettingsForm form = new SettingsForm();
             DialogHelper.ShowForm(form, this.owner, 182, 234);

@@ -94,7 +94,7 @@ namespace App.Ui
 		public MenuItem VersionPageMenuItem;
 		public MenuItem UpdateMenuItem;
 		public MenuItem PurchaseMenuItem;
-		public MenuItem DebugMenuItem;
+		public MenuItem RegisterMenuItem;
 		public MenuItem AboutMenuItem;
 
 		public ContextMenu TrayMenu;
@@ -442,7 +442,7 @@ namespace App.Ui
 			UpdateMenuItem = AddItem(help, "Check for &updates...", helpMenu);
 			help.MenuItems.Add("-");
 			PurchaseMenuItem = AddItem(help, "P&urchase", helpMenu);
-			DebugMenuItem = AddItem(help, "&Register...", helpMenu);
+			RegisterMenuItem = AddItem(help, "&Register...", helpMenu);
 			help.MenuItems.Add("-");
 			AboutMenuItem = AddItem(help, "&About...", helpMenu);
 			Menu = mainMenu;
