@@ -22,17 +22,17 @@ namespace App.Ui
 		{
 			if (sender == this.MainForm.CategoriesMenuItem)
 			{
-				this.SetFirstItemVisible(true);
+				this.SetTreeVisible(true);
 			}
 			else if (sender == this.MainForm.StatusBarMenuItem)
 			{
-				this.SetSecondItemVisible(true);
+				this.SetStatusBarVisible(true);
 			}
 			else
 			{
-				// Any other sender reaches RefreshMenuItems, which casts it to MenuItem, so a
+				// Any other sender reaches SelectSortSlot, which casts it to MenuItem, so a
 				// non-menu sender throws there.
-				this.RefreshMenuItems(sender);
+				this.SelectSortSlot(sender);
 			}
 
 		}
@@ -41,7 +41,7 @@ namespace App.Ui
 		/// Clears every slot check before checking the selected one, so exactly one slot stays
 		/// checked.
 		/// </summary>
-		public void RefreshMenuItems(object selected)
+		public void SelectSortSlot(object selected)
 		{
 			foreach (MenuItem slotItem in TextFormatter.GetMenuItems(this.MainForm.SlotMenuItems, 593, 591))
 			{
@@ -58,7 +58,7 @@ namespace App.Ui
 		/// When toggle is false the check state is left alone and only the panel visibility is
 		/// synced to it.
 		/// </summary>
-		public void SetFirstItemVisible(bool toggle)
+		public void SetTreeVisible(bool toggle)
 		{
 			MenuItem item = this.MainForm.CategoriesMenuItem;
 			if (toggle)
@@ -66,10 +66,10 @@ namespace App.Ui
 				AppStrings.SetMenuItemChecked(item, !ViewHelpers.IsMenuItemChecked(item, 1012, 999), 43, 74);
 			}
 
-			((Control)this.MainForm.CategoryTree).Visible = item.Checked;
+			this.MainForm.CategoryTree.Visible = item.Checked;
 		}
 
-		public void SetSecondItemVisible(bool toggle)
+		public void SetStatusBarVisible(bool toggle)
 		{
 			MenuItem item = this.MainForm.StatusBarMenuItem;
 			if (toggle)
@@ -77,7 +77,7 @@ namespace App.Ui
 				AppStrings.SetMenuItemChecked(item, !ViewHelpers.IsMenuItemChecked(item, 729, 714), 315, 346);
 			}
 
-			((Control)this.MainForm.GetStatusBar()).Visible = ViewHelpers.IsMenuItemChecked(item, 642, 657);
+			this.MainForm.GetStatusBar().Visible = ViewHelpers.IsMenuItemChecked(item, 642, 657);
 			// The settings are saved on every call, even one that only resyncs visibility without
 			// toggling.
 			this.MainForm.GetSettingsStore().Save();
