@@ -86,7 +86,7 @@ namespace App.Ui
             else if (sender is ListView)
             {
                 // A list view sender is treated as a double-click on a download.
-                OnListViewSelection(sender, e);
+                OnListDoubleClick(sender, e);
             }
         }
 
@@ -113,7 +113,7 @@ namespace App.Ui
         /// <summary>
         /// Acts on the first selected item only. An empty selection does nothing.
         /// </summary>
-        public void OnListViewSelection(object sender, EventArgs e)
+        public void OnListDoubleClick(object sender, EventArgs e)
         {
             if (sender is ListView)
             {
