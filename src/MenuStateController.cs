@@ -13,15 +13,15 @@ namespace App.Ui
         }
 
         /// <summary>
-        /// Menu items are updated before toolbar buttons, and each pass starts from a full reset.
+        /// The Download menu is updated before the Queue menu; each pass starts from a full reset.
         /// </summary>
         public void Refresh2()
         {
-            this.UpdateMenuItems();
-            this.UpdateToolbarButtons();
+            this.UpdateDownloadMenu();
+            this.UpdateQueueMenu();
         }
 
-        protected void UpdateMenuItems()
+        protected void UpdateDownloadMenu()
         {
             DownloadItem current = null;
 
@@ -93,7 +93,7 @@ namespace App.Ui
             }
         }
 
-        protected void UpdateToolbarButtons()
+        protected void UpdateQueueMenu()
         {
             System.Boolean hasActive;
             System.Boolean hasSaved;
