@@ -25,7 +25,7 @@ namespace App.Ui
             base.SetStyle(ControlStyles.DoubleBuffer, value: true);
         }
 
-        public static void ComputeBarHeight(DownloadProgress progress, DownloadItem item)
+        public static void ComputeMarker(DownloadProgress progress, DownloadItem item)
         {
             // A total size of -1 leaves Flags unchanged, so the marker keeps its last value.
             if (item.TotalSize != -1)
@@ -37,7 +37,7 @@ namespace App.Ui
             }
         }
 
-        public static void ProcessBars(DownloadItem item)
+        public static void ComputeMarkers(DownloadItem item)
         {
             // A total size of -1 skips every part, so no marker is recomputed.
             if (item.TotalSize == -1)
@@ -46,7 +46,7 @@ namespace App.Ui
             }
             foreach (DownloadProgress part in item.Parts)
             {
-                ComputeBarHeight(part, item);
+                ComputeMarker(part, item);
             }
         }
 

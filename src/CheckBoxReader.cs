@@ -8,7 +8,7 @@ namespace App.Ui
 		/// Whether the machine has a network connection: the guard every update check, manual or
 		/// automatic, passes through. The automatic-check option is tested by FileCommands.TryStartUpdate.
 		/// </summary>
-		public static bool IsChecked()
+		public static bool IsNetworkAvailable()
 		{
 			return NetworkInterface.GetIsNetworkAvailable();
 		}

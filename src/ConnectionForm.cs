@@ -35,11 +35,11 @@ namespace App.Ui
 
 		public ConnectionForm(MainForm mainForm, DownloadItem item, ConnectionForm.ProxySettings loadResult)
 		{
-			ToolBarBehavior.Apply(this, null, 760, 704);
+			ToolBarBehavior.SetTag(this, null, 760, 704);
 			this.item = item;
 			this.mainForm = mainForm;
 			this.loadResult = loadResult;
-			this.categories = mainForm.GetStorageInfo();
+			this.categories = mainForm.GetCategories();
 			InitializeComponent();
 			// Index 0 is the "no category" entry, then one entry per category in list order.
 			categoryComboBox.Items.Add(ResourceLookup.DecodeString(1731759956, 8));
@@ -147,9 +147,9 @@ namespace App.Ui
 			// Marks registration as done so OnStart does not register the item a second time.
 			stateApplied = true;
 		}
-		public static string ResolveUrl(string url, string fileName, MainForm mainForm)
+		public static string ResolveSavePath(string url, string fileName, MainForm mainForm)
 		{
-			Category category = ItemList.FindDefinition(url, mainForm.GetStorageInfo());
+			Category category = ItemList.FindCategory(url, mainForm.GetCategories());
 			if (fileName == null)
 			{
 				fileName = LabelText.AfterLast(url, '/');
@@ -170,14 +170,14 @@ namespace App.Ui
 			// second lookup (final argument true) is checked against the disk. Last, the file name
 			// is checked against other items and the disk.
 			isNew = true;
-			DownloadItem existing = mainForm.GetNetworkState().FindItem(null, item.Url, false);
+			DownloadItem existing = mainForm.GetDownloads().FindItem(null, item.Url, false);
 			if (existing != null)
 			{
 				item = existing;
 				isNew = false;
 				return true;
 			}
-			existing = mainForm.GetNetworkState().FindItem(null, item.Url, true);
+			existing = mainForm.GetDownloads().FindItem(null, item.Url, true);
 			if (existing != null)
 			{
 				if (ToolBarStyler.FileExists(existing.SavePath, 461, 510))
@@ -204,12 +204,12 @@ namespace App.Ui
 						return false;
 					}
 				}
-				FileCommands.RenameItem(existing, mainForm);
+				FileCommands.RemoveItem(existing, mainForm);
 				return true;
 			}
 			// If another item already has this file name, a unique name is built without asking.
 			// The prompt appears only when no item has the name but the file exists on disk.
-			bool nameTaken = mainForm.GetNetworkState().FindItem(item.FileName, null, false) != null;
+			bool nameTaken = mainForm.GetDownloads().FindItem(item.FileName, null, false) != null;
 			if (!nameTaken && ToolBarStyler.FileExists(item.SavePath, 199, 244))
 			{
 				return new SavePathForm(mainForm, item, false).ShowDialog() != DialogResult.Abort;
@@ -271,9 +271,9 @@ namespace App.Ui
 					}
 					if (entry.Title != null && entry.Title != DownloadItem.DecodeString(1853195557, 8))
 					{
-						item.HasEntry = true;
-						item.EntryTitle = entry.Title;
-						item.EntryCategory = entry.Category;
+						item.UseCredentials = true;
+						item.UserName = entry.Title;
+						item.Password = entry.Category;
 					}
 				}
 				// On a later pass, if the formatted name equals the one from the first pass, the
@@ -333,7 +333,7 @@ namespace App.Ui
 		private void ShowItem()
 		{
 			this.Text = DialogHelper.DecodeString(1789268801, 8) + mainForm.AppVersion;
-			Category category = ItemList.FindDefinition(item.Url, categories);
+			Category category = ItemList.FindCategory(item.Url, categories);
 			categoryComboBox.Text = category == null ? ResourceLookup.DecodeString(1731759956, 8) : category.Name;
 			urlTextBox.Text = item.Url;
 			saveAsTextBox.Text = item.SavePath;
@@ -361,7 +361,7 @@ namespace App.Ui
 				sizeLabel.Text = item.GetSizeText();
 				urlTextBox.Text = item.Url;
 				saveAsTextBox.Text = item.SavePath;
-				Category category = ItemList.FindDefinition(item.FileName, categories);
+				Category category = ItemList.FindCategory(item.FileName, categories);
 				categoryComboBox.Text = category == null ? ResourceLookup.DecodeString(1731759963, 7) : category.Name;
 				try
 				{
@@ -637,12 +637,12 @@ namespace App.Ui
 		{
 			if (isNewItem)
 			{
-				mainForm.GetNetworkState().ChangeState(state, item);
+				mainForm.GetDownloads().ChangeState(state, item);
 				mainForm.GetItemManager().AddItem(item);
 			}
 			else
 			{
-				mainForm.GetNetworkState().SetItemState(item, state);
+				mainForm.GetDownloads().SetItemState(item, state);
 			}
 			mainForm.RefreshCounters();
 		}
@@ -659,10 +659,10 @@ namespace App.Ui
 			// first.
 			ApplyState(ItemState.Stopped);
 			item.Commit();
-			if (item.Task != null && item.Task.HasRemainingSegments())
+			if (item.Task != null && item.Task.AreAllSegmentsFinished())
 			{
 				bool handled = false;
-				item.Task.ProcessAction(null, ref handled);
+				item.Task.FinishDownload(null, ref handled);
 			}
 			DialogResult = DialogResult.OK;
 			this.Hide();
@@ -675,8 +675,8 @@ namespace App.Ui
 			CaptureFields();
 			item.StartTimestamp = ShellIcons.GetCurrentTimestamp(225, 238);
 			// A completed item stays Completed. Otherwise the item goes to Downloading while a
-			// download slot is free, or Waiting when DownloadTask.CanStart finds them all taken.
-			ApplyState(item.State != ItemState.Completed ? (DownloadTask.CanStart(item, mainForm) ? ItemState.Waiting : ItemState.Downloading) : ItemState.Completed);
+			// download slot is free, or Waiting when DownloadTask.MustWait finds them all taken.
+			ApplyState(item.State != ItemState.Completed ? (DownloadTask.MustWait(item, mainForm) ? ItemState.Waiting : ItemState.Downloading) : ItemState.Completed);
 			item.Commit();
 			// When the probe found no download is needed, the item is completed at once and none
 			// of the start logic below runs.
@@ -689,10 +689,10 @@ namespace App.Ui
 			}
 			// A task with all its parts on disk is finished through its task; a paused item is
 			// started again below, which resumes it.
-			if (!wasPaused && item.Task != null && item.Task.HasRemainingSegments())
+			if (!wasPaused && item.Task != null && item.Task.AreAllSegmentsFinished())
 			{
 				bool handled = false;
-				item.Task.ProcessAction(null, ref handled);
+				item.Task.FinishDownload(null, ref handled);
 			}
 			else
 			{

@@ -48,7 +48,7 @@ namespace App.Ui {
                 // 'x' makes Substring throw, and GetValue then shows its general message.
                 count = ushort.Parse(countComboBox.Text.Substring(0, countComboBox.Text.IndexOf('x')));
             }
-            if(count > 3 && ownerForm.GetServices().CurrentState == MainForm.PlatformKind.Restricted) {
+            if(count > 3 && ownerForm.GetMainForm().CurrentState == MainForm.PlatformKind.Restricted) {
                 // The selection is pulled back to at most the third item before the exception
                 // leaves.
                 SelectCount();
@@ -98,7 +98,7 @@ namespace App.Ui {
                     MessageBox.Show(ownerForm, LabelText.DecodeString(966356053, 4), ownerForm.Text, MessageBoxButtons.OK, MessageBoxIcon.Information);
                 }
                 else {
-                    new ListAppender(ListAppender.Kind.Ⴓ).ShowDialog(ownerForm.GetServices());
+                    new ListAppender(ListAppender.Kind.Ⴓ).ShowDialog(ownerForm.GetMainForm());
                 }
                 throw ex;
             }
@@ -138,7 +138,7 @@ namespace App.Ui {
             // A count above 20 falls back to the first item. A count of 0 gives index -1, which
             // clears the selection.
             countComboBox.SelectedIndex = settings.Ⴗ > 20 ? 0 : settings.Ⴗ - 1;
-            if(ownerForm.GetServices().CurrentState == MainForm.PlatformKind.Restricted && countComboBox.SelectedIndex > 2) {
+            if(ownerForm.GetMainForm().CurrentState == MainForm.PlatformKind.Restricted && countComboBox.SelectedIndex > 2) {
                 countComboBox.SelectedIndex = 2;
             }
         }
@@ -164,8 +164,8 @@ namespace App.Ui {
         /// On restricted systems a count above the third item is refused and reset.
         /// </summary>
         private void countComboBox_SelectedIndexChanged(object sender, EventArgs e) {
-            if(ownerForm.GetServices().CurrentState == MainForm.PlatformKind.Restricted && countComboBox.SelectedIndex > 2) {
-                new ListAppender(ListAppender.Kind.Ⴓ).ShowDialog(ownerForm.GetServices());
+            if(ownerForm.GetMainForm().CurrentState == MainForm.PlatformKind.Restricted && countComboBox.SelectedIndex > 2) {
+                new ListAppender(ListAppender.Kind.Ⴓ).ShowDialog(ownerForm.GetMainForm());
                 countComboBox.SelectedIndex = 2;
             }
         }

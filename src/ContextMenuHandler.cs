@@ -27,57 +27,57 @@ namespace App.Ui
             // then returns; a sender matching no item does nothing.
             if (sender is MenuItem)
             {
-                if (sender == listControl.MenuCut)
+                if (sender == listControl.MenuResume)
                 {
                     mainForm.DownloadCommands.ResumeSelected();
                     return;
                 }
-                if (sender == listControl.MenuCopy)
+                if (sender == listControl.MenuPause)
                 {
                     mainForm.DownloadCommands.PauseSelected();
                     return;
                 }
-                if (sender == listControl.MenuPaste)
+                if (sender == listControl.MenuOpenFile)
                 {
                     mainForm.DownloadCommands.OpenSelectedFile();
                     return;
                 }
-                if (sender == listControl.MenuDelete)
+                if (sender == listControl.MenuOpenFolder)
                 {
                     mainForm.DownloadCommands.OpenSelectedFolder();
                     return;
                 }
-                if (sender == listControl.MenuExport)
+                if (sender == listControl.MenuMoveToTop)
                 {
                     mainForm.DownloadCommands.MoveSelectedToTop();
                     return;
                 }
-                if (sender == listControl.MenuSave)
+                if (sender == listControl.MenuMoveToBottom)
                 {
                     mainForm.DownloadCommands.MoveSelectedToBottom();
                     return;
                 }
-                if (sender == listControl.MenuRename)
+                if (sender == listControl.MenuRemove)
                 {
                     mainForm.DownloadCommands.RemoveSelected();
                     return;
                 }
-                if (sender == listControl.MenuSelectAll)
+                if (sender == listControl.MenuRestart)
                 {
                     mainForm.DownloadCommands.RestartSelected();
                     return;
                 }
-                if (sender == listControl.MenuProperties)
+                if (sender == listControl.MenuExternalTool)
                 {
                     mainForm.DownloadCommands.RunExternalTool();
                     return;
                 }
-                if (sender == listControl.MenuRefresh)
+                if (sender == listControl.MenuHide)
                 {
                     mainForm.DownloadCommands.ToggleHidden();
                     return;
                 }
-                if (sender == listControl.MenuOpen)
+                if (sender == listControl.MenuProperties)
                 {
                     mainForm.DownloadCommands.ShowProperties();
                     return;
@@ -92,22 +92,22 @@ namespace App.Ui
 
         /// <summary>
         /// Copies enabled state one-to-one from the main window's items, so the same commands are
-        /// enabled in both places. Only MenuRefresh also mirrors the checked state.
+        /// enabled in both places. Only MenuHide also mirrors the checked state.
         /// </summary>
         public void BindMenuStates()
         {
-            listControl.MenuCut.Enabled = mainForm.ResumeMenuItem.Enabled;
-            listControl.MenuCopy.Enabled = mainForm.PauseMenuItem.Enabled;
-            listControl.MenuPaste.Enabled = mainForm.OpenFileMenuItem.Enabled;
-            listControl.MenuDelete.Enabled = mainForm.OpenFolderMenuItem.Enabled;
-            listControl.MenuExport.Enabled = mainForm.MoveToTopMenuItem.Enabled;
-            listControl.MenuSave.Enabled = mainForm.MoveToBottomMenuItem.Enabled;
-            listControl.MenuRename.Enabled = mainForm.RemoveMenuItem.Enabled;
-            listControl.MenuSelectAll.Enabled = mainForm.RestartMenuItem.Enabled;
-            listControl.MenuProperties.Enabled = mainForm.ExternalToolMenuItem.Enabled;
-            listControl.MenuRefresh.Enabled = mainForm.HideMenuItem.Enabled;
-            listControl.MenuRefresh.Checked = mainForm.HideMenuItem.Checked;
-            listControl.MenuOpen.Enabled = mainForm.PropertiesMenuItem.Enabled;
+            listControl.MenuResume.Enabled = mainForm.ResumeMenuItem.Enabled;
+            listControl.MenuPause.Enabled = mainForm.PauseMenuItem.Enabled;
+            listControl.MenuOpenFile.Enabled = mainForm.OpenFileMenuItem.Enabled;
+            listControl.MenuOpenFolder.Enabled = mainForm.OpenFolderMenuItem.Enabled;
+            listControl.MenuMoveToTop.Enabled = mainForm.MoveToTopMenuItem.Enabled;
+            listControl.MenuMoveToBottom.Enabled = mainForm.MoveToBottomMenuItem.Enabled;
+            listControl.MenuRemove.Enabled = mainForm.RemoveMenuItem.Enabled;
+            listControl.MenuRestart.Enabled = mainForm.RestartMenuItem.Enabled;
+            listControl.MenuExternalTool.Enabled = mainForm.ExternalToolMenuItem.Enabled;
+            listControl.MenuHide.Enabled = mainForm.HideMenuItem.Enabled;
+            listControl.MenuHide.Checked = mainForm.HideMenuItem.Checked;
+            listControl.MenuProperties.Enabled = mainForm.PropertiesMenuItem.Enabled;
         }
 
         /// <summary>

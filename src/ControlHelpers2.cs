@@ -12,7 +12,7 @@ namespace App.Ui
 		{
 		}
 		
-		public void Refresh2()
+		public void RefreshState()
 		{
 		}
 		

@@ -9,7 +9,7 @@ namespace App.Ui
 			form.Close();
 		}
 
-		internal static void Initialize(int key1, int key2)
+		internal static void DoEvents(int key1, int key2)
 		{
 			Application.DoEvents();
 		}

@@ -45,7 +45,7 @@ namespace App.Ui
 			{
 				button.Click += click;
 			}
-			statusUpdater.Tick += delegate { presenter.Refresh2(); };
+			statusUpdater.Tick += delegate { presenter.RefreshState(); };
 			FormClosing += OnClosing;
 			FormClosed += delegate
 			{
@@ -56,7 +56,7 @@ namespace App.Ui
 				}
 			};
 			statusUpdater.Start();
-			presenter.Refresh2();
+			presenter.RefreshState();
 		}
 
 		public Button openFileButton { get { return openButton; } }

@@ -27,7 +27,7 @@ namespace App.Ui
 		/// <summary>
 		/// True once the automatic update check has ended, so new downloads no longer wait for it.
 		/// </summary>
-		public static bool IsBlocked()
+		public static bool IsUpdateCheckFinished()
 		{
 			return UpdateService.Finished;
 		}

@@ -48,7 +48,7 @@ namespace App.Ui
         private void FillPortComboBox()
         {
             // A null array or null entries are skipped, so the list may end up empty.
-            string[] ports = ProfileStore.GetProfileNames();
+            string[] ports = ProfileStore.GetPortNames();
             if (ports == null)
                 return;
             foreach (string port in ports)

@@ -260,7 +260,7 @@ namespace App.Ui
 			set { view = value; }
 		}
 
-		/// <summary>The window the item holds; FileCommands.RenameItem disposes it on removal.</summary>
+		/// <summary>The window the item holds; FileCommands.RemoveItem disposes it on removal.</summary>
 		public IDisposable Resource
 		{
 			get { return view; }
@@ -293,25 +293,6 @@ namespace App.Ui
 		public TaskView Indicator
 		{
 			get { return view == null ? null : GetTaskView(); }
-		}
-
-		/// <summary>A site login (Entry: Title = user, Category = password) fills the credentials.</summary>
-		public bool HasEntry
-		{
-			get { return UseCredentials; }
-			set { UseCredentials = value; }
-		}
-
-		public string EntryTitle
-		{
-			get { return UserName; }
-			set { UserName = value; }
-		}
-
-		public string EntryCategory
-		{
-			get { return Password; }
-			set { Password = value; }
 		}
 
 		public string StatusText
@@ -756,7 +737,7 @@ namespace App.Ui
 		}
 
 		/// <summary>
-		/// Puts the items saved by MainForm3.SaveTextSettings back into the manager: the shown
+		/// Puts the items saved by MainForm3.SaveSettings back into the manager: the shown
 		/// list in its order, then the ids of the hidden list into HiddenItems.
 		/// </summary>
 		public static void LoadAll(WindowManager manager)
@@ -886,7 +867,7 @@ namespace App.Ui
 			/// <summary>All parts are in: the task is finishing the file.</summary>
 			public bool IsFinished()
 			{
-				return Task.HasRemainingSegments();
+				return Task.AreAllSegmentsFinished();
 			}
 
 			public string GetFileName()
@@ -923,7 +904,7 @@ namespace App.Ui
 			/// <summary>Moves each part's bar marker to the end of its received data.</summary>
 			public void UpdateState()
 			{
-				BarChartControl.ProcessBars(item);
+				BarChartControl.ComputeMarkers(item);
 			}
 
 			public void Advance()

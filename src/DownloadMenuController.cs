@@ -87,7 +87,7 @@ namespace App.Ui
 				while (enumerator.MoveNext())
 				{
 					DownloadItem item = (DownloadItem)enumerator.Current;
-					if (!FileCommands.ProcessItem(item, mainForm))
+					if (!FileCommands.PauseItem(item, mainForm))
 					{
 						result = false;
 					}
@@ -107,9 +107,9 @@ namespace App.Ui
 
 		public bool StopRunning()
 		{
-			ArrayList items = mainForm.GetNetworkState().GetItemsByState(DownloadItem.ItemState.Downloading);
+			ArrayList items = mainForm.GetDownloads().GetItemsByState(DownloadItem.ItemState.Downloading);
 			bool result = PauseItems(items);
-			items = mainForm.GetNetworkState().GetItemsByState(DownloadItem.ItemState.Connecting);
+			items = mainForm.GetDownloads().GetItemsByState(DownloadItem.ItemState.Connecting);
 			// Both lists are processed; the result is false when either had a failure.
 			result = PauseItems(items) && result;
 			return result;
@@ -147,7 +147,7 @@ namespace App.Ui
 
 		public void ResumeStopped()
 		{
-			ArrayList items = mainForm.GetNetworkState().GetItemsByState(DownloadItem.ItemState.Stopped);
+			ArrayList items = mainForm.GetDownloads().GetItemsByState(DownloadItem.ItemState.Stopped);
 			ArrayList pending = new ArrayList();
 			IEnumerator enumerator = FolderPathControl.EnumerateItems(items, 337, 296);
 			try
@@ -185,7 +185,7 @@ namespace App.Ui
 					return;
 				}
 			}
-			ArrayList items = mainForm.GetNetworkState().GetItemsByState(DownloadItem.ItemState.Completed);
+			ArrayList items = mainForm.GetDownloads().GetItemsByState(DownloadItem.ItemState.Completed);
 			IEnumerator enumerator = FolderPathControl.EnumerateItems(items, 168, 209);
 			try
 			{
@@ -203,7 +203,7 @@ namespace App.Ui
 					disposable.Dispose();
 				}
 			}
-			mainForm.GetNetworkState().RemoveAllOfState(DownloadItem.ItemState.Completed);
+			mainForm.GetDownloads().RemoveAllOfState(DownloadItem.ItemState.Completed);
 			mainForm.RefreshCounters();
 		}
 
@@ -225,7 +225,7 @@ namespace App.Ui
 			{
 				UiHelpers.PlayFile(mainForm.GetSessionState().Sounds.StartSound.Path);
 			}
-			StartItems(mainForm.GetNetworkState().GetStartableItems());
+			StartItems(mainForm.GetDownloads().GetStartableItems());
 		}
 
 		public void OnStopAllClick(object sender, EventArgs e)
@@ -241,7 +241,7 @@ namespace App.Ui
 
 		public void StopAll()
 		{
-			PauseItems(mainForm.GetNetworkState().GetStoppableItems());
+			PauseItems(mainForm.GetDownloads().GetStoppableItems());
 		}
 
 		public void ShowFolderOptions()

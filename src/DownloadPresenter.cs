@@ -55,7 +55,7 @@ namespace App.Ui
         /// <summary>
         /// Refreshes all parts of the view, ignoring any error.
         /// </summary>
-        public void Refresh2()
+        public void RefreshState()
         {
             // Each step runs in order, and an exception stops the later ones. So a failure in
             // UpdateDetails also skips the file, progress and view refresh for this call.
@@ -202,7 +202,7 @@ namespace App.Ui
                     UiHelpers.GetSubItems(Entry.GetListViewItems(this.view.segmentsListView, 196, 160)[j], 949, 898)[1].Text = segment.totalBytesWritten.ToString();
                     // The third column shows a per-segment state only while the item is
                     // downloading. Otherwise every row shows the item's overall status text.
-                    UiHelpers.GetSubItems(Entry.GetListViewItems(this.view.segmentsListView, 823, 851)[j], 6, 49)[2].Text = this.item.State == DownloadItem.ItemState.Downloading ? (segment.isActive ? ConnectionSettings2.DecodeString(1663504191, 6) : (segment.HasNoStream() ? ConnectionSettings2.DecodeString(1663502580, 8) : ResourceLookup.GetString(1731759061, 2))) : this.item.GetStatusText();
+                    UiHelpers.GetSubItems(Entry.GetListViewItems(this.view.segmentsListView, 823, 851)[j], 6, 49)[2].Text = this.item.State == DownloadItem.ItemState.Downloading ? (segment.Idle ? ConnectionSettings2.DecodeString(1663504191, 6) : (segment.HasStream() ? ConnectionSettings2.DecodeString(1663502580, 8) : ResourceLookup.GetString(1731759061, 2))) : this.item.GetStatusText();
                 }
             }
             catch

@@ -107,7 +107,7 @@ namespace App.Ui
           }
         }
         while ((segment = this.item.GetNextSegment(segment)) != null);
-        BarChartControl.ProcessBars(this.item);
+        BarChartControl.ComputeMarkers(this.item);
         this.EnumerateSegments();
         return count != this.item.Segments.Count;
       }
@@ -443,15 +443,15 @@ namespace App.Ui
     /// Returns false while fewer other items are downloading than the configured maximum.
     /// Otherwise it marks the item Waiting (unless Scheduled) and returns true.
     /// </summary>
-    public static bool CanStart(DownloadItem item, MainForm form)
+    public static bool MustWait(DownloadItem item, MainForm form)
     {
-      if (form.GetNetworkState().CountByState(ItemState.Downloading) - (item.State == ItemState.Downloading ? 1 : 0) < form.GetSessionState().Connections.MaxDownloads)
+      if (form.GetDownloads().CountByState(ItemState.Downloading) - (item.State == ItemState.Downloading ? 1 : 0) < form.GetSessionState().Connections.MaxDownloads)
       {
         return false;
       }
       if (item.State != ItemState.Scheduled)
       {
-        form.GetNetworkState().SetItemState(item, ItemState.Waiting);
+        form.GetDownloads().SetItemState(item, ItemState.Waiting);
       }
       return true;
     }
@@ -461,7 +461,7 @@ namespace App.Ui
     /// </summary>
     protected static void StartNextWaiting(MainForm form)
     {
-      DownloadItem next = form.GetNetworkState().FindFirstByState(ItemState.Waiting);
+      DownloadItem next = form.GetDownloads().FindFirstByState(ItemState.Waiting);
       if (next == null)
       {
         return;
@@ -471,10 +471,10 @@ namespace App.Ui
         next.Task = new DownloadTask(next, form);
       }
       next.Task.Start();
-      form.OnItemRemoved(next);
+      form.OnItemChanged(next);
     }
     
-    public static void InvokeSafely(MainForm form)
+    public static void StartNextWaitingOnUiThread(MainForm form)
     {
       WindowManager.InvokeOn(form, new ControlAction(DownloadTask.StartNextWaiting), new object[] { form }, 111, 10);
     }
@@ -490,22 +490,22 @@ namespace App.Ui
         this.finished = true;
         this.pausing = false;
         // Everything is already on disk, so go straight to finishing without a worker.
-        if (this.item.TotalSize > 0L && this.HasRemainingSegments())
+        if (this.item.TotalSize > 0L && this.AreAllSegmentsFinished())
         {
           bool committed = false;
-          this.ProcessAction(null, ref committed);
+          this.FinishDownload(null, ref committed);
           return;
         }
         // True means the download limit is reached and the item was set to wait, so nothing starts
         // now.
-        if (CanStart(this.item, this.form))
+        if (MustWait(this.item, this.form))
         {
           return;
         }
-        BarChartControl.ProcessBars(this.item);
+        BarChartControl.ComputeMarkers(this.item);
         if (this.item.State != ItemState.None)
         {
-          this.form.GetNetworkState().SetItemState(this.item, ItemState.Downloading);
+          this.form.GetDownloads().SetItemState(this.item, ItemState.Downloading);
         }
         this.item.WorkerThread = new Thread(new ThreadStart(this.RunThread));
         // A background thread does not keep the process alive when the app exits.
@@ -572,7 +572,7 @@ namespace App.Ui
       {
         if (this.item.State != ItemState.None && this.item.State != ItemState.Completed)
         {
-          this.form.GetNetworkState().SetItemState(this.item, ItemState.Paused);
+          this.form.GetDownloads().SetItemState(this.item, ItemState.Paused);
         }
         if (this.item.ProgressWindow != null)
         {
@@ -624,7 +624,7 @@ namespace App.Ui
     /// Returns true only when every part is finished. It also returns false while nothing has been
     /// downloaded and the size is not zero.
     /// </summary>
-    public bool HasRemainingSegments()
+    public bool AreAllSegmentsFinished()
     {
       if (this.item.TotalSize != 0L && this.item.Downloaded == 0L)
       {
@@ -664,7 +664,7 @@ namespace App.Ui
     public void HandleFailure()
     {
       this.MarkPausing();
-      this.form.GetNetworkState().SetItemState(this.item, ItemState.Failed);
+      this.form.GetDownloads().SetItemState(this.item, ItemState.Failed);
       this.item.Save();
       this.form.OnItemCompleted(this.item);
       DownloadTask.NotifyFailure(this.item, this.form);
@@ -672,14 +672,14 @@ namespace App.Ui
       {
         this.item.ProgressWindow.StatusPanel.Refresh();
       }
-      InvokeSafely(this.form);
+      StartNextWaitingOnUiThread(this.form);
     }
     
     /// <summary>
     /// A null worker means the call came from Start with all data present, so the checks for a
     /// running worker are skipped.
     /// </summary>
-    public void ProcessAction(HttpSegmentDownloader worker, ref bool committed)
+    public void FinishDownload(HttpSegmentDownloader worker, ref bool committed)
     {
       committed = false;
       if (worker != null)
@@ -695,7 +695,7 @@ namespace App.Ui
         if (this.item.TotalSize != -1L)
         {
           // All parts are done: stop the other workers and go on to finish the file.
-          if (this.HasRemainingSegments())
+          if (this.AreAllSegmentsFinished())
           {
             this.MarkPausing();
             for (int i = 0; i < this.Workers.Count; i++)
@@ -707,7 +707,7 @@ namespace App.Ui
               }
             }
           }
-          else if (!this.HasRemainingSegments())
+          else if (!this.AreAllSegmentsFinished())
           {
             // Otherwise this worker tries to take over part of a larger remaining part. It returns
             // as soon as it gets one.
@@ -716,8 +716,8 @@ namespace App.Ui
               committed = true;
               return;
             }
-            worker.isActive = true;
-            if (!this.HasRemainingSegments())
+            worker.Idle = true;
+            if (!this.AreAllSegmentsFinished())
             {
               return;
             }
@@ -738,7 +738,7 @@ namespace App.Ui
       // (cancelling that skips the move), and Cancel throws away the temp file and skips the move.
       if (File.Exists(this.item.TempPath) && File.Exists(this.item.LocalPath))
       {
-        InvokeSafely(this.form);
+        StartNextWaitingOnUiThread(this.form);
         IWin32Window owner = this.item.ProgressWindow != null && this.item.ProgressWindow.Visible ? this.item.ProgressWindow : null;
         DialogResult answer = MessageBox.Show(owner, this.item.LocalPath + StringTable.GetText(1456255729, 7), this.form.AppVersion, MessageBoxButtons.YesNoCancel, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button2);
         if (answer == DialogResult.Cancel)
@@ -782,7 +782,7 @@ namespace App.Ui
       this.item.Segments.Clear();
       this.item.OnSegmentsCleared();
       this.Workers.Clear();
-      this.form.GetNetworkState().SetItemState(this.item, ItemState.Completed);
+      this.form.GetDownloads().SetItemState(this.item, ItemState.Completed);
       if (this.item.TotalSize != -1L)
       {
         // An unknown size (-1) is left as is; otherwise the progress is shown as full.
@@ -796,12 +796,12 @@ namespace App.Ui
         this.item.ProgressWindow.StatusPanel.Refresh();
         if (this.item.PromptOnFinish && DialogResult.Yes == MessageBox.Show(this.item.ProgressWindow, LabelText.GetText(966356825, 5), ResourceLookup.GetText(1731759277, 6), MessageBoxButtons.YesNo))
         {
-          FormActions.ReportWarning();
+          FormActions.OpenWebsite();
         }
       }
       if (!notified)
       {
-        InvokeSafely(this.form);
+        StartNextWaitingOnUiThread(this.form);
       }
       GC.Collect();
     }
@@ -884,7 +884,7 @@ namespace App.Ui
       }
       // The static flag makes sure only one completion action runs at a time. The action runs only
       // once no download is left running or waiting.
-      if (!actionRunning && !this.form.GetNetworkState().HasItems())
+      if (!actionRunning && !this.form.GetDownloads().HasItems())
       {
         actionRunning = true;
         RunCompletionAction(this.form);
@@ -951,7 +951,7 @@ namespace App.Ui
       }
       foreach (HttpSegmentDownloader worker in this.Workers)
       {
-        if (worker.HasNoStream())
+        if (worker.HasStream())
         {
           continue;
         }
@@ -971,7 +971,7 @@ namespace App.Ui
     {
       foreach (HttpSegmentDownloader worker in this.Workers)
       {
-        if (worker.HasNoStream())
+        if (worker.HasStream())
         {
           return true;
         }

@@ -123,7 +123,7 @@ namespace App.Ui
 					// Width leaves the same margin on both sides as the box's left offset, minus 5
 					// more pixels, so wrapped text never touches the form edge.
 					this.messageTextBox.Width = this.ClientSize.Width - this.messageTextBox.Location.X * 2 - 5;
-					int lineCount = ShellHelpers.SendCommand(this.messageTextBox.Handle);
+					int lineCount = ShellHelpers.GetLineCount(this.messageTextBox.Handle);
 					// Height is per-line font height plus 5 pixels, times the line count; at font
 					// size 8 and 3 lines that is 13 * 3 = 39 pixels.
 					this.messageTextBox.Height = (int)(this.messageTextBox.Font.Size + 5f) * lineCount;

@@ -36,20 +36,20 @@ namespace App.Ui {
         /// </summary>
         protected DownloadItem[] GetSelectedItems() { return mainForm.GetSelectedItems(); }
 
-        public static bool ProcessItem(DownloadItem item, MainForm form) { 
+        public static bool PauseItem(DownloadItem item, MainForm form) { 
             bool result = true;
 
             // With a task, the result is whatever the pause reports; without one, a completed item
             // keeps its state and any other state is forced to Stopped, and the result stays true.
             if (item.Task != null) result = item.Task.PauseDownload();
-            else if (item.State != DownloadItem.ItemState.Completed) form.GetNetworkState().SetItemState(item, DownloadItem.ItemState.Stopped);
+            else if (item.State != DownloadItem.ItemState.Completed) form.GetDownloads().SetItemState(item, DownloadItem.ItemState.Stopped);
 
             // Detaching after the pause or state change means the next start path sees no task and
             // builds a fresh DownloadTask.
             item.DetachTask();
 
-            form.OnItemRemoved(item);
-            DownloadTask.InvokeSafely(form);
+            form.OnItemChanged(item);
+            DownloadTask.StartNextWaitingOnUiThread(form);
 
             return result;
         }
@@ -58,7 +58,7 @@ namespace App.Ui {
             DownloadItem[] items = GetSelectedItems();
          
             for(int i = 0; i < items.Length; ++i)
-                ProcessItem(items[i], mainForm);
+                PauseItem(items[i], mainForm);
         }
 
         public static long GetReservedTotal(DownloadItem item) {
@@ -86,7 +86,7 @@ namespace App.Ui {
         }
 
         public static bool TryStartUpdate(MainForm form) {
-            if (form.GetSessionState().CheckUpdates.Checked && !ControlUpdater.IsBlocked()) {
+            if (form.GetSessionState().CheckUpdates.Checked && !ControlUpdater.IsUpdateCheckFinished()) {
 
                 // The Started flag is set before the run is queued, so repeated calls while
                 // updates are enabled schedule the run once; the method still returns true on
@@ -136,7 +136,7 @@ namespace App.Ui {
                 // With exactly one item, the single-item notification replaces the counter
                 // refresh; with several, counters refresh once after the loop.
                 if (items.Length == 1) {
-                    mainForm.OnItemRemoved(item);
+                    mainForm.OnItemChanged(item);
                     return;
                 }
             }
@@ -154,19 +154,19 @@ namespace App.Ui {
                 DialogResult.Cancel == MessageBox.Show(mainForm, ConfirmRemoveMessage, mainForm.AppVersion, MessageBoxButtons.OKCancel, MessageBoxIcon.Question)) return;
 
             for(int i = 0; i < items.Length; ++i) {
-                RenameItem(items[i], mainForm);
+                RemoveItem(items[i], mainForm);
             }
 
             mainForm.RefreshCounters();
         }
 
-        public static void RenameItem(DownloadItem item, MainForm form) {
+        public static void RemoveItem(DownloadItem item, MainForm form) {
             // Releasing the resource comes before Close and removal, while the item still holds
             // it.
             if (item.Resource != null) TextFormatter.Release(item.Resource, 380, 331);
 
             item.Close();
-            form.GetNetworkState().RemoveItem(item);
+            form.GetDownloads().RemoveItem(item);
         }
 
         public void RestartSelected() { 
@@ -181,7 +181,7 @@ namespace App.Ui {
                 RestartItem(item, false, mainForm);
 
                 if (items.Length == 1) {
-                    mainForm.OnItemRemoved(item);
+                    mainForm.OnItemChanged(item);
                     return;
                 }
             }
@@ -204,7 +204,7 @@ namespace App.Ui {
             StartItemDownload(item, form);
             item.Refresh();
 
-            if (notify) form.OnItemRemoved(item);
+            if (notify) form.OnItemChanged(item);
         }
 
         internal static bool RestartAndNotify(DownloadItem item, MainForm form) { 
@@ -329,31 +329,31 @@ namespace App.Ui {
             // re-checked. For toEnd, nothing is swapped here and the list is rebuilt afterwards.
             foreach (int index in indices) {
 
-                if (up) newIndex = mainForm.GetNetworkState().GetPreviousIndex(index, toEnd); 
-                else    newIndex = mainForm.GetNetworkState().GetNextIndex(index, toEnd);
+                if (up) newIndex = mainForm.GetDownloads().GetPreviousIndex(index, toEnd); 
+                else    newIndex = mainForm.GetDownloads().GetNextIndex(index, toEnd);
 
                 if (!toEnd) {
                     if (up) 
                          SwapItems(list, newIndex, index);
                     else SwapItems(list, index, newIndex);
 
-                    ItemCheckHelper.SetChecked(EntryList.Entry.GetListViewItems(list, 805, 833)[newIndex], true, 627, 592);
+                    ItemCheckHelper.SetSelected(EntryList.Entry.GetListViewItems(list, 805, 833)[newIndex], true, 627, 592);
                 }
             }
 
             ListViewColumns.EndUpdate(list, 164, 246);
 
             if (toEnd) {
-                mainForm.GetItemManager().LoadItems(mainForm.GetNetworkState().ShownItems);
-                mainForm.GetItemManager().GetPresenter().Refresh2();
+                mainForm.GetItemManager().LoadItems(mainForm.GetDownloads().ShownItems);
+                mainForm.GetItemManager().GetRefreshScheduler().RefreshState();
 
                 // After a move to an end the moved items occupy the first or last count rows; e.g.
                 // with 10 shown and 3 selected moving down, rows 7, 8 and 9 are reselected.
                 if (up) start = 0;
-                else    start = CollectionTools.GetCount(mainForm.GetNetworkState().ShownItems, 407, 469) - count;
+                else    start = CollectionTools.GetCount(mainForm.GetDownloads().ShownItems, 407, 469) - count;
 
                 if (up) end = count;
-                else    end = CollectionTools.GetCount(mainForm.GetNetworkState().ShownItems, 588, 526);
+                else    end = CollectionTools.GetCount(mainForm.GetDownloads().ShownItems, 588, 526);
 
                 int i = start;
 

@@ -107,7 +107,7 @@ namespace App.Ui {
             // Compares the stored folder with the new one before it is overwritten; a change of
             // drive letter restarts the services.
             if (DriveOf(cfgInfo.LogOutputFolder) != DriveOf(txtLogOutputFolder.Text.Trim())) {
-                ownerForm.GetServices().Restart();
+                ownerForm.GetMainForm().Restart();
             }
 			cfgInfo.LogOutputFolder = txtLogOutputFolder.Text.Trim();
 			cfgInfo.OptionFLVLog=chkLogFlv.Checked;

@@ -22,7 +22,7 @@ namespace App.Ui
             if (sender == this.owner.HelpMenuItem)
                 this.ShowHelp();
             else if (sender == this.owner.HomePageMenuItem)
-                ReportWarning();
+                OpenWebsite();
             else if (sender == this.owner.UpdateMenuItem)
                 this.CheckForUpdates();
             else if (sender == this.owner.AboutMenuItem)
@@ -65,7 +65,7 @@ namespace App.Ui
             catch (Exception) { }
         }
 
-        public static void ReportWarning()
+        public static void OpenWebsite()
         {
             try
             {
@@ -77,7 +77,7 @@ namespace App.Ui
         public void StartUpdateCheck(bool flag)
         {
             // The flag is passed to UpdateChecker unchanged; the menu path always sends false.
-            new UpdateChecker(UpdateChecker.DialogIcon.Information, ResourceLookup.DecodeString(1731758732, 0), ListViewSizing.GetValue(this.owner, 786, 818), MainForm.DescribeKind(this.owner.CurrentState), flag).Start();
+            new UpdateChecker(UpdateChecker.DialogIcon.Information, ResourceLookup.DecodeString(1731758732, 0), ListViewSizing.GetProductVersion(this.owner, 786, 818), MainForm.DescribeKind(this.owner.CurrentState), flag).Start();
         }
 
         public void CheckForUpdates()

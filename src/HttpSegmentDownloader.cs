@@ -14,7 +14,7 @@ namespace App.Ui
   public class HttpSegmentDownloader
   {
     /// <summary>True once the part is done and no other part could be taken over.</summary>
-    public volatile bool isActive = false;
+    public volatile bool Idle = false;
     public byte threadIndex;
     public long totalBytesWritten;
     private MainForm form;
@@ -51,7 +51,7 @@ namespace App.Ui
     {
       this.segment = segment;
       segment.Worker = this;
-      this.isActive = false;
+      this.Idle = false;
     }
 
     /// <summary>
@@ -59,7 +59,7 @@ namespace App.Ui
     /// task splits again only once every worker with an unfinished part is receiving, and the
     /// progress window shows it as a state of its own.
     /// </summary>
-    public bool HasNoStream()
+    public bool HasStream()
     {
       return this.stream != null;
     }
@@ -156,7 +156,7 @@ namespace App.Ui
           {
             task.MergeWithFinishedNeighbours(this.segment);
           }
-          task.ProcessAction(this, ref committed);
+          task.FinishDownload(this, ref committed);
         }
         if (!committed)
         {
@@ -240,7 +240,7 @@ namespace App.Ui
                   this.segment.Reserved += count;
                   this.item.Downloaded += count;
                   this.totalBytesWritten += count;
-                  BarChartControl.ComputeBarHeight(this.segment, this.item);
+                  BarChartControl.ComputeMarker(this.segment, this.item);
                 }
                 // The bytes of this tick; RefreshScheduler moves them into ChunkCounts.
                 lock (this.task.ChunkCounts)
@@ -296,10 +296,10 @@ namespace App.Ui
       {
         request.Credentials = new NetworkCredential(item.UserName, item.Password);
       }
-      else if (item.HasEntry)
+      else if (item.UseCredentials)
       {
         // A site login: Title holds the user name and Category the password.
-        request.Credentials = new NetworkCredential(item.EntryTitle, item.EntryCategory);
+        request.Credentials = new NetworkCredential(item.UserName, item.Password);
       }
       // A site entry whose path is an http address names the proxy for that site.
       Entry entry = form.GetSessionState().Entries.FindEntry(item.Url);
@@ -377,7 +377,7 @@ namespace App.Ui
 
     /// <summary>
     /// Names the file after the address when it has no name, and places it as
-    /// ConnectionForm.ResolveUrl orders it: site entry, category folder, default folder.
+    /// ConnectionForm.ResolveSavePath orders it: site entry, category folder, default folder.
     /// </summary>
     public static void ResolveFileName(DownloadItem item, MainForm form)
     {
@@ -385,7 +385,7 @@ namespace App.Ui
       {
         item.FileName = LabelText.AfterLast(item.Url, '/');
       }
-      item.SavePath = ConnectionForm.ResolveUrl(item.Url, item.FileName, form);
+      item.SavePath = ConnectionForm.ResolveSavePath(item.Url, item.FileName, form);
     }
 
     /// <summary>
@@ -411,7 +411,7 @@ namespace App.Ui
       }
       DownloadTask task = item.Task != null ? item.Task : new DownloadTask(item, form);
       bool committed = false;
-      task.ProcessAction(null, ref committed);
+      task.FinishDownload(null, ref committed);
     }
 
     public static void EnsureDirectory(string path)

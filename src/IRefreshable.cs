@@ -1,10 +1,10 @@
 namespace App.Ui
 {
 	/// <summary>
-	/// Implemented by types exposing a Refresh2 operation.
+	/// Implemented by types exposing a RefreshState operation.
 	/// </summary>
 	public interface IRefreshable
 	{
-		void Refresh2();
+		void RefreshState();
 	}
 }

@@ -10,7 +10,7 @@ namespace App.Ui
 			return list.Contains(item);
 		}
 
-		internal static void SetChecked(ListViewItem item, bool value, int key1, int key2)
+		internal static void SetSelected(ListViewItem item, bool value, int key1, int key2)
 		{
 			item.Selected = value;
 		}

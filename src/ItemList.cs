@@ -51,12 +51,12 @@ namespace App.Ui
         /// <summary>
         /// The saved categories, or the five of BuildCatalog when none were ever saved.
         /// </summary>
-        public static ItemList CreateEmpty()
+        public static ItemList Load()
         {
-            return CreateEmpty(MainForm.AppSettingsKey);
+            return Load(MainForm.AppSettingsKey);
         }
 
-        public static ItemList CreateEmpty(RegistryKey root)
+        public static ItemList Load(RegistryKey root)
         {
             using (RegistryKey key = root.OpenSubKey(CategoriesKey))
             {
@@ -149,7 +149,7 @@ namespace App.Ui
         /// The first category one of whose patterns matches the name; patterns are lower-cased,
         /// so the name is too.
         /// </summary>
-        public static Category FindDefinition(string name, ItemList list)
+        public static Category FindCategory(string name, ItemList list)
         {
             if (name == null || list == null)
                 return null;

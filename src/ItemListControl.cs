@@ -14,23 +14,23 @@ namespace App.Ui
 	{
 		private ListView listView;
 
-		public MenuItem MenuCut;
+		public MenuItem MenuResume;
 
-		public MenuItem MenuCopy;
+		public MenuItem MenuPause;
 
-		public MenuItem MenuPaste;
+		public MenuItem MenuOpenFile;
 
-		public MenuItem MenuDelete;
+		public MenuItem MenuOpenFolder;
 
-		public MenuItem MenuRename;
+		public MenuItem MenuRemove;
 
-		public MenuItem MenuSelectAll;
+		public MenuItem MenuRestart;
+
+		public MenuItem MenuExternalTool;
+
+		public MenuItem MenuHide;
 
 		public MenuItem MenuProperties;
-
-		public MenuItem MenuRefresh;
-
-		public MenuItem MenuOpen;
 
 		internal MainForm mainForm;
 
@@ -38,9 +38,9 @@ namespace App.Ui
 		
 		private ListItemSorter sorter;
 
-		public MenuItem MenuSave;
+		public MenuItem MenuMoveToBottom;
 
-		public MenuItem MenuExport;
+		public MenuItem MenuMoveToTop;
 
 		private System.ComponentModel.Container components = null;
 		
@@ -51,10 +51,10 @@ namespace App.Ui
 			mainForm = owner;
 			// The scheduler is created with the owner's network state before its timer starts, so
 			// the first tick already has that state.
-			refreshScheduler = new RefreshScheduler(this, owner.GetNetworkState());
+			refreshScheduler = new RefreshScheduler(this, owner.GetDownloads());
 			refreshScheduler.StartTimer();
 			InitializeComponent();
-			ControlSetup.Initialize(255, 227);
+			ControlSetup.DoEvents(255, 227);
 		}
 		
 		public void SetSorterEnabled(bool enabled)
@@ -64,7 +64,7 @@ namespace App.Ui
 			MainForm2.SetListViewSorter(listView, enabled ? sorter : null, 979, 967);
 		}
 		
-		public RefreshScheduler GetPresenter()
+		public RefreshScheduler GetRefreshScheduler()
 		{
 			return refreshScheduler;
 		}
@@ -103,7 +103,7 @@ namespace App.Ui
 		/// Widths are applied by position, so the array must not be longer than the column count;
 		/// null leaves widths unchanged.
 		/// </summary>
-		public void ApplyImageIndices(short[] widths)
+		public void ApplyColumnWidths(short[] widths)
 		{
 			if (widths == null)
 			{
@@ -115,9 +115,9 @@ namespace App.Ui
 			}
 		}
 		
-		public short[] GetImageIndices()
+		public short[] GetColumnWidths()
 		{
-			// One entry per column, in display order, which is the order ApplyImageIndices expects
+			// One entry per column, in display order, which is the order ApplyColumnWidths expects
 			// back.
 			short[] widths = new short[PageRecord.GetColumns(listView, 627, 609).Count];
 			for (int i = 0; i < widths.Length; i++)
@@ -143,7 +143,7 @@ namespace App.Ui
 			return -1;
 		}
 
-		public void SetViewMode(MainForm.MenuSlot mode)
+		public void SortBySlot(MainForm.MenuSlot mode)
 		{
 			// Choosing the current column again flips the direction; a new column keeps the
 			// current direction.
@@ -218,7 +218,7 @@ namespace App.Ui
 		/// </summary>
 		public void ResetList()
 		{
-			ArrayList items = mainForm.GetSettingsStore().GetItems();
+			ArrayList items = mainForm.GetFilter().GetItems();
 			bool same = items.Count == listView.Items.Count;
 			for (int i = 0; same && i < items.Count; i++)
 			{
@@ -325,23 +325,23 @@ namespace App.Ui
 			listView.SmallImageList.ColorDepth = ColorDepth.Depth32Bit;
 			listView.SmallImageList.ImageSize = new Size(16, 16);
 			ContextMenuHandler handler = new ContextMenuHandler(mainForm, this);
-			MenuCut = new MenuItem("&Resume", handler.OnEvent);
-			MenuCopy = new MenuItem("&Pause", handler.OnEvent);
-			MenuPaste = new MenuItem("&Open file", handler.OnEvent);
-			MenuDelete = new MenuItem("Open &folder", handler.OnEvent);
-			MenuExport = new MenuItem("Move to &top", handler.OnEvent);
-			MenuSave = new MenuItem("Move to &bottom", handler.OnEvent);
-			MenuRename = new MenuItem("Re&move...", handler.OnEvent);
-			MenuSelectAll = new MenuItem("Re&start from zero", handler.OnEvent);
-			MenuProperties = new MenuItem("Run e&xternal tool", handler.OnEvent);
-			MenuRefresh = new MenuItem("&Hide", handler.OnEvent);
-			MenuOpen = new MenuItem("Propert&ies...", handler.OnEvent);
-			listView.ContextMenu = new ContextMenu(new MenuItem[] { MenuCut, MenuCopy, MenuPaste, MenuDelete, MenuExport, MenuSave, MenuRename, MenuSelectAll, MenuProperties, MenuRefresh, MenuOpen });
+			MenuResume = new MenuItem("&Resume", handler.OnEvent);
+			MenuPause = new MenuItem("&Pause", handler.OnEvent);
+			MenuOpenFile = new MenuItem("&Open file", handler.OnEvent);
+			MenuOpenFolder = new MenuItem("Open &folder", handler.OnEvent);
+			MenuMoveToTop = new MenuItem("Move to &top", handler.OnEvent);
+			MenuMoveToBottom = new MenuItem("Move to &bottom", handler.OnEvent);
+			MenuRemove = new MenuItem("Re&move...", handler.OnEvent);
+			MenuRestart = new MenuItem("Re&start from zero", handler.OnEvent);
+			MenuExternalTool = new MenuItem("Run e&xternal tool", handler.OnEvent);
+			MenuHide = new MenuItem("&Hide", handler.OnEvent);
+			MenuProperties = new MenuItem("Propert&ies...", handler.OnEvent);
+			listView.ContextMenu = new ContextMenu(new MenuItem[] { MenuResume, MenuPause, MenuOpenFile, MenuOpenFolder, MenuMoveToTop, MenuMoveToBottom, MenuRemove, MenuRestart, MenuExternalTool, MenuHide, MenuProperties });
 			listView.ContextMenu.Popup += handler.OnEvent;
 			listView.DoubleClick += handler.OnEvent;
 			listView.SelectedIndexChanged += delegate { mainForm.RefreshMenus(); };
 			// A column click sorts by that column through the sort menu, so the menu's check follows.
-			listView.ColumnClick += delegate(object sender, ColumnClickEventArgs e) { mainForm.SlotMenuItems.MenuItems[e.Column].PerformClick(); };
+			listView.ColumnClick += delegate(object sender, ColumnClickEventArgs e) { mainForm.SortMenuItem.MenuItems[e.Column].PerformClick(); };
 			Controls.Add(listView);
 		}
 		

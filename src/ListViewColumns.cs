@@ -15,11 +15,6 @@ namespace App.Ui
 			list.EndUpdate();
 		}
 
-		internal static void RememberPath(string path, int key1, int key2)
-		{
-			File.Delete(path);
-		}
-
 		internal static void Sort(ListView list, int key1, int key2)
 		{
 			list.Sort();

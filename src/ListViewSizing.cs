@@ -18,7 +18,7 @@ namespace App.Ui
 			return connection.ContentLength;
 		}
 
-		internal static string GetValue(Control control, int key1, int key2)
+		internal static string GetProductVersion(Control control, int key1, int key2)
 		{
 			return Application.ProductVersion;
 		}

@@ -87,7 +87,7 @@ namespace App.Ui
 		// View menu (MenuController)
 		public MenuItem CategoriesMenuItem;
 		public MenuItem StatusBarMenuItem;
-		public MenuItem SlotMenuItems;
+		public MenuItem SortMenuItem;
 		// Help menu (FormActions)
 		public MenuItem HelpMenuItem;
 		public MenuItem HomePageMenuItem;
@@ -129,7 +129,7 @@ namespace App.Ui
 			instance = this;
 			platformKind = (PlatformKind)(int)AppSettingsKey.GetValue(EditionValue, 0);
 			session = ConnectionContext.Load();
-			categories = ItemList.CreateEmpty();
+			categories = ItemList.Load();
 			downloads = new WindowManager();
 			DownloadItem.LoadAll(downloads);
 			windowSettings = ImageListSetup.Load();
@@ -237,15 +237,15 @@ namespace App.Ui
 
 		public ConnectionContext GetSessionState() { return session; }
 
-		public WindowManager GetNetworkState() { return downloads; }
+		public WindowManager GetDownloads() { return downloads; }
 
 		public ItemListControl GetItemManager() { return itemList; }
 
-		public ItemList GetStorageInfo() { return categories; }
+		public ItemList GetCategories() { return categories; }
 
 		public ImageListSetup GetWindowSettings() { return windowSettings; }
 
-		public ListFilter GetSettingsStore() { return filter; }
+		public ListFilter GetFilter() { return filter; }
 
 		public Menu GetMainMenu() { return mainMenu; }
 
@@ -266,7 +266,7 @@ namespace App.Ui
 
 		public MenuSlot GetSelectedSlot()
 		{
-			foreach (MenuItem item in SlotMenuItems.MenuItems)
+			foreach (MenuItem item in SortMenuItem.MenuItems)
 			{
 				if (item.Checked)
 				{
@@ -287,7 +287,7 @@ namespace App.Ui
 		/// <summary>
 		/// One item changed state: the list and counters follow.
 		/// </summary>
-		public void OnItemRemoved(DownloadItem item)
+		public void OnItemChanged(DownloadItem item)
 		{
 			RefreshCounters();
 		}
@@ -305,7 +305,7 @@ namespace App.Ui
 		{
 			foreach (DownloadItem item in downloads.GetItemsByState(ItemState.Downloading))
 			{
-				FileCommands.ProcessItem(item, this);
+				FileCommands.PauseItem(item, this);
 				FileCommands.StartItemDownload(item, this);
 			}
 			RefreshCounters();
@@ -344,7 +344,7 @@ namespace App.Ui
 
 		internal void RefreshMenus()
 		{
-			menuState.Refresh2();
+			menuState.RefreshState();
 			DownloadItem current = GetCurrentItem();
 			HideMenuItem.Checked = current != null && current.Hidden;
 			for (int i = 0; i < toolBarItems.Length; i++)
@@ -363,7 +363,7 @@ namespace App.Ui
 			// is skipped and the next one shows it.
 			try
 			{
-				itemList.GetPresenter().Refresh2();
+				itemList.GetRefreshScheduler().RefreshState();
 				UpdateStatus();
 				RefreshMenus();
 			}
@@ -429,10 +429,10 @@ namespace App.Ui
 			MenuItem view = mainMenu.MenuItems.Add("&View");
 			CategoriesMenuItem = AddItem(view, "&Categories", viewMenu);
 			StatusBarMenuItem = AddItem(view, "&Status bar", viewMenu);
-			SlotMenuItems = view.MenuItems.Add("Sort &by");
+			SortMenuItem = view.MenuItems.Add("Sort &by");
 			foreach (string name in new string[] { "&Name", "&Size", "S&tate", "&Progress", "Time &left", "S&peed", "&Added", "Add&ress" })
 			{
-				AddItem(SlotMenuItems, name, viewMenu).RadioCheck = true;
+				AddItem(SortMenuItem, name, viewMenu).RadioCheck = true;
 			}
 
 			MenuItem help = mainMenu.MenuItems.Add("&Help");
@@ -525,11 +525,11 @@ namespace App.Ui
 			StatusBarMenuItem.Checked = settings.StatusBarVisible;
 			CategoryTree.Visible = settings.TreeVisible;
 			statusBar.Visible = settings.StatusBarVisible;
-			itemList.ApplyImageIndices(settings.ColumnWidths);
-			SlotMenuItems.MenuItems[(int)settings.SortSlot].Checked = true;
+			itemList.ApplyColumnWidths(settings.ColumnWidths);
+			SortMenuItem.MenuItems[(int)settings.SortSlot].Checked = true;
 			// A saved column other than Name sorts the list from the start; Name leaves the queue order.
 			if (settings.Loaded && settings.SortSlot != MenuSlot.Name)
-				itemList.SetViewMode(settings.SortSlot);
+				itemList.SortBySlot(settings.SortSlot);
 			toolBar.SetLabelsVisible(session.Options.ShowLabels);
 			BuildTree();
 			filter.Select(settings.Filter, settings.Category < categories.Items.Count ? settings.Category : -1);
@@ -596,8 +596,8 @@ namespace App.Ui
 			if (e.Node.Parent == null && mode == ToolBarBehavior.FilterMode.Visible && e.Action != TreeViewAction.Unknown)
 			{
 				itemList.SetSorterEnabled(false);
-				SlotMenuItems.MenuItems[(int)GetSelectedSlot()].Checked = false;
-				SlotMenuItems.MenuItems[(int)MenuSlot.Name].Checked = true;
+				SortMenuItem.MenuItems[(int)GetSelectedSlot()].Checked = false;
+				SortMenuItem.MenuItems[(int)MenuSlot.Name].Checked = true;
 				filter.Select(mode, index);
 			}
 			else if (mode != filter.GetMode() || index != filter.GetCategory())
@@ -734,7 +734,7 @@ namespace App.Ui
 		}
 
 		/// <summary>
-		/// The list filter (GetSettingsStore): which downloads the list shows, chosen in the tree.
+		/// The list filter (GetFilter): which downloads the list shows, chosen in the tree.
 		/// </summary>
 		public class ListFilter
 		{
@@ -862,7 +862,7 @@ namespace App.Ui
 					return;
 				}
 				actions.CaptureWindowSettings();
-				actions.SaveTextSettings();
+				actions.SaveSettings();
 				actions.SaveAutoStart();
 				form.TrayIcon.Visible = false;
 				CloseRegistry();

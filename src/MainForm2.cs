@@ -71,7 +71,7 @@ namespace App.Ui
 			Icon = MainForm.AppIcon;
 		}
 
-		public MainForm GetServices()
+		public MainForm GetMainForm()
 		{
 			return mainForm;
 		}

@@ -55,7 +55,7 @@ public class MainForm3 : IEventListener
         SettingsDialog dialog = new SettingsDialog( application );
         if ( DialogResult.OK == dialog.ShowDialog( application ) )
         {
-            application.StartItem( dialog.eu() );
+            application.StartItem( dialog.GetItem() );
         }
         dialog.Dispose();
     }
@@ -68,7 +68,7 @@ public class MainForm3 : IEventListener
             ArrayList items = new ArrayList();
             for ( int i = 0; i < names.Length; ++i )
             {
-                items.Add( new MouseArgsHelper.c( names[i], null ) );
+                items.Add( new MouseArgsHelper.Row( names[i], null ) );
             }
             MouseArgsHelper window = new MouseArgsHelper( MouseArgsHelper.Kind.Ⴀ, null, null, items, this.application );
             DialogHelper.ShowWindow( window, 604, 551 );
@@ -131,7 +131,7 @@ public class MainForm3 : IEventListener
             // per line.
             if ( selected == null )
             {
-                foreach ( DownloadItem item in this.application.GetNetworkState().GetCombinedItems() ?? new ArrayList() )
+                foreach ( DownloadItem item in this.application.GetDownloads().GetCombinedItems() ?? new ArrayList() )
                 {
                     streamWriter.WriteLine( item.Url );
                 }
@@ -163,7 +163,7 @@ public class MainForm3 : IEventListener
         {
             return;
         }
-        WindowManager downloads = application.GetNetworkState();
+        WindowManager downloads = application.GetDownloads();
         StreamReader streamReader = new StreamReader( GetFileName( dialog, 806, 798 ) );
         try
         {
@@ -209,7 +209,7 @@ public class MainForm3 : IEventListener
         }
         // After the import, the list filter is reset and the counters are refreshed, so the new
         // items become visible.
-        application.GetSettingsStore().Select( default( ToolBarBehavior.FilterMode ), -1 );
+        application.GetFilter().Select( default( ToolBarBehavior.FilterMode ), -1 );
         application.RefreshCounters();
     }
     public bool ConfirmExit()
@@ -223,10 +223,10 @@ public class MainForm3 : IEventListener
                 MessageBoxButtons.OK, MessageBoxIcon.Information, 389, 504 );
             return false;
         }
-        // All state is saved before the registry is closed, because SaveTextSettings writes
+        // All state is saved before the registry is closed, because SaveSettings writes
         // through MainForm.AppSettingsKey.
         CaptureWindowSettings();
-        SaveTextSettings();
+        SaveSettings();
         SaveAutoStart();
         TrayIconHelper.SetVisible( application.TrayIcon, false, 270, 373 );
         MainForm.CloseRegistry();
@@ -257,7 +257,7 @@ public class MainForm3 : IEventListener
         settings.WindowState = application.WindowState;
         settings.TreeVisible = application.IsTreeVisible();
         settings.StatusBarVisible = application.IsStatusBarVisible();
-        settings.ColumnWidths = application.GetItemManager().GetImageIndices();
+        settings.ColumnWidths = application.GetItemManager().GetColumnWidths();
         settings.SortSlot = application.GetSelectedSlot();
         // The drop window's position and visibility are stored only if the window was ever
         // created.
@@ -266,17 +266,17 @@ public class MainForm3 : IEventListener
             settings.DropLocation = CharValidator.GetLocation( application.DropWindow, 716, 675 );
             settings.DropVisible = application.DropWindow.Visible;
         }
-        settings.Filter = application.GetSettingsStore().GetMode();
-        settings.Category = application.GetSettingsStore().GetCategory();
+        settings.Filter = application.GetFilter().GetMode();
+        settings.Category = application.GetFilter().GetCategory();
     }
-    public void SaveTextSettings()
+    public void SaveSettings()
     {
         application.GetWindowSettings().Save();
-        application.GetStorageInfo().Save();
+        application.GetCategories().Save();
         application.GetSessionState().Save();
         // The combined list may be null. In that case the flagged-item value is not written at
         // all.
-        System.Collections.ArrayList urls = application.GetNetworkState().GetCombinedItems();
+        System.Collections.ArrayList urls = application.GetDownloads().GetCombinedItems();
         StringBuilder hiddenIds = new StringBuilder();
         if ( urls != null )
         {
@@ -296,7 +296,7 @@ public class MainForm3 : IEventListener
         StringBuilder shownIds = new StringBuilder();
         // Shown items are joined with spaces. The trailing space is trimmed before the value is
         // stored.
-        foreach ( DownloadItem item in application.GetNetworkState().ShownItems )
+        foreach ( DownloadItem item in application.GetDownloads().ShownItems )
         {
             EntryList.Entry.AppendText( shownIds, item.Id, 555, 638 );
             TextFormatter.AppendChar( shownIds, ' ', 425, 476 );

@@ -43,7 +43,7 @@ namespace App.Ui
 		/// </summary>
 		public void SelectSortSlot(object selected)
 		{
-			foreach (MenuItem slotItem in TextFormatter.GetMenuItems(this.MainForm.SlotMenuItems, 593, 591))
+			foreach (MenuItem slotItem in TextFormatter.GetMenuItems(this.MainForm.SortMenuItem, 593, 591))
 			{
 				AppStrings.SetMenuItemChecked(slotItem, false, 698, 731);
 			}
@@ -51,7 +51,7 @@ namespace App.Ui
 			AppStrings.SetMenuItemChecked((MenuItem)selected, true, 834, 803);
 
 			// Runs after the checks are updated, so the slot read back reflects the new selection.
-			this.MainForm.GetItemManager().SetViewMode(this.MainForm.GetSelectedSlot());
+			this.MainForm.GetItemManager().SortBySlot(this.MainForm.GetSelectedSlot());
 		}
 
 		/// <summary>
@@ -80,7 +80,7 @@ namespace App.Ui
 			this.MainForm.GetStatusBar().Visible = ViewHelpers.IsMenuItemChecked(item, 642, 657);
 			// The settings are saved on every call, even one that only resyncs visibility without
 			// toggling.
-			this.MainForm.GetSettingsStore().Save();
+			this.MainForm.GetFilter().Save();
 
 		}
 

@@ -15,7 +15,7 @@ namespace App.Ui
         /// <summary>
         /// The Download menu is updated before the Queue menu; each pass starts from a full reset.
         /// </summary>
-        public void Refresh2()
+        public void RefreshState()
         {
             this.UpdateDownloadMenu();
             this.UpdateQueueMenu();
@@ -43,7 +43,7 @@ namespace App.Ui
             CollectionTools.SetEnabled(this.mainForm.HideMenuItem, current.State == DownloadItem.ItemState.Completed || current.State == DownloadItem.ItemState.Stopped, 335, 269);
             // Move to top and Move to bottom are only turned on when the list filter allows moving
             // items, whatever the item's state.
-            if (this.mainForm.GetSettingsStore().CanMoveItems())
+            if (this.mainForm.GetFilter().CanMoveItems())
             {
                 CollectionTools.SetEnabled(this.mainForm.MoveToTopMenuItem, true, 755, 689);
                 CollectionTools.SetEnabled(this.mainForm.MoveToBottomMenuItem, true, 211, 145);
@@ -106,7 +106,7 @@ namespace App.Ui
             CollectionTools.SetEnabled(this.mainForm.OptionsPageMenuItem, true, 81, 19);
             CollectionTools.SetEnabled(this.mainForm.StartAllMenuItem, true, 8, 74);
             CollectionTools.SetEnabled(this.mainForm.StopAllMenuItem, true, 601, 539);
-            WindowManager manager = this.mainForm.GetNetworkState();
+            WindowManager manager = this.mainForm.GetDownloads();
             // Queued and Waiting items both count as active work. Stop running is turned on when
             // either count is nonzero.
             hasActive = (0 != manager.CountByState(DownloadItem.ItemState.Queued)) || (0 != manager.CountByState(DownloadItem.ItemState.Waiting));

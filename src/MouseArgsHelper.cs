@@ -6,7 +6,7 @@ using System.Windows.Forms;
 namespace App.Ui
 {
 	/// <summary>
-	/// Modeless window listing addresses (rows of type c); Add starts the checked ones through
+	/// Modeless window listing addresses (rows of type Row); Add starts the checked ones through
 	/// MainForm.StartItem.
 	/// </summary>
 	public class MouseArgsHelper : Form
@@ -19,12 +19,12 @@ namespace App.Ui
 		/// <summary>
 		/// One row: the address and the object kept in its list item's Tag.
 		/// </summary>
-		public class c
+		public class Row
 		{
 			public string Text;
 			public object Tag;
 
-			public c(string text, object tag)
+			public Row(string text, object tag)
 			{
 				Text = text;
 				Tag = tag;
@@ -50,7 +50,7 @@ namespace App.Ui
 			listView.Location = new Point(8, 8);
 			listView.Size = new Size(472, 220);
 			listView.Columns.Add("Address", 450, HorizontalAlignment.Left);
-			foreach (c row in rows)
+			foreach (Row row in rows)
 			{
 				ListViewItem listItem = new ListViewItem(row.Text);
 				listItem.Tag = row.Tag;

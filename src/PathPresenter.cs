@@ -59,10 +59,10 @@ namespace App.Ui {
             } else if (item.State == DownloadItem.ItemState.Completed) {
                 ConfirmExit();
             } else {
-                FileCommands.ProcessItem(item, mainForm);
+                FileCommands.PauseItem(item, mainForm);
             }
             // Runs after every branch, including after an exit was confirmed.
-            mainForm.OnItemRemoved(item);
+            mainForm.OnItemChanged(item);
         }
 
         public void HandleFormClosing(object sender, CancelEventArgs e) {

@@ -10,7 +10,7 @@ namespace App.Ui
 		/// <summary>
 		/// The choices of CredentialsPanel's COM port box: "(none)", then the serial ports there are.
 		/// </summary>
-		public static string[] GetProfileNames()
+		public static string[] GetPortNames()
 		{
 			string[] ports = System.IO.Ports.SerialPort.GetPortNames();
 			string[] names = new string[ports.Length + 1];

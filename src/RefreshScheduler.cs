@@ -161,7 +161,7 @@ namespace App.Ui
             }
         }
 
-        public void Refresh2()
+        public void RefreshState()
         {
             listControl.RefreshList();
         }

@@ -150,7 +150,7 @@ namespace App.Ui
         private void OnAcceptClick(System.Object sender, System.EventArgs e)
         {
             // The current path is recorded before the OK result closes the form.
-            ListViewColumns.RememberPath(this.item.FilePath, 46, 59);
+            ListViewColumns.DeleteFile(this.item.FilePath, 46, 59);
             this.DialogResult = System.Windows.Forms.DialogResult.OK;
         }
 

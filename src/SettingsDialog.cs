@@ -5,7 +5,7 @@ using System.Windows.Forms;
 namespace App.Ui
 {
 	/// <summary>
-	/// Asks for the address of a new download; eu() returns the item built from it.
+	/// Asks for the address of a new download; GetItem() returns the item built from it.
 	/// </summary>
 	public class SettingsDialog : Form
 	{
@@ -75,7 +75,7 @@ namespace App.Ui
 			DialogResult = DialogResult.OK;
 		}
 
-		public DownloadItem eu()
+		public DownloadItem GetItem()
 		{
 			return item;
 		}

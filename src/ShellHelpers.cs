@@ -33,7 +33,7 @@ namespace App.Ui
         /// Line count of the text box behind the handle, wrapped lines included (what
         /// EM_GETLINECOUNT answers on Windows).
         /// </summary>
-        public static int SendCommand(IntPtr handle)
+        public static int GetLineCount(IntPtr handle)
         {
             TextBoxBase box = (TextBoxBase)Control.FromHandle(handle);
             return box.GetLineFromCharIndex(box.TextLength) + 1;

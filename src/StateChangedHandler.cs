@@ -3,5 +3,5 @@ namespace App.Ui
 	/// <summary>
 	/// Handler that receives the changed RegistrationAnswer value.
 	/// </summary>
-	public delegate void StateChangedHandler(RegistrationAnswer settings);
+	public delegate void StateChangedHandler(RegistrationAnswer answer);
 }

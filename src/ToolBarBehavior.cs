@@ -34,7 +34,7 @@ namespace App.Ui
 			Active
 		}
 
-		internal static void Apply(Form form, object value, int key1, int key2)
+		internal static void SetTag(Form form, object value, int key1, int key2)
 		{
 			form.Tag = value;
 		}

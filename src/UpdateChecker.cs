@@ -33,7 +33,7 @@ namespace App.Ui
 		public void Start() {
 			try {
 				Thread thread;
-				if(CheckBoxReader.IsChecked()) {
+				if(CheckBoxReader.IsNetworkAvailable()) {
 					thread = new Thread(new ThreadStart(this.DownloadUpdate));
 					thread.IsBackground = true;
 					thread.SetApartmentState(ApartmentState.STA);

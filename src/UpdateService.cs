@@ -12,13 +12,13 @@ namespace App.Ui
 	public class UpdateService : UpdateChecker
 	{
 		public static bool Started = false;
-		/// <summary>Set when the check has ended; ControlUpdater.IsBlocked reads it.</summary>
+		/// <summary>Set when the check has ended; ControlUpdater.IsUpdateCheckFinished reads it.</summary>
 		internal static bool Finished = false;
 		private static ArrayList deferred = new ArrayList();
 		private MainForm form;
 
 		private UpdateService(Mode mode, MainForm form)
-			: base(DialogIcon.Information, ResourceLookup.DecodeString(1731758732, 0), ListViewSizing.GetValue(form, 786, 818), MainForm.DescribeKind(form.CurrentState), mode == Mode.Automatic) {
+			: base(DialogIcon.Information, ResourceLookup.DecodeString(1731758732, 0), ListViewSizing.GetProductVersion(form, 786, 818), MainForm.DescribeKind(form.CurrentState), mode == Mode.Automatic) {
 			this.form = form;
 			SetOwner(form);
 		}

@@ -28,7 +28,7 @@ namespace App.Ui.Tests
 				Find<TextBox>(dialog, null).Text = "  http://127.0.0.1/files/a.zip ";
 				Find<Button>(dialog, "OK").PerformClick();
 				Assert.Equal(DialogResult.OK, dialog.DialogResult);
-				Assert.Equal("http://127.0.0.1/files/a.zip", dialog.eu().Url);
+				Assert.Equal("http://127.0.0.1/files/a.zip", dialog.GetItem().Url);
 			}
 		}
 
@@ -60,8 +60,8 @@ namespace App.Ui.Tests
 		public void ListWindow_ChecksOnlyDownloadableAddresses()
 		{
 			ArrayList rows = new ArrayList();
-			rows.Add(new MouseArgsHelper.c("http://127.0.0.1/a.zip", null));
-			rows.Add(new MouseArgsHelper.c("not an address", null));
+			rows.Add(new MouseArgsHelper.Row("http://127.0.0.1/a.zip", null));
+			rows.Add(new MouseArgsHelper.Row("not an address", null));
 			using (MouseArgsHelper window = new MouseArgsHelper(MouseArgsHelper.Kind.Ⴀ, null, null, rows, null))
 			{
 				ListView list = Find<ListView>(window, null);

@@ -178,7 +178,7 @@ namespace App.Ui.Tests
 			item.LocalPath = Path.Combine(folder, "file.bin");
 			bool cancelled = false;
 			HttpSegmentDownloader.QueryFileInfo(item, App(), false, ref cancelled);
-			App().Invoke(new MethodInvoker(() => App().GetNetworkState().ChangeState(DownloadItem.ItemState.Stopped, item)));
+			App().Invoke(new MethodInvoker(() => App().GetDownloads().ChangeState(DownloadItem.ItemState.Stopped, item)));
 			return item;
 		}
 
@@ -198,7 +198,7 @@ namespace App.Ui.Tests
 
 		private static void Remove(DownloadItem item)
 		{
-			App().Invoke(new MethodInvoker(() => FileCommands.RenameItem(item, App())));
+			App().Invoke(new MethodInvoker(() => FileCommands.RemoveItem(item, App())));
 			Directory.Delete(Path.GetDirectoryName(item.LocalPath), true);
 		}
 
@@ -228,7 +228,7 @@ namespace App.Ui.Tests
 				DownloadItem item = NewItem(server.Url);
 				Start(item);
 				WaitFor(() => item.Downloaded > 300000);
-				App().Invoke(new MethodInvoker(() => FileCommands.ProcessItem(item, App())));
+				App().Invoke(new MethodInvoker(() => FileCommands.PauseItem(item, App())));
 				Assert.Equal(DownloadItem.ItemState.Paused, item.State);
 				long downloaded = item.Downloaded;
 				Assert.True(downloaded < server.Data.Length);
@@ -269,7 +269,7 @@ namespace App.Ui.Tests
 				Assert.Equal(-1L, item.TotalSize);
 				Start(item);
 				WaitFor(() => item.Downloaded > 300000);
-				App().Invoke(new MethodInvoker(() => FileCommands.ProcessItem(item, App())));
+				App().Invoke(new MethodInvoker(() => FileCommands.PauseItem(item, App())));
 				Assert.Equal(DownloadItem.ItemState.Paused, item.State);
 				// The file on the server is now shorter than what the first try wrote: none of that
 				// is kept.
@@ -382,12 +382,12 @@ namespace App.Ui.Tests
 				DownloadItem item = NewItem(server.Url);
 				Start(item);
 				WaitFor(() => item.Downloaded > 100000);
-				App().Invoke(new MethodInvoker(() => FileCommands.ProcessItem(item, App())));
+				App().Invoke(new MethodInvoker(() => FileCommands.PauseItem(item, App())));
 				long downloaded = item.Downloaded;
 				server.ProbeDelay = 3000;
 				Start(item);
 				Thread.Sleep(1000);
-				App().Invoke(new MethodInvoker(() => FileCommands.ProcessItem(item, App())));
+				App().Invoke(new MethodInvoker(() => FileCommands.PauseItem(item, App())));
 				Thread.Sleep(4000);
 				Assert.Equal(DownloadItem.ItemState.Paused, item.State);
 				Assert.Equal(downloaded, item.Downloaded);

@@ -19,10 +19,10 @@ namespace App.Ui.Tests
 		{
 			form = new MainForm();
 			// Downloads saved by earlier runs are left out; each test adds its own.
-			form.GetNetworkState().ShownItems.Clear();
-			form.GetNetworkState().HiddenItems.Clear();
+			form.GetDownloads().ShownItems.Clear();
+			form.GetDownloads().HiddenItems.Clear();
 			form.Show();
-			form.GetSettingsStore().Select(ToolBarBehavior.FilterMode.Visible, -1);
+			form.GetFilter().Select(ToolBarBehavior.FilterMode.Visible, -1);
 		}
 
 		public void Dispose()
@@ -36,7 +36,7 @@ namespace App.Ui.Tests
 			item.Url = "http://127.0.0.1:9/" + name;
 			item.FileName = name;
 			item.TotalSize = size;
-			form.GetNetworkState().ChangeState(state, item);
+			form.GetDownloads().ChangeState(state, item);
 			form.RefreshCounters();
 			return item;
 		}
@@ -68,7 +68,7 @@ namespace App.Ui.Tests
 			form.HideMenuItem.PerformClick();
 			Assert.True(item.Hidden);
 			Assert.False(Listed(item));
-			form.GetSettingsStore().Select(ToolBarBehavior.FilterMode.Hidden, -1);
+			form.GetFilter().Select(ToolBarBehavior.FilterMode.Hidden, -1);
 			Assert.True(Listed(item));
 		}
 
@@ -88,7 +88,7 @@ namespace App.Ui.Tests
 			form.RefreshCounters();
 			Assert.True(form.MoveToBottomMenuItem.Enabled);
 			form.MoveToBottomMenuItem.PerformClick();
-			Assert.Equal(new object[] { second, fourth, third, first }, form.GetNetworkState().ShownItems.ToArray());
+			Assert.Equal(new object[] { second, fourth, third, first }, form.GetDownloads().ShownItems.ToArray());
 			Assert.Equal(new object[] { third, first }, form.GetItemManager().GetSelectedItems());
 		}
 
@@ -166,9 +166,9 @@ namespace App.Ui.Tests
 					}
 				}
 				((Button)box.CancelButton).PerformClick();
-			}, () => new DownloadTask(item, form).ProcessAction(null, ref committed));
+			}, () => new DownloadTask(item, form).FinishDownload(null, ref committed));
 			Assert.Equal("old", File.ReadAllText(item.LocalPath));
-			FileCommands.RenameItem(item, form);
+			FileCommands.RemoveItem(item, form);
 			File.Delete(item.LocalPath);
 			File.Delete(item.TempPath);
 		}
@@ -203,9 +203,9 @@ namespace App.Ui.Tests
 			Select(item);
 			list.GetListView().ContextMenu.GetType().GetMethod("OnPopup", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
 				.Invoke(list.GetListView().ContextMenu, new object[] { EventArgs.Empty });
-			Assert.Equal(form.ResumeMenuItem.Enabled, list.MenuCut.Enabled);
-			Assert.False(list.MenuPaste.Enabled);
-			list.MenuRefresh.PerformClick();
+			Assert.Equal(form.ResumeMenuItem.Enabled, list.MenuResume.Enabled);
+			Assert.False(list.MenuOpenFile.Enabled);
+			list.MenuHide.PerformClick();
 			Assert.True(item.Hidden);
 		}
 
@@ -217,7 +217,7 @@ namespace App.Ui.Tests
 			DownloadItem stopped = Add("q2.zip", DownloadItem.ItemState.Stopped, 10);
 			Assert.True(form.RemoveCompletedMenuItem.Enabled);
 			form.RemoveCompletedMenuItem.PerformClick();
-			Assert.False(form.GetNetworkState().ShownItems.Contains(done));
+			Assert.False(form.GetDownloads().ShownItems.Contains(done));
 			Assert.False(Listed(done));
 			Assert.True(Listed(stopped));
 		}
@@ -228,14 +228,14 @@ namespace App.Ui.Tests
 			Add("s1.zip", DownloadItem.ItemState.Stopped, 300);
 			Add("s2.zip", DownloadItem.ItemState.Stopped, 100);
 			Add("s3.zip", DownloadItem.ItemState.Stopped, 200);
-			form.SlotMenuItems.MenuItems[(int)MainForm.MenuSlot.Size].PerformClick();
+			form.SortMenuItem.MenuItems[(int)MainForm.MenuSlot.Size].PerformClick();
 			Assert.Equal(MainForm.MenuSlot.Size, form.GetSelectedSlot());
 			ListView list = form.GetItemManager().GetListView();
 			for (int i = 1; i < list.Items.Count; i++)
 			{
 				Assert.True(((DownloadItem)list.Items[i - 1].Tag).TotalSize <= ((DownloadItem)list.Items[i].Tag).TotalSize);
 			}
-			Assert.False(form.GetSettingsStore().CanMoveItems());
+			Assert.False(form.GetFilter().CanMoveItems());
 			bool shown = form.CategoryTree.Visible;
 			form.CategoriesMenuItem.PerformClick();
 			Assert.Equal(!shown, form.CategoryTree.Visible);
@@ -279,7 +279,7 @@ namespace App.Ui.Tests
 		{
 			DownloadItem item = Add("x1.zip", DownloadItem.ItemState.Downloading, 10);
 			Assert.False(form.ProgressTracker.IsIdle());
-			form.GetNetworkState().SetItemState(item, DownloadItem.ItemState.Paused);
+			form.GetDownloads().SetItemState(item, DownloadItem.ItemState.Paused);
 			Assert.True(form.ProgressTracker.IsIdle());
 		}
 
@@ -291,7 +291,7 @@ namespace App.Ui.Tests
 			ImageListSetup loaded = ImageListSetup.Load();
 			Assert.True(loaded.Loaded);
 			Assert.False(loaded.StatusBarVisible);
-			Assert.Equal(form.GetItemManager().GetImageIndices(), loaded.ColumnWidths);
+			Assert.Equal(form.GetItemManager().GetColumnWidths(), loaded.ColumnWidths);
 			Assert.Equal(ToolBarBehavior.FilterMode.Visible, loaded.Filter);
 		}
 	}

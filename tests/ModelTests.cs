@@ -138,9 +138,9 @@ namespace App.Ui.Tests
 				Assert.Equal(3000L, back.TotalBytes);
 				Assert.Equal(1200L, back.DownloadedSize);
 				Assert.False(back.ResumeSupported);
-				Assert.True(back.HasEntry);
-				Assert.Equal("u", back.EntryTitle);
-				Assert.Equal("p", back.EntryCategory);
+				Assert.True(back.UseCredentials);
+				Assert.Equal("u", back.UserName);
+				Assert.Equal("p", back.Password);
 				Assert.True(back.IsLocked);
 				Assert.Equal(item.AddedTime, back.AddedDate);
 				// No task survives a restart, so a running download comes back paused.
@@ -161,7 +161,7 @@ namespace App.Ui.Tests
 		public void LoadAll_RestoresTheSavedListsInOrder()
 		{
 			RegistryKey root = MainForm.AppSettingsKey;
-			// The names MainForm3.SaveTextSettings writes the two id lists under.
+			// The names MainForm3.SaveSettings writes the two id lists under.
 			string shownName = AppStrings.Placeholder(2003248907, 2);
 			string hiddenName = AppStrings.Placeholder(1663501601, 6);
 			object shownBefore = root.GetValue(shownName);

@@ -96,7 +96,7 @@ namespace App.Ui.Tests
 				box.Text = "one\r\ntwo " + new string('x', 10) + " " + new string('y', 10) + " " + new string('z', 10) + " " + new string('w', 10);
 				form.Controls.Add(box);
 				form.Show();
-				Assert.True(ShellHelpers.SendCommand(box.Handle) > box.Lines.Length);
+				Assert.True(ShellHelpers.GetLineCount(box.Handle) > box.Lines.Length);
 			}
 		}
 

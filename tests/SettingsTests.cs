@@ -87,9 +87,9 @@ namespace App.Ui.Tests
 			list.AddEntry(NewCategory("Music", @"\.mp3$"));
 			list.AddEntry(NewCategory("Archives", @"\.zip$", @"\.rar$"));
 			list.AddEntry(NewCategory("Other", @"\.zip$"));
-			Assert.Equal("Archives", ItemList.FindDefinition("Setup.ZIP", list).Name);
-			Assert.Equal("Music", ItemList.FindDefinition("http://127.0.0.1/a/song.mp3", list).Name);
-			Assert.Null(ItemList.FindDefinition("notes.txt", list));
+			Assert.Equal("Archives", ItemList.FindCategory("Setup.ZIP", list).Name);
+			Assert.Equal("Music", ItemList.FindCategory("http://127.0.0.1/a/song.mp3", list).Name);
+			Assert.Null(ItemList.FindCategory("notes.txt", list));
 		}
 
 		[Fact]
@@ -98,15 +98,15 @@ namespace App.Ui.Tests
 			RegistryKey root = NewRoot();
 			try
 			{
-				ItemList first = ItemList.CreateEmpty(root);
+				ItemList first = ItemList.Load(root);
 				Assert.Equal(5, first.Items.Count);
 				first.Items.RemoveAt(4);
 				first.AddEntry(NewCategory("Images", @"\.png$"));
 				first.Save(root);
 
-				ItemList loaded = ItemList.CreateEmpty(root);
+				ItemList loaded = ItemList.Load(root);
 				Assert.Equal(5, loaded.Items.Count);
-				Category images = ItemList.FindDefinition("a.png", loaded);
+				Category images = ItemList.FindCategory("a.png", loaded);
 				Assert.Equal("/tmp/Images", images.Folder);
 				Assert.Equal(ToolBarBehavior.EntryKind.Default, images.Kind);
 				Assert.Equal(ToolBarBehavior.CategoryKind.Main, ((Category)loaded.Items[0]).Kind);
