@@ -192,7 +192,7 @@ namespace App.Ui
         }
         private void OnRegisterClick(object sender, System.EventArgs e)
         {
-            FormActions.ShowErrorMessage();
+            FormActions.OpenPurchasePage();
         }
         private void OnCloseClick(object sender, System.EventArgs e)
         {

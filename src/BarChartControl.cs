@@ -33,7 +33,7 @@ namespace App.Ui
                 // The marker position is scaled to 425, the control's initial width; OnPaint scales
                 // it to the current width. For example, 500 bytes done plus 500 reserved out of
                 // 2000 gives 1000 * 425 / 2000 = 212.
-                progress.Flags = (short)((progress.BytesDone + progress.Reserved) * 425L / item.TotalSize);
+                progress.Flags = (short)((progress.FirstByte + progress.Received) * 425L / item.TotalSize);
             }
         }
 
@@ -60,8 +60,8 @@ namespace App.Ui
                     {
                         // Multiplying by the width before dividing keeps pixel precision in
                         // integer arithmetic.
-                        int start = (int)(part.BytesDone * base.Width / item.TotalSize);
-                        int length = (int)(part.Reserved * base.Width / item.TotalSize);
+                        int start = (int)(part.FirstByte * base.Width / item.TotalSize);
+                        int length = (int)(part.Received * base.Width / item.TotalSize);
                         // The extra pixel keeps a part with zero reserved bytes visible as a
                         // one-pixel sliver.
                         e.Graphics.FillRectangle(Brushes.Blue, start, 0, length + 1, base.Height - 1);

@@ -269,11 +269,11 @@ namespace App.Ui
 					{
 						item.SavePath = entry.Path + AppStrings.DecodeString(1202914391, 3) + item.FileName;
 					}
-					if (entry.Title != null && entry.Title != DownloadItem.DecodeString(1853195557, 8))
+					if (entry.UserName != null && entry.UserName != DownloadItem.DecodeString(1853195557, 8))
 					{
 						item.UseCredentials = true;
-						item.UserName = entry.Title;
-						item.Password = entry.Category;
+						item.UserName = entry.UserName;
+						item.Password = entry.Password;
 					}
 				}
 				// On a later pass, if the formatted name equals the one from the first pass, the

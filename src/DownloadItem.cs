@@ -358,7 +358,7 @@ namespace App.Ui
 			return taskView;
 		}
 
-		// ----- parts, kept sorted by BytesDone (the part's first byte) -----
+		// ----- parts, kept sorted by FirstByte (the part's first byte) -----
 
 		public DownloadProgress GetPreviousSegment(DownloadProgress segment)
 		{
@@ -385,7 +385,7 @@ namespace App.Ui
 				if (!segments.Contains(segment))
 				{
 					int index = 0;
-					while (index < segments.Count && ((DownloadProgress)segments[index]).BytesDone <= segment.BytesDone)
+					while (index < segments.Count && ((DownloadProgress)segments[index]).FirstByte <= segment.FirstByte)
 					{
 						index++;
 					}
@@ -669,7 +669,7 @@ namespace App.Ui
 			{
 				foreach (DownloadProgress segment in segments)
 				{
-					parts.Append(Num(segment.BytesDone)).Append(',').Append(Num(segment.Size)).Append(',').Append(Num(segment.Reserved)).Append(',').Append(segment.Priority).Append(',').Append(segment.Flags).Append(';');
+					parts.Append(Num(segment.FirstByte)).Append(',').Append(Num(segment.LastByte)).Append(',').Append(Num(segment.Received)).Append(',').Append(segment.Priority).Append(',').Append(segment.Flags).Append(';');
 				}
 			}
 			Put(key, "Parts", parts.ToString());
@@ -719,9 +719,9 @@ namespace App.Ui
 				{
 					string[] fields = part.Split(',');
 					DownloadProgress segment = new DownloadProgress();
-					segment.BytesDone = long.Parse(fields[0], CultureInfo.InvariantCulture);
-					segment.Size = long.Parse(fields[1], CultureInfo.InvariantCulture);
-					segment.Reserved = long.Parse(fields[2], CultureInfo.InvariantCulture);
+					segment.FirstByte = long.Parse(fields[0], CultureInfo.InvariantCulture);
+					segment.LastByte = long.Parse(fields[1], CultureInfo.InvariantCulture);
+					segment.Received = long.Parse(fields[2], CultureInfo.InvariantCulture);
 					segment.Priority = byte.Parse(fields[3], CultureInfo.InvariantCulture);
 					segment.Flags = short.Parse(fields[4], CultureInfo.InvariantCulture);
 					item.segments.Add(segment);
@@ -844,7 +844,7 @@ namespace App.Ui
 				return total;
 			}
 
-			public ArrayList Segments
+			public ArrayList Workers
 			{
 				get { return Task.Workers; }
 			}
@@ -889,7 +889,7 @@ namespace App.Ui
 				{
 					foreach (DownloadProgress segment in item.segments)
 					{
-						text.Append(',').Append(segment.Size).Append(':').Append(segment.Reserved);
+						text.Append(',').Append(segment.LastByte).Append(':').Append(segment.Received);
 					}
 				}
 				string now = text.ToString();

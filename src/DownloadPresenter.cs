@@ -164,7 +164,7 @@ namespace App.Ui
             // The row count minus the segment count is how many rows to change. For example, 5
             // rows and 3 segments gives 2, so two rows are removed, while 2 rows and 4 segments
             // gives -2, so two rows are added.
-            int rowDifference = Entry.GetListViewItems(this.view.segmentsListView, 165, 193).Count - CollectionTools.GetCount(this.item.Downloader.Segments, 918, 980);        
+            int rowDifference = Entry.GetListViewItems(this.view.segmentsListView, 165, 193).Count - CollectionTools.GetCount(this.item.Downloader.Workers, 918, 980);        
 
             ListViewTools.BeginUpdate(this.view.segmentsListView, 457, 388);
 
@@ -192,9 +192,9 @@ namespace App.Ui
             // BeginUpdate.
             try
             {
-                for (int j = 0; j < this.item.Downloader.Segments.Count; j++)
+                for (int j = 0; j < this.item.Downloader.Workers.Count; j++)
                 {
-                    HttpSegmentDownloader segment = (HttpSegmentDownloader)ContextMenuHandler.GetItemAt(this.item.Downloader.Segments, j, 730, 649);
+                    HttpSegmentDownloader segment = (HttpSegmentDownloader)ContextMenuHandler.GetItemAt(this.item.Downloader.Workers, j, 730, 649);
 
                     ListViewItem listItem = Entry.GetListViewItems(this.view.segmentsListView, 172, 200)[j];
                     ShellIcons.SetItemText(listItem, (j + 1).ToString(), 408, 467);

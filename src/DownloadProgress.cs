@@ -9,11 +9,11 @@ namespace App.Ui
 	{
 		public HttpSegmentDownloader Worker;
 
-		public long BytesDone = 0L;
+		public long FirstByte = 0L;
 
-		public long Size = 0L;
+		public long LastByte = 0L;
 
-		public long Reserved = 0L;
+		public long Received = 0L;
 
 		public byte Priority = 1;
 
@@ -25,9 +25,9 @@ namespace App.Ui
 
 		public bool IsFinished()
 		{
-			// Finished once the received bytes (Reserved) pass the last byte (Size, inclusive) of
-			// the part starting at BytesDone. An unknown size (-1) always counts as finished.
-			return Size - BytesDone - Reserved < 0L;
+			// Finished once the received bytes (Received) pass the last byte (LastByte, inclusive) of
+			// the part starting at FirstByte. An unknown size (-1) always counts as finished.
+			return LastByte - FirstByte - Received < 0L;
 		}
 
 		internal static void SetReadOnly(TextBoxBase textBox, bool value, int key1, int key2)

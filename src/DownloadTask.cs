@@ -73,8 +73,8 @@ namespace App.Ui
       }
       // After the merge the first part covers both ranges. A finished second part makes the
       // whole span received; an unfinished one adds its progress to the span before it.
-      first.Reserved = second.IsFinished() ? second.Size - first.BytesDone + 1L : second.BytesDone - first.BytesDone + second.Reserved;
-      first.Size = second.Size;
+      first.Received = second.IsFinished() ? second.LastByte - first.FirstByte + 1L : second.FirstByte - first.FirstByte + second.Received;
+      first.LastByte = second.LastByte;
       if (first.Worker != null && second.Worker != null)
       {
         first.Worker.totalBytesWritten += second.Worker.totalBytesWritten;
@@ -156,9 +156,9 @@ namespace App.Ui
       DownloadProgress current = worker != null ? worker.GetSegment() : null;
       foreach (DownloadProgress segment in this.item.Segments)
       {
-        // Bytes still free in this part: Size is inclusive, hence the +1. The bytes already
-        // received (Reserved) are taken off.
-        long remaining = segment.Size - segment.BytesDone + 1L - segment.Reserved;
+        // Bytes still free in this part: LastByte is inclusive, hence the +1. The bytes already
+        // received (Received) are taken off.
+        long remaining = segment.LastByte - segment.FirstByte + 1L - segment.Received;
         if (segment == current || remaining <= 0L || remaining <= largest)
         {
           continue;
@@ -233,10 +233,10 @@ namespace App.Ui
     public static DownloadProgress CreateSegment(DownloadItem item, ConnectionContext session)
     {
       DownloadProgress segment = new DownloadProgress();
-      segment.BytesDone = 0L;
-      // Size is the index of the last byte, so a 1000-byte file gives 999. An unknown size (-1) is
+      segment.FirstByte = 0L;
+      // LastByte is the index of the last byte, so a 1000-byte file gives 999. An unknown size (-1) is
       // kept.
-      segment.Size = item.TotalSize != -1L ? item.TotalSize - 1L : item.TotalSize;
+      segment.LastByte = item.TotalSize != -1L ? item.TotalSize - 1L : item.TotalSize;
       segment.Priority = 1;
       if (item.TempPath == null || CharValidator.Matches(SocketWebResponse.CleanText(item.TempPath, 566, 633), DownloadItem.GetText(1853195557, 8), 579, 517))
       {
@@ -264,20 +264,20 @@ namespace App.Ui
       // The minimum part length grows with Speed: 28000 + 2 * Speed.
       long minimum = this.GetMinimumSplitSize();
       DownloadProgress split = new DownloadProgress();
-      // Start of the new part: half of what is left (plus Reserved) past BytesDone, pushed on by
-      // the minimum. With BytesDone 0, Size 999999, Reserved 0 and Speed 0, the minimum is 28000,
+      // Start of the new part: half of what is left (plus Received) past FirstByte, pushed on by
+      // the minimum. With FirstByte 0, LastByte 999999, Received 0 and Speed 0, the minimum is 28000,
       // so the split starts at 28000 + 499999 = 527999.
-      split.BytesDone = segment.BytesDone + minimum + (segment.Size - segment.BytesDone + segment.Reserved) / 2L;
-      split.Size = segment.Size;
+      split.FirstByte = segment.FirstByte + minimum + (segment.LastByte - segment.FirstByte + segment.Received) / 2L;
+      split.LastByte = segment.LastByte;
       // Refuse a split whose new part would hold no more than the minimum bytes. In the example it
       // holds 999999 - 527999 + 1 = 472001, so the split goes ahead.
-      if (split.Size - split.BytesDone + 1L <= minimum)
+      if (split.LastByte - split.FirstByte + 1L <= minimum)
       {
         return null;
       }
-      // The old part now ends just before the new one (527998 in the example). Size is an
+      // The old part now ends just before the new one (527998 in the example). LastByte is an
       // inclusive last-byte index, so the two parts do not overlap.
-      segment.Size = split.BytesDone - 1L;
+      segment.LastByte = split.FirstByte - 1L;
       split.Priority = this.item.NextPriority();
       this.item.SaveSegment(segment);
       this.item.SaveSegment(split);
@@ -319,7 +319,7 @@ namespace App.Ui
         for (int i = 0; i < this.item.Segments.Count; i++)
         {
           DownloadProgress segment = (DownloadProgress)this.item.Segments[i];
-          if (segment.IsFinished() && segment.Size != -1L)
+          if (segment.IsFinished() && segment.LastByte != -1L)
           {
             continue;
           }

@@ -13,21 +13,21 @@ namespace App.Ui
 	public class EntryList
 	{
 		/// <summary>
-		/// One site. Name is the address the URL starts with, Title the login name, Category the
+		/// One site. Name is the address the URL starts with, UserName the login name, Password the
 		/// password and Path the proxy address or folder (null for none).
 		/// </summary>
 		public class Entry
 		{
 			public string Name;
-			public string Title;
-			public string Category;
+			public string UserName;
+			public string Password;
 			public string Path;
 
-			public Entry(string name, string title, string category, string path)
+			public Entry(string name, string userName, string password, string path)
 			{
 				Name = name;
-				Title = title;
-				Category = category;
+				UserName = userName;
+				Password = password;
 				Path = path;
 			}
 
@@ -110,8 +110,8 @@ namespace App.Ui
 				using (RegistryKey sub = key.CreateSubKey(i.ToString("D3")))
 				{
 					sub.SetValue("Name", entry.Name ?? "");
-					if (entry.Title != null) sub.SetValue("Title", entry.Title);
-					if (entry.Category != null) sub.SetValue("Category", entry.Category);
+					if (entry.UserName != null) sub.SetValue("Title", entry.UserName);
+					if (entry.Password != null) sub.SetValue("Category", entry.Password);
 					if (entry.Path != null) sub.SetValue("Path", entry.Path);
 				}
 			}

@@ -73,7 +73,7 @@ namespace App.Ui {
 
                 try {
                     while (segments.MoveNext())
-                        total += ((DownloadProgress)segments.Current).Reserved;
+                        total += ((DownloadProgress)segments.Current).Received;
                 } finally {
                     IDisposable disposable = segments as IDisposable;
                     if (disposable != null) disposable.Dispose();

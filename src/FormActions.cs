@@ -30,7 +30,7 @@ namespace App.Ui
             else if (sender == this.owner.VersionPageMenuItem)
                 this.OpenVersionPage();
             else if (sender == this.owner.PurchaseMenuItem)
-                ShowErrorMessage();
+                OpenPurchasePage();
             else if (sender == this.owner.RegisterMenuItem)
                 this.ShowRegistration();
         }
@@ -39,7 +39,7 @@ namespace App.Ui
         /// Launch failures are swallowed here and in the other Launch wrappers, so a missing
         /// browser or file shows no error.
         /// </summary>
-        public static void ShowErrorMessage()
+        public static void OpenPurchasePage()
         {
             try
             {

@@ -176,11 +176,11 @@ namespace App.Ui
         // Without a size there is no Range request, so the data always starts at byte 0.
         lock (this.item.Segments)
         {
-          this.item.Downloaded -= this.segment.Reserved;
-          this.segment.Reserved = 0L;
+          this.item.Downloaded -= this.segment.Received;
+          this.segment.Received = 0L;
         }
       }
-      long position = this.segment.BytesDone + this.segment.Reserved;
+      long position = this.segment.FirstByte + this.segment.Received;
       if (known && this.segment.IsFinished())
       {
         return true;
@@ -188,7 +188,7 @@ namespace App.Ui
       HttpWebRequest request = CreateRequest(this.item, this.form);
       if (known)
       {
-        request.AddRange(position, this.segment.Size);
+        request.AddRange(position, this.segment.LastByte);
       }
       this.request = request;
       if (this.cancelled)
@@ -224,10 +224,10 @@ namespace App.Ui
               // The part's end is read again on every chunk: a split may have moved it.
               lock (this.item.Segments)
               {
-                position = this.segment.BytesDone + this.segment.Reserved;
+                position = this.segment.FirstByte + this.segment.Received;
                 if (known)
                 {
-                  count = (int)Math.Min(count, this.segment.Size - position + 1L);
+                  count = (int)Math.Min(count, this.segment.LastByte - position + 1L);
                 }
               }
               if (count > 0)
@@ -237,7 +237,7 @@ namespace App.Ui
                 file.Flush();
                 lock (this.item.Segments)
                 {
-                  this.segment.Reserved += count;
+                  this.segment.Received += count;
                   this.item.Downloaded += count;
                   this.totalBytesWritten += count;
                   BarChartControl.ComputeMarker(this.segment, this.item);

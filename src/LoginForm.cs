@@ -52,8 +52,8 @@ namespace App.Ui
 			{
 				this.txtSite.Text = site.Name;
 				// The login name is kept in Title and the password in Category.
-				txtAuthenticationName.Text = site.Title;
-				txtPassword.Text = site.Category;
+				txtAuthenticationName.Text = site.UserName;
+				txtPassword.Text = site.Password;
 				if(site.Path != null)
 				{
 					// A stored path equal to this value is also shown as a direct connection, like
@@ -322,8 +322,8 @@ namespace App.Ui
 			if(site==null)
 				site = new EntryList.Entry(null,null,null,null);
 			site.Name=this.txtSite.Text;
-			site.Title=txtAuthenticationName.Text;
-			site.Category=this.txtPassword.Text;
+			site.UserName=txtAuthenticationName.Text;
+			site.Password=this.txtPassword.Text;
 			// Null means a direct connection, which LoadSite reads back as rbNoProxy.
 			site.Path  = this.rbNoProxy.Checked ?  null : this.txtProxyAddress.Text;
 

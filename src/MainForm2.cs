@@ -197,7 +197,7 @@ namespace App.Ui
 			{
 				edited.Clear();
 				foreach (Entry entry in entries.Items)
-					edited.Add(new Entry(entry.Name, entry.Title, entry.Category, entry.Path));
+					edited.Add(new Entry(entry.Name, entry.UserName, entry.Password, entry.Path));
 				Fill();
 			}
 
@@ -213,7 +213,7 @@ namespace App.Ui
 			{
 				list.Items.Clear();
 				foreach (Entry entry in edited)
-					list.Items.Add(new ListViewItem(new string[] { entry.Name, entry.Title }));
+					list.Items.Add(new ListViewItem(new string[] { entry.Name, entry.UserName }));
 			}
 
 			private void OnAddClick(object sender, EventArgs e)

@@ -119,7 +119,7 @@ namespace App.Ui
 
         private void OnLinkButtonClick(object sender, EventArgs e)
         {
-            FormActions.ShowErrorMessage();
+            FormActions.OpenPurchasePage();
         }
 
         private void OnOkButtonClick(object sender, EventArgs e)

@@ -418,18 +418,18 @@ namespace App.Ui.Tests
 			item.TotalSize = 1000000;
 			RulesTask task = new RulesTask(item);
 			DownloadProgress part = new DownloadProgress();
-			part.Size = 999999;
-			part.Reserved = 100000;
+			part.LastByte = 999999;
+			part.Received = 100000;
 			item.SaveSegment(part);
 			DownloadProgress tail = task.Split(part);
 			// 100000 received, 899999 left after the next byte: 28000 + (999999 + 100000) / 2.
-			Assert.Equal(577999, tail.BytesDone);
-			Assert.Equal(577998, part.Size);
-			Assert.Equal(999999, tail.Size);
+			Assert.Equal(577999, tail.FirstByte);
+			Assert.Equal(577998, part.LastByte);
+			Assert.Equal(999999, tail.LastByte);
 			// The first part still has the most free bytes: 477999 against 422001.
 			Assert.Equal(part, task.FindLargestSegment());
 			// A part whose tail would not exceed the minimum is not split.
-			part.Reserved = part.Size - 30000;
+			part.Received = part.LastByte - 30000;
 			Assert.Null(task.Split(part));
 			item.Close();
 		}
@@ -450,9 +450,9 @@ namespace App.Ui.Tests
 			DownloadItem item = new DownloadItem();
 			item.TotalSize = 300;
 			RulesTask task = new RulesTask(item);
-			DownloadProgress first = new DownloadProgress { BytesDone = 0, Size = 99, Reserved = 100 };
-			DownloadProgress second = new DownloadProgress { BytesDone = 100, Size = 199, Reserved = 100 };
-			DownloadProgress third = new DownloadProgress { BytesDone = 200, Size = 299, Reserved = 99 };
+			DownloadProgress first = new DownloadProgress { FirstByte = 0, LastByte = 99, Received = 100 };
+			DownloadProgress second = new DownloadProgress { FirstByte = 100, LastByte = 199, Received = 100 };
+			DownloadProgress third = new DownloadProgress { FirstByte = 200, LastByte = 299, Received = 99 };
 			item.SaveSegment(first);
 			item.SaveSegment(second);
 			item.SaveSegment(third);
@@ -460,12 +460,12 @@ namespace App.Ui.Tests
 			Assert.False(third.IsFinished());
 			task.MergeWithFinishedNeighbours(second);
 			Assert.Equal(new object[] { first, third }, item.Segments.ToArray());
-			Assert.Equal(199, first.Size);
-			Assert.Equal(200, first.Reserved);
-			third.Reserved = 100;
+			Assert.Equal(199, first.LastByte);
+			Assert.Equal(200, first.Received);
+			third.Received = 100;
 			task.MergeWithFinishedNeighbours(third);
 			Assert.Single(item.Segments);
-			Assert.Equal(299, first.Size);
+			Assert.Equal(299, first.LastByte);
 			Assert.Equal(300, FileCommands.GetReservedTotal(item));
 			item.Close();
 		}

@@ -97,8 +97,8 @@ namespace App.Ui.Tests
 		public void Parts_StayInFileOrder()
 		{
 			DownloadItem item = NewItem("http://127.0.0.1/p.bin");
-			DownloadProgress second = new DownloadProgress { BytesDone = 500, Size = 999 };
-			DownloadProgress first = new DownloadProgress { BytesDone = 0, Size = 499 };
+			DownloadProgress second = new DownloadProgress { FirstByte = 500, LastByte = 999 };
+			DownloadProgress first = new DownloadProgress { FirstByte = 0, LastByte = 499 };
 			item.SaveSegment(second);
 			item.SaveSegment(first);
 			Assert.Same(first, item.Segments[0]);
@@ -123,8 +123,8 @@ namespace App.Ui.Tests
 			item.UserName = "u";
 			item.Password = "p";
 			item.Hidden = true;
-			item.SaveSegment(new DownloadProgress { BytesDone = 0, Size = 1499, Reserved = 700, Priority = 1 });
-			item.SaveSegment(new DownloadProgress { BytesDone = 1500, Size = 2999, Reserved = 500, Priority = 2 });
+			item.SaveSegment(new DownloadProgress { FirstByte = 0, LastByte = 1499, Received = 700, Priority = 1 });
+			item.SaveSegment(new DownloadProgress { FirstByte = 1500, LastByte = 2999, Received = 500, Priority = 2 });
 			item.State = DownloadItem.ItemState.Downloading;
 			item.Save();
 			try
@@ -148,7 +148,7 @@ namespace App.Ui.Tests
 				Assert.True(back.IsRestored);
 				Assert.Equal(2, back.Parts.Count);
 				DownloadProgress last = (DownloadProgress)back.Parts[1];
-				Assert.Equal(new long[] { 1500, 2999, 500, 2 }, new long[] { last.BytesDone, last.Size, last.Reserved, last.Priority });
+				Assert.Equal(new long[] { 1500, 2999, 500, 2 }, new long[] { last.FirstByte, last.LastByte, last.Received, last.Priority });
 			}
 			finally
 			{

@@ -52,7 +52,7 @@ namespace App.Ui.Tests
 				Assert.Equal("/tmp/done.wav", loaded.Sounds.RootEntry.Path);
 				Assert.Equal(3128, loaded.Proxy.Port);
 				EntryList.Entry entry = loaded.Entries.FindEntry("http://127.0.0.1/files/a.zip");
-				Assert.Equal("user", entry.Title);
+				Assert.Equal("user", entry.UserName);
 				Assert.Null(entry.Path);
 				Assert.Null(loaded.Entries.FindEntry("http://localhost/a.zip"));
 			}
