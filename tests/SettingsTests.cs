@@ -80,7 +80,7 @@ namespace App.Ui.Tests
 		}
 
 		[Fact]
-		public void FindDefinition_FirstMatchingCategoryIgnoringCase()
+		public void FindCategory_FirstMatchingCategoryIgnoringCase()
 		{
 			ItemList list = new ItemList();
 			list.AddEntry(NewCategory("Typed", "*.zip"));
