@@ -25,7 +25,7 @@ namespace App.Ui
 
 		public bool IsFinished()
 		{
-			// Finished once the received bytes (Received) pass the last byte (LastByte, inclusive) of
+			// Finished once the bytes Received pass the last byte (LastByte, inclusive) of
 			// the part starting at FirstByte. An unknown size (-1) always counts as finished.
 			return LastByte - FirstByte - Received < 0L;
 		}

@@ -157,7 +157,7 @@ namespace App.Ui
       foreach (DownloadProgress segment in this.item.Segments)
       {
         // Bytes still free in this part: LastByte is inclusive, hence the +1. The bytes already
-        // received (Received) are taken off.
+        // received are taken off.
         long remaining = segment.LastByte - segment.FirstByte + 1L - segment.Received;
         if (segment == current || remaining <= 0L || remaining <= largest)
         {
